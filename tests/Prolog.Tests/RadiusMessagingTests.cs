@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Galsanor.Comms.Radius;
+using Galsanor.Comms.Radius.Messaging;
+using Xunit;
+
+namespace Prolog.Tests
+{
+	public class RadiusMessagingTests
+	{
+		static void SocketPair(out NetworkStream a, out NetworkStream b)
+		{
+			var l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			var c = new TcpClient();
+			c.Connect(IPAddress.Loopback, ((IPEndPoint)l.LocalEndpoint).Port);
+			var s = l.AcceptTcpClient();
+			l.Stop();
+			a = c.GetStream();
+			b = s.GetStream();
+		}
+
+		static byte[] Frame(Callback cb)
+		{
+			var ms = new MemoryStream();
+			new MessageExchanger(ms, 1000).DoCallback(cb);
+			return ms.ToArray();
+		}
+
+		[Fact]
+		public void RequestIsFramedAndAnsweredThroughTheExchanger()
+		{
+			SocketPair(out var cs, out var ss);
+			var server = new MessageExchanger(ss, 5000);
+			server.OnRequest = (mx, rq) =>
+			{
+				var hello = (Hello)rq;
+				mx.Respond(rq, new ServerHello { ServerInfo = "to " + hello.Username, Challenge = new byte[] { 1, 2, 0xFF } }, 0);
+			};
+			server.Start();
+			var client = new MessageExchanger(cs, 5000);
+			client.Start();
+
+			CallResult r = client.Request(new Hello { Username = "оператор", ClientDescription = "test" }, out Response resp);
+
+			Assert.Equal(0, r.Result);
+			var sh = Assert.IsType<ServerHello>(resp);
+			Assert.Equal("to оператор", sh.ServerInfo);
+			Assert.Equal(new byte[] { 1, 2, 0xFF }, sh.Challenge);
+			client.Stop();
+			server.Stop();
+		}
+
+		[Fact]
+		public void FrameWithDamagedHeaderIsSkipped()
+		{
+			SocketPair(out var cs, out var ss);
+			var got = new List<string>();
+			var arrived = new ManualResetEvent(false);
+			var rx = new MessageExchanger(ss, 5000);
+			rx.OnCallback = (mx, cb) => { lock (got) got.Add(((DataReceived)cb).busId); if (((DataReceived)cb).busId == "good") arrived.Set(); };
+			rx.Start();
+
+			byte[] bad = Frame(new DataReceived { busId = "bad", data = new byte[] { 7 } });
+			bad[5] ^= 0x5A; // a header byte covered by the header CRC
+			foreach (var f in new[] { bad, Frame(new DataReceived { busId = "good", data = new byte[] { 8 } }), Frame(new DataReceived { busId = "next" }) })
+			{
+				cs.Write(f, 0, f.Length);
+				cs.Flush();
+				Thread.Sleep(150);
+			}
+
+			Assert.True(arrived.WaitOne(5000));
+			lock (got) Assert.DoesNotContain("bad", got);
+			rx.Stop();
+			cs.Close();
+		}
+	}
+}
