@@ -454,7 +454,7 @@ CREATE TABLE CommLog (
         /// <summary>
         /// удаляет данные журнала связи по указанным одному или нескольким критериям
         /// </summary>
-        public void CleanupCommLogs(int? nodeId, DateTime? toTime, int[] excludePollIds)
+        public void CleanupCommLogs(int? nodeId = null, DateTime? toTime = null, int[] excludePollIds = null)
         {
             try
             {

@@ -97,7 +97,7 @@ namespace Prolog
 			{
 				// Each pass through the protocol page makes a new Bus, so choices from earlier
 				// pages are dropped. Later pages all fill in this one instance.
-				this.Bus = new DbServices.Bus() { proto = this.checkEditM4.Checked ? BusProtocolType.RSbus : BusProtocolType.SP_MASTER_PROTOCOL };
+				this.Bus = new DbServices.Bus() { proto = this.checkEditM4.Checked ? BusProtocolType.RSbus : BusProtocolType.SPbus };
 			}
 		}
 

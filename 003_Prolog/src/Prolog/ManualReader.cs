@@ -217,9 +217,9 @@ namespace Prolog
             {
                 var rpa = (AnyReadParams)rp;
                 int timeout = Protocol.GetDefaultTimeout(rpa.ProtocolType ?? Galsanor.Meters.BusProtocolType.RSbus, rpa.ConnType);
-                // RS232 connects to the port name. Every other connection type dials the phone
+                // Serial connects to the port name. Every other connection type dials the phone
                 // number. With no rate chosen, the connection opens at 2400 bps.
-                return ConnectionHelper.CreateConnection(rpa.ConnType, rpa.ConnType == ConnectionType.RS232 ? rpa.PortName : rpa.PhoneNo,
+                return ConnectionHelper.CreateConnection(rpa.ConnType, rpa.ConnType == ConnectionType.Serial ? rpa.PortName : rpa.PhoneNo,
                     timeout, rpa.ModemName, rpa.BaudRate ?? BaudRate.br2400, null);
             }
             else if (rp is NodeReadParams)
@@ -237,7 +237,7 @@ namespace Prolog
                     }
                 }
 
-                return Galsanor.Comms.Connections.ConnectionHelper.CreateConnection(
+                return ConnectionHelper.CreateConnection(
                     nrp.node.Bus.ConnectionType,
                     nrp.node.Bus.address,
                     nrp.node.Bus.Timeout,
@@ -254,7 +254,7 @@ namespace Prolog
         {
             Meter meter = null;
             int timeout = Protocol.GetDefaultTimeout(rp.ProtocolType ?? Galsanor.Meters.BusProtocolType.RSbus, rp.ConnType);
-            if (rp.ConnType == Galsanor.Comms.Connections.ConnectionType.RS232)
+            if (rp.ConnType == Galsanor.Comms.Connections.ConnectionType.Serial)
             {
                 // A fixed 500 ms timeout keeps probing on a local port short. Once a meter is
                 // found, the read timeout is reset to the bus default below.
@@ -340,11 +340,11 @@ namespace Prolog
         /// nodeId is set only when the database insert returns a node. An insert error is logged,
         /// and nodeId stays -1.
         /// </summary>
-        private static MeterPollResult afterPoll(Galsanor.ReaderResult rr,
+        private static MeterPollResult afterPoll(ReaderResult rr,
             string diags)
         {
             MeterPollResult r = new MeterPollResult { nodeId = -1, nodeIsNew = false, pollSuccess = false };
-            if (rr == ReaderResult.Success)
+            if (rr == ReaderResult.OK)
             {
                 logger.Info("запись результатов опроса в базу данных");
                 try

@@ -12,7 +12,7 @@ using DevExpress.XtraGrid.Views.Base;
 
 using Galsanor.Utils;
 using Galsanor.WinUtils;
-using Prolog.DbServices;
+using DbServices;
 
 namespace Prolog.Monitor
 {

@@ -651,7 +651,7 @@ namespace Prolog.Monitor
 
                                 // Any other result leaves the task idle and untouched; it is tried
                                 // again on a later pass while it stays enabled, idle and expired.
-                                if (found == CommResourceAcquireResult.Success && task.commResource != null)
+                                if (found == CommResourceAcquireResult.OK && task.commResource != null)
                                 {
                                     var connLogMsg = string.Format("подключение к '" + task.bus.address + "'");
                                     if (task.bus.ConnectionType == ConnectionType.Modem)

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using DbServices;
 using Galsanor;
 using Galsanor.Comms.Connections;
-using MeterReadout.Readout;
+using LogLevel = Galsanor.LogLevel;
 using System.Threading;
 using NLog;
 
@@ -85,7 +85,7 @@ namespace Prolog.Monitor
             var excepInfo = "ошибка получения коммуникационного ресурса";
             if (bus.ConnectionType == ConnectionType.Modem)
                 excepInfo = "модемы не обнаружены";
-            if (bus.ConnectionType == ConnectionType.Port)
+            if (bus.ConnectionType == ConnectionType.Serial)
                 excepInfo = "порт '" + bus.address + "' недоступен";
             Log(LogLevel.Error, excepInfo, null);
             // Expired stays false for 5 minutes, so the task is not picked again right away.
@@ -306,7 +306,7 @@ namespace Prolog.Monitor
                 commResource = null;
             }
 
-            if (readRes == ReaderResult.Success)
+            if (readRes == ReaderResult.OK)
             {
                 State = MonitorTaskState.ProcessingResults;
                 node.ActivePoll.end = DateTime.Now;
