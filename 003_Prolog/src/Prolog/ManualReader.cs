@@ -8,8 +8,6 @@ using Galsanor.Comms.Connections;
 using Galsanor.Comms.Protocols;
 using Galsanor.Comms.Protocols.M4;
 using Galsanor.Comms.Win;
-using Galsanor.Comms.Win.Dialogs;
-using Galsanor.Comms.Win.Dialogs.Prolog4;
 using Galsanor.Meters;
 using NLog;
 
