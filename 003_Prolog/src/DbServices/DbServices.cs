@@ -30,4 +30,29 @@ namespace DbServices
         NsUintOr = 4,
         NsStringBitsOr = 5,
     }
+
+    /// <summary>
+    /// Index of a node table column's header image in MainForm.imagesForColumnHeaders.
+    /// </summary>
+    public enum NodeViewImageIndex
+    {
+        Client = 0,
+        Node = 1,
+        Meter = 2,
+        MeterId = 3,
+        Provider = 4,
+        Reponsible = 5,
+        Engineer = 6,
+        Location = 7,
+    }
+
+    /// <summary>
+    /// A column of a table that DbService creates.
+    /// </summary>
+    public class ColumnInfo
+    {
+        public string name;
+        public string dataType;
+        public bool nullable;
+    }
 }
