@@ -1,3 +1,4 @@
+using Prolog.Monitor;
 namespace Prolog {
     partial class NodeEditForm {
         #region Windows Form Designer generated code

@@ -1,5 +1,6 @@
 using CrashReporterDotNET;
 using DbServices;
+using Prolog.Monitor;
 using DevExpress.LookAndFeel;
 using DevExpress.Utils;
 using DevExpress.Utils.Menu;
