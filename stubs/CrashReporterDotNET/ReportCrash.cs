@@ -3,6 +3,7 @@
 using System;
 using System.Net;
 using System.Net.Mail;
+using System.Text;
 
 namespace CrashReporterDotNET
 {
@@ -27,7 +28,7 @@ namespace CrashReporterDotNET
         {
             using (var smtp = new SmtpClient(SmtpHost, Port) { EnableSsl = EnableSSL, Credentials = new NetworkCredential(UserName, Password) })
             using (var mail = new MailMessage(FromEmail, ToEmail, "Отчёт о сбое: " + exception.GetType().FullName,
-                DeveloperMessage + "\r\n\r\n" + exception))
+                DeveloperMessage + "\r\n\r\n" + exception) { BodyEncoding = Encoding.UTF8 })
                 smtp.Send(mail);
         }
     }
