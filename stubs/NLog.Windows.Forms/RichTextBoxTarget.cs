@@ -65,12 +65,6 @@ namespace NLog.Windows.Forms
             });
         }
 
-        protected override void CloseTarget()
-        {
-            retainedTimer.Dispose();
-            base.CloseTarget();
-        }
-
         // Shows the retained rows and then row (if any); while the box is absent keeps them (unless
         // retention is None) and looks for the box again twice a second.
         private void Show(Row row)
