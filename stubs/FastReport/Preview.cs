@@ -38,7 +38,7 @@ namespace FastReport {
                 y = addLabel(panel, t.Title, boldFont, y, width);
                 DataGridView grid = new DataGridView {
                     ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false,
-                    AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells,
+                    AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells, BackgroundColor = SystemColors.Window,
                     Location = new Point(Margin, y), Width = width, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right
                 };
                 for (int i = 0; i < t.Headers.Length; i++)
