@@ -1,8 +1,8 @@
-// Stands in for SQLite.CodeFirst's CascadeDelete marker attribute. Declared in DbServices, where
-// DbSchema.cs looks for it; the initializer takes cascades from the EF model, so the marker is inert.
+// Stands in for SQLite.CodeFirst's CascadeDelete marker attribute (DbSchema.cs marks Bus.id with it);
+// the initializer takes cascades from the EF model, so the marker is inert.
 using System;
 
-namespace DbServices
+namespace SQLite.CodeFirst
 {
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class CascadeDeleteAttribute : Attribute

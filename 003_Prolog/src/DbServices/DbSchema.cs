@@ -11,6 +11,7 @@ using Galsanor.Comms;
 using Galsanor.Comms.Connections;
 using Galsanor.Comms.Protocols;
 using Prolog;
+using SQLite.CodeFirst;
 
 namespace DbServices
 {
