@@ -30,9 +30,15 @@ namespace Galsanor.WinComms {
             socket.NoDelay = true;
         }
 
+        // Shutdown first: it wakes a read blocked on another thread, Close alone does not under Mono.
         protected override void close() {
-            if (socket != null)
-                socket.Close();
+            if (socket == null)
+                return;
+            try {
+                socket.Shutdown(SocketShutdown.Both);
+            } catch (SocketException) {
+            }
+            socket.Close();
         }
 
         protected override void write(byte[] data) {

@@ -25,9 +25,15 @@ namespace Galsanor.WinComms {
             dgramPos = dgramLen = 0;
         }
 
+        // Shutdown first: it wakes a read blocked on another thread, Close alone does not under Mono.
         protected override void close() {
-            if (socket != null)
-                socket.Close();
+            if (socket == null)
+                return;
+            try {
+                socket.Shutdown(SocketShutdown.Both);
+            } catch (SocketException) {
+            }
+            socket.Close();
         }
 
         protected override void write(byte[] data) {

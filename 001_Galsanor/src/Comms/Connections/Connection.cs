@@ -122,6 +122,8 @@ namespace Galsanor.Comms.Connections
 			{
 				throw linkLost(exc);
 			}
+			if (n == 0 && State != ConnectionState.Connected)
+				throw linkLost(null);
 			if (n == 0)
 				throw new ECommException(ExcSeverity.Error, CommError.Timeout, "нет ответа (таймаут " + ReadTimeout + " мс)");
 			RxByteCount += n;
@@ -188,10 +190,12 @@ namespace Galsanor.Comms.Connections
 			return exc is IOException || exc is SocketException || exc is ObjectDisposedException || exc is InvalidOperationException;
 		}
 
+		// A failure after Close (from another thread) is reported as the close, not as a fault.
 		ECommException linkLost(Exception exc)
 		{
+			bool closedHere = State != ConnectionState.Connected;
 			State = ConnectionState.Disconnected;
-			return new ECommException(ExcSeverity.Reset, CommError.NotConnected, "обрыв соединения: " + exc.Message);
+			return new ECommException(ExcSeverity.Reset, CommError.NotConnected, closedHere ? "соединение закрыто" : "обрыв соединения: " + exc.Message);
 		}
 	}
 }
