@@ -107,7 +107,7 @@ namespace Galsanor.Comms.Connections
 		}
 
 		/// <summary>
-		/// Receives 1..count bytes into buffer and returns their number; ECommException(Error, Timeout)
+		/// Receives 1..count (count >= 1) bytes into buffer and returns their number; ECommException(Error, Timeout)
 		/// when nothing comes within ReadTimeout, ECommException(Reset, NotConnected) when the link is down.
 		/// </summary>
 		public int Receive(byte[] buffer, int offset, int count)
