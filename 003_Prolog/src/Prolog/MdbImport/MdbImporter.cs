@@ -1684,7 +1684,7 @@ namespace Prolog.MdbImport
                         }
                         else
                         {
-                            b.baudRate = BaudRate.b2400;
+                            b.baudRate = BaudRate.br2400;
                         }
                     }
                     else if (b.ConnectionType == ConnectionType.Radius)
