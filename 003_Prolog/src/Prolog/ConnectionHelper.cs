@@ -1,6 +1,5 @@
 using System;
 using Galsanor.Comms.Connections;
-using Galsanor.Meters.Galsanor6;
 using DbServices;
 using Galsanor.WinComms;
 

@@ -1,5 +1,4 @@
 using Galsanor.Meters;
-using Galsanor.Meters.Galsanor4L;
 
 namespace Prolog
 {

@@ -33,7 +33,7 @@ namespace Galsanor.ADS
 
         private static readonly byte[] RFA = Enumerable.Repeat(RLE_FLG, 256).ToArray();
 
-        Galsanor.Prolog.MeterData r = new Galsanor.Prolog.MeterData();
+        Prolog.MeterData r = new Prolog.MeterData();
 
         /// <summary>
         /// Распаковка RLE-сжатого файла в память
