@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using Galsanor.Utils;
-using Galsanor.Utils.DictionaryMergeMaster;
 using Prolog.Properties;
 
 namespace Prolog
