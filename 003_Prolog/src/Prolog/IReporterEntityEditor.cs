@@ -1,4 +1,3 @@
-using Prolog.UI;
 using System.Windows.Forms;
 
 namespace Prolog

@@ -21,7 +21,6 @@ using Galsanor;
 using Galsanor.Comms;
 using Galsanor.Comms.Connections;
 using Galsanor.Meters;
-using Galsanor.Reports;
 using Galsanor.Utils;
 using Galsanor.WinComms;
 using Galsanor.WinUtils;
