@@ -1,0 +1,154 @@
+// Stands in for DevExpress: DevExpress.Utils, .Utils.Drawing, .Utils.Menu, DevExpress.Data and DevExpress.LookAndFeel.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevExpress.Utils
+{
+	public enum DefaultBoolean { Default, True, False }
+	public enum FormatType { None, Numeric, DateTime }
+	public enum HorzAlignment { Default, Center }
+	public enum ToolTipAnchor { Default }
+
+	public class FormatInfo
+	{
+		public string FormatString { get; set; } = "";
+		public FormatType FormatType { get; set; }
+
+		internal string Format(object v)
+		{
+			if (v == null || v == DBNull.Value) return "";
+			if (FormatType != FormatType.None && !string.IsNullOrEmpty(FormatString) && v is IFormattable f)
+				return FormatString.Contains("{") ? string.Format(FormatString, v) : f.ToString(FormatString, null);
+			return Convert.ToString(v);
+		}
+	}
+
+	public class AppearanceOptions
+	{
+		public bool UseBackColor { get; set; }
+		public bool UseTextOptions { get; set; }
+	}
+
+	public class TextOptions
+	{
+		public HorzAlignment HAlignment { get; set; }
+	}
+
+	public class AppearanceObject
+	{
+		public Color ForeColor { get; set; }
+		public Color BackColor { get; set; }
+		public AppearanceOptions Options { get; } = new AppearanceOptions();
+		public TextOptions TextOptions { get; } = new TextOptions();
+		public Color GetForeColor() => ForeColor.IsEmpty ? SystemColors.ControlText : ForeColor;
+	}
+
+	public class SerializableAppearanceObject : AppearanceObject { }
+
+	public class KeyShortcut
+	{
+		public KeyShortcut(Keys key) { Key = key; }
+		public Keys Key { get; }
+	}
+
+	public class SuperToolTip { }
+
+	public class ToolTipControlInfo
+	{
+		public ToolTipControlInfo(object obj, string text) { Object = obj; Text = text; }
+		public object Object { get; }
+		public string Text { get; }
+	}
+
+	public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
+	{
+		internal ToolTipControllerGetActiveObjectInfoEventArgs(Control c, Point p) { SelectedControl = c; ControlMousePosition = p; }
+		public ToolTipControlInfo Info { get; set; }
+		public Control SelectedControl { get; }
+		public Point ControlMousePosition { get; }
+	}
+
+	public delegate void ToolTipControllerGetActiveObjectInfoEventHandler(object sender, ToolTipControllerGetActiveObjectInfoEventArgs e);
+
+	/// <summary>Asks its handler for a tooltip over a control's point and shows it in a WinForms ToolTip.</summary>
+	public class ToolTipController : Component
+	{
+		readonly ToolTip tip = new ToolTip();
+		string shown;
+
+		public ToolTipController(IContainer container) { container?.Add(this); }
+
+		public event ToolTipControllerGetActiveObjectInfoEventHandler GetActiveObjectInfo;
+
+		internal void Hover(Control c, Control surface, Point p)
+		{
+			var e = new ToolTipControllerGetActiveObjectInfoEventArgs(c, p);
+			GetActiveObjectInfo?.Invoke(this, e);
+			var text = e.Info?.Text;
+			if (text == shown) return;
+			shown = text;
+			tip.SetToolTip(surface, text);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing) tip.Dispose();
+			base.Dispose(disposing);
+		}
+	}
+}
+
+namespace DevExpress.Utils.Drawing
+{
+	/// <summary>Wraps the Graphics of a paint event.</summary>
+	public class GraphicsCache
+	{
+		internal GraphicsCache(Graphics g) { Graphics = g; }
+		public Graphics Graphics { get; }
+		public void DrawImageUnscaled(Image image, Point p) => Graphics.DrawImageUnscaled(image, p);
+		public void DrawImageUnscaled(Image image, Rectangle r) => Graphics.DrawImageUnscaled(image, r);
+	}
+
+	public class ObjectInfoArgs { }
+
+	public class ObjectPainter
+	{
+		public static void DrawObject(GraphicsCache cache, ObjectPainter painter, ObjectInfoArgs e) { }
+	}
+}
+
+namespace DevExpress.Utils.Menu
+{
+	public class DXPopupMenu { }
+}
+
+namespace DevExpress.Data
+{
+	public enum ColumnSortOrder { None, Ascending, Descending }
+	public enum UnboundColumnType { Bound, String }
+
+	public class SelectionChangedEventArgs : EventArgs { }
+	public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+}
+
+namespace DevExpress.LookAndFeel
+{
+	using DevExpress.Utils;
+
+	public class UserLookAndFeel
+	{
+		public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
+		public string SkinName { get; private set; }
+		public string PaletteName { get; private set; }
+		public DefaultBoolean TouchUIMode { get; set; }
+		public bool UseWindowsXPTheme { get; set; }
+
+		public void SetSkinStyle(string skin, string palette)
+		{
+			SkinName = skin;
+			PaletteName = palette;
+		}
+	}
+}
