@@ -38,8 +38,10 @@ namespace DevExpress.Utils
 
 	public class AppearanceObject
 	{
+		Color backColor;
+		internal event Action Changed;
 		public Color ForeColor { get; set; }
-		public Color BackColor { get; set; }
+		public Color BackColor { get => backColor; set { backColor = value; Changed?.Invoke(); } }
 		public AppearanceOptions Options { get; } = new AppearanceOptions();
 		public TextOptions TextOptions { get; } = new TextOptions();
 		public Color GetForeColor() => ForeColor.IsEmpty ? SystemColors.ControlText : ForeColor;
@@ -140,15 +142,14 @@ namespace DevExpress.LookAndFeel
 	public class UserLookAndFeel
 	{
 		public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
-		public string SkinName { get; private set; }
-		public string PaletteName { get; private set; }
+		string skin, palette;
 		public DefaultBoolean TouchUIMode { get; set; }
 		public bool UseWindowsXPTheme { get; set; }
 
 		public void SetSkinStyle(string skin, string palette)
 		{
-			SkinName = skin;
-			PaletteName = palette;
+			this.skin = skin;
+			this.palette = palette;
 		}
 	}
 }
