@@ -76,7 +76,7 @@ namespace DevExpress.XtraBars
 		public BarItemAppearances ItemAppearance { get; } = new BarItemAppearances();
 		public BarShortcut ItemShortcut { get; set; }
 		public string ShortcutKeyDisplayString { get; set; }
-		public bool ShowItemShortcut { get; set; }
+		public DefaultBoolean ShowItemShortcut { get; set; }
 		public int GroupIndex { get; set; }
 
 		public event ItemClickEventHandler ItemClick;

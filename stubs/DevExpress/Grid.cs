@@ -431,6 +431,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public string GroupFormat { get; set; }
 		public object Images { get; set; }
 		public DrawFocusRectStyle FocusRectStyle { get; set; }
+		public string ActiveFilterString { get; set; }
 
 		public event FocusedRowChangedEventHandler FocusedRowChanged;
 		public event SelectionChangedEventHandler SelectionChanged;

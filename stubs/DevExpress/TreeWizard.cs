@@ -68,7 +68,7 @@ namespace DevExpress.XtraTreeList.Columns
 namespace DevExpress.XtraTreeList
 {
 	public enum DrawFocusRectStyle { None, RowFocus, CellFocus, RowFullFocus }
-	public enum NodeCheckBoxStyle { Default, Check, Radio }
+	public enum NodeCheckBoxStyle { Default, None, Check, Radio }
 	public enum ShowFilterPanelMode { Default, ShowAlways, Never }
 	public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
 	public enum TreeListViewStyle { Default, TreeList, TreeView }
@@ -114,7 +114,7 @@ namespace DevExpress.XtraTreeList
 		public DrawFocusRectStyle FocusRectStyle { get; set; }
 		public NodeCheckBoxStyle RootCheckBoxStyle { get; set; }
 		public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
-		public bool ShowTreeLines { get; set; }
+		public DefaultBoolean ShowTreeLines { get; set; }
 	}
 
 	public class TreeListColumnCollection : List<TreeListColumn> { }
@@ -137,7 +137,7 @@ namespace DevExpress.XtraTreeList
 		public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
 		public TreeListColumnCollection Columns { get; } = new TreeListColumnCollection();
 		public TreeListColumn TreeViewColumn { get; set; }
-		public bool AutoFillColumn { get; set; }
+		public TreeListColumn AutoFillColumn { get; set; }
 		public int FixedLineWidth { get; set; }
 		public int HorzScrollStep { get; set; }
 		public int MinWidth { get; set; }
@@ -199,7 +199,6 @@ namespace DevExpress.XtraTreeList
 namespace DevExpress.XtraWizard
 {
 	public enum Direction { Forward, Backward }
-	public enum ImageLayout { Stretch, Tile, Center, Zoom }
 
 	public class WizardPageValidatingEventArgs : EventArgs
 	{
@@ -301,8 +300,7 @@ namespace DevExpress.XtraWizard
 		}
 
 		public WizardPageCollection Pages { get; }
-		public ImageLayout ImageLayout { get; set; }
-		public BaseWizardPage SelectedPage => current;
+		public System.Windows.Forms.ImageLayout ImageLayout { get; set; }
 		public event WizardPageChangingEventHandler SelectedPageChanging;
 		public event WizardPageChangedEventHandler SelectedPageChanged;
 
