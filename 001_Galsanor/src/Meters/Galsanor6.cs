@@ -96,6 +96,16 @@ namespace Galsanor.Meters
 		}
 
 		/// <summary>
+		/// The archive field ordinal of each data column of an older version's (.mdb) archive table,
+		/// whose columns give each field of the catalogue for each of its channels in turn ("t_т1",
+		/// "t_т2", .., "P_т1", .., "НС").
+		/// </summary>
+		public int[] getMdbMap()
+		{
+			return ArchiveFields.Where(x => x.ArchiveType == ArchiveType.Day).SelectMany(x => Enumerable.Repeat(x.Ordinal, x.ChannelDef.Count)).ToArray();
+		}
+
+		/// <summary>
 		/// Splits a legacy column caption "Vр_т1" into name "Vр", channel letter "т" and channel 1;
 		/// a caption without '_' is a common field (channel 0).
 		/// </summary>
