@@ -115,7 +115,7 @@ namespace DevExpress.XtraEditors
 				value = Normalize(value == DBNull.Value ? null : value);
 				if (Equals(value, ReadValue())) return;
 				editValue = value;
-				ShowValue();
+				ShowValue(value);
 				EditValueChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
@@ -126,10 +126,12 @@ namespace DevExpress.XtraEditors
 		protected virtual object Normalize(object v) => v;
 
 		/// <summary>Shows the current value in the inner control.</summary>
-		protected void ShowValue()
+		protected void ShowValue() => ShowValue(ReadValue());
+
+		void ShowValue(object value)
 		{
 			setting = true;
-			try { Show(ReadValue()); }
+			try { Show(value); }
 			finally { setting = false; }
 		}
 
@@ -256,10 +258,8 @@ namespace DevExpress.XtraEditors
 	{
 		public SpinEdit() : base(new RepositoryItemSpinEdit(), new TextBox())
 		{
-			var up = new Button { Text = "▲", Width = 18, Height = 10, Margin = Padding.Empty, TabStop = false, Font = new Font(FontFamily.GenericSansSerif, 5) };
-			var down = new Button { Text = "▼", Width = 18, Height = 10, Margin = Padding.Empty, TabStop = false, Font = up.Font };
-			up.Click += (s, e) => DoSpin(true);
-			down.Click += (s, e) => DoSpin(false);
+			var up = SpinButton(true);
+			var down = SpinButton(false);
 			var pair = new TableLayoutPanel { Width = 18, Height = 20, ColumnCount = 1, RowCount = 2, Margin = Padding.Empty };
 			pair.Controls.Add(up, 0, 0);
 			pair.Controls.Add(down, 0, 1);
@@ -273,6 +273,14 @@ namespace DevExpress.XtraEditors
 
 		public new RepositoryItemSpinEdit Properties => (RepositoryItemSpinEdit)props;
 		public event SpinEventHandler Spin;
+
+		Control SpinButton(bool up)
+		{
+			var b = new Button { Width = 18, Height = 10, Margin = Padding.Empty, TabStop = false };
+			b.Paint += (s, e) => ControlPaint.DrawScrollButton(e.Graphics, b.ClientRectangle, up ? ScrollButton.Up : ScrollButton.Down, b.Enabled ? ButtonState.Normal : ButtonState.Inactive);
+			b.Click += (s, e) => DoSpin(up);
+			return b;
+		}
 
 		public decimal Value
 		{
@@ -336,7 +344,7 @@ namespace DevExpress.XtraEditors
 	/// <summary>Drop-down list editor on a ComboBox; list entries are copied from the editor's source at each fill.</summary>
 	public abstract class PopupListEdit : ButtonEdit
 	{
-		readonly List<object> values = new List<object>();
+		readonly List<object> values = new List<object>(), items = new List<object>();
 
 		protected PopupListEdit(RepositoryItem properties) : base(properties, new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList })
 		{
@@ -361,8 +369,10 @@ namespace DevExpress.XtraEditors
 				Combo.BeginUpdate();
 				Combo.Items.Clear();
 				values.Clear();
+				items.Clear();
 				foreach (var item in ListSource() ?? new object[0])
 				{
+					items.Add(item);
 					values.Add(ValueOf(item));
 					Combo.Items.Add(ItemText(item) ?? "");
 				}
@@ -374,6 +384,11 @@ namespace DevExpress.XtraEditors
 
 		protected override void Show(object value)
 		{
+			for (int n = 0; n < items.Count; n++)
+			{
+				var text = ItemText(items[n]) ?? "";
+				if ((string)Combo.Items[n] != text) Combo.Items[n] = text;
+			}
 			var i = values.FindIndex(x => Equals(x, value));
 			if (i < 0 && value != null) i = Combo.Items.IndexOf(DisplayText(value));
 			if (Combo.SelectedIndex != i) Combo.SelectedIndex = i;
