@@ -690,10 +690,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 			syncing = true;
 			try
 			{
-				Dgv.Rows.Clear();
-				if (Dgv.Columns.Count > 0) Dgv.RowCount = order.Count;
+				if (Dgv.Columns.Count > 0 && Dgv.RowCount != order.Count) Dgv.RowCount = order.Count;
 				var h = focusedRow == null ? -1 : FindRow(focusedRow);
-				Focus(h >= 0 ? h : order.Count > 0 ? 0 : InvalidRowHandle);
+				var want = h >= 0 ? h : order.Count > 0 ? 0 : InvalidRowHandle;
+				if (want != FocusedRowHandle) Focus(want);
 			}
 			finally { syncing = false; }
 			Dgv.Invalidate();
