@@ -1,0 +1,201 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using DbServices;
+using Galsanor.Meters;
+using NLog;
+using NLog.Config;
+using NLog.Layouts;
+using NLog.Targets;
+using Prolog;
+using Xunit;
+
+namespace Prolog.Tests
+{
+    /// <summary>
+    /// One database for the DbService singleton, made as PrologMain makes it on a first start.
+    /// </summary>
+    public class DbFixture
+    {
+        public readonly int clientId;
+
+        public DbFixture()
+        {
+            Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "prolog-tests-" + Guid.NewGuid().ToString("N")));
+            // on a start, NLog's log file makes the folder before initCommLog
+            Directory.CreateDirectory(Globals.logDir);
+            DbService.Instance.CreateEmptyDatabase(Globals.dbFilename);
+            DbService.Instance.Init();
+            using (var ef = new PrologContext())
+            {
+                var client = new Client { name = "Абонент" };
+                ef.Clients.Add(client);
+                ef.SaveChanges();
+                clientId = client.id;
+            }
+        }
+    }
+
+    public class DbServiceTests : IClassFixture<DbFixture>
+    {
+        static readonly DateTime day1 = new DateTime(2024, 3, 1), day2 = day1.AddDays(1);
+        readonly DbFixture db;
+
+        public DbServiceTests(DbFixture db)
+        {
+            this.db = db;
+        }
+
+        int addNode(Meter mtr, string mtrId)
+        {
+            using (var ef = new PrologContext())
+            {
+                var node = Node.Create(mtr);
+                node.name = mtr.Caption + " " + mtrId;
+                node.mtrId = mtrId;
+                node.clientId = db.clientId;
+                ef.Nodes.Add(node);
+                ef.SaveChanges();
+                return node.id;
+            }
+        }
+
+        /// <summary>
+        /// What MtrReader hands over after reading the day archive and the parameters.
+        /// </summary>
+        static MeterData readOut(Meter mtr, string mtrId)
+        {
+            var md = new MeterData { meter = mtr };
+            md.info.id = mtrId;
+            md.info.nt = 3;
+            var ar = new IntervalArchive(mtr, ArchiveType.Day);
+            var fields = mtr.GetStorageColumns(MtrDataType.Day);
+            foreach (var f in fields)
+                ar.Table.Columns.Add(f.FieldName, typeof(string)).ExtendedProperties[Archive.FLD_EXTPROP_KEY] =
+                    new ArchiveField((ArchiveFieldDef)f.TagDef, f.Channel.No);
+            foreach (var tm in new[] { day1, day2 })
+            {
+                var row = ar.Table.NewRow();
+                row[0] = tm;
+                row[1] = tm.Day + ".5";
+                ar.Table.Rows.Add(row);
+            }
+            md.archives.Add(ArchiveType.Day, ar);
+            var errors = new ServiceArchive(mtr, ArchiveType.ErrorsLog);
+            errors.Records.Add(new ServiceRecord { tm = day2, @event = "НС01", description = "начало" });
+            md.archives.Add(ArchiveType.ErrorsLog, errors);
+            md.totalTags = mtr.GetStorageColumns(MtrDataType.Totals).Select(x => new DataTag((DataTagDef)x.TagDef, x.Channel.No) { Value = 7.0, TimeStamp = day2 }).ToList();
+            md.bd = new MtrParamsSnapshot(mtr);
+            foreach (var t in md.bd)
+            {
+                t.Value = mtrId;
+                t.TimeStamp = day2;
+            }
+            return md;
+        }
+
+        [Theory]
+        [InlineData("SPT943")]
+        [InlineData("SPT961")]
+        public void MeterDataComesBackFromTheNode(string model)
+        {
+            var mtr = Meter.FromTypeString("T" + model);
+            var nodeId = addNode(mtr, "1" + model);
+            bool isNew;
+            var node = DbService.Instance.InsertMeterData(readOut(mtr, "1" + model), out isNew);
+
+            Assert.False(isNew);
+            Assert.Equal(nodeId, node.id);
+            Assert.Equal((byte)3, node.mtrNT);
+            var data = DbService.Instance.SelectIntervalData(mtr, nodeId, MtrDataType.Day, day1.AddDays(-1), day2);
+            Assert.Equal(new[] { day1, day2 }, data.Rows.Cast<DataRow>().Select(r => (DateTime)r["tm"]));
+            var col = mtr.GetStorageColumns(MtrDataType.Day)[0].FieldName;
+            Assert.Equal(2.5, Convert.ToDouble(data.Rows[1][col]));
+            Assert.Equal(day2, DbService.Instance.GetArchiveDataEnd(mtr, "1" + model, MtrDataType.Day));
+            Assert.Equal("НС01", DbService.Instance.SelectEvents(nodeId, day1, day2).Rows.Cast<DataRow>().Single()["event"]);
+            var totals = DbService.Instance.SelectIntervalData(mtr, nodeId, MtrDataType.Totals, day2, day2);
+            Assert.Equal(7.0, Convert.ToDouble(totals.Rows.Cast<DataRow>().Single()[1]));
+            var bds = DbService.Instance.SelectParamSnapshots(mtr, nodeId, DateTime.MinValue, DateTime.MaxValue);
+            Assert.Equal(day2, Assert.Single(bds).Timestamp);
+            Assert.All(bds[0], t => Assert.Equal("1" + model, t.Value));
+        }
+
+        /// <summary>
+        /// The comm log target of PrologMain.configureLogging, written as MonitorTask.Log writes.
+        /// </summary>
+        static void writeCommLog(int nodeId, string message)
+        {
+            var target = new DatabaseTarget
+            {
+                ConnectionString = Globals.commLogConnectionString,
+                DBProvider = "System.Data.SQLite",
+                CommandText = "insert into CommLog(nodeId, pollId, ts, level, message, extInfo) values(@nodeId, @pollId, @ts, @level, @message, @extInfo);"
+            };
+            foreach (var p in new[] { "nodeId", "pollId", "extInfo" })
+                target.Parameters.Add(new DatabaseParameterInfo("@" + p, new SimpleLayout("${event-properties:item=" + p + "}")));
+            target.Parameters.Add(new DatabaseParameterInfo("@ts", new SimpleLayout("${date:format=yyyy-MM-dd HH\\:mm\\:ss.fff}")));
+            target.Parameters.Add(new DatabaseParameterInfo("@level", new SimpleLayout("${level}")));
+            target.Parameters.Add(new DatabaseParameterInfo("@message", new SimpleLayout("${message}")));
+            var factory = new LogFactory(new LoggingConfiguration());
+            factory.Configuration.AddRule(LogLevel.Info, LogLevel.Fatal, target, "MonitorTask");
+            factory.ReconfigExistingLoggers();
+            var ei = new LogEventInfo(LogLevel.Info, "", message);
+            ei.Properties["nodeId"] = nodeId;
+            factory.GetLogger("MonitorTask").Log(ei);
+            factory.Shutdown();
+        }
+
+        [Fact]
+        public void RemovedNodeTakesItsDataAndCommLog()
+        {
+            var mtr = Meter.SPT943;
+            var nodeId = addNode(mtr, "2");
+            var keptId = addNode(mtr, "3");
+            bool isNew;
+            DbService.Instance.InsertMeterData(readOut(mtr, "2"), out isNew);
+            writeCommLog(nodeId, "задача опроса активна");
+            writeCommLog(keptId, "задача опроса остановлена");
+            Assert.Equal("задача опроса активна", Assert.Single(DbService.Instance.GetCommLog(nodeId)).message);
+
+            DbService.Instance.RemoveNodes(new[] { nodeId });
+
+            Assert.Empty(DbService.Instance.GetCommLog(nodeId));
+            Assert.Single(DbService.Instance.GetCommLog(keptId));
+            Assert.Empty(DbService.Instance.SelectIntervalData(mtr, nodeId, MtrDataType.Day, day1.AddDays(-1), day2).Rows);
+            Assert.Empty(DbService.Instance.SelectParamSnapshots(mtr, nodeId, DateTime.MinValue, DateTime.MaxValue));
+            using (var ef = new PrologContext())
+            {
+                Assert.Null(ef.Nodes.Find(nodeId));
+                Assert.DoesNotContain(ef.Columns, x => x.nodeId == nodeId);
+            }
+        }
+
+        [Fact]
+        public void NextStartKeepsTheData()
+        {
+            var nodeId = addNode(Meter.SPG761, "4");
+            var nextStart = AppDomain.CreateDomain("next start", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                nextStart.SetData("nodeId", nodeId);
+                nextStart.DoCallBack(initAndFindTheNode);
+                Assert.Equal("СПГ761 4", nextStart.GetData("name"));
+            }
+            finally
+            {
+                AppDomain.Unload(nextStart);
+            }
+        }
+
+        /// <summary>
+        /// PrologMain on a start with the database in place: Init alone.
+        /// </summary>
+        static void initAndFindTheNode()
+        {
+            DbService.Instance.Init();
+            using (var ef = new PrologContext())
+                AppDomain.CurrentDomain.SetData("name", ef.Nodes.Find((int)AppDomain.CurrentDomain.GetData("nodeId"))?.name);
+        }
+    }
+}
