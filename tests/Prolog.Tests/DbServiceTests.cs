@@ -16,13 +16,14 @@ namespace Prolog.Tests
     /// <summary>
     /// One database for the DbService singleton, made as PrologMain makes it on a first start.
     /// </summary>
-    public class DbFixture
+    public class DbFixture : IDisposable
     {
+        readonly string programData = Path.Combine(Path.GetTempPath(), "prolog-tests-" + Guid.NewGuid().ToString("N"));
         public readonly int clientId;
 
         public DbFixture()
         {
-            Environment.SetEnvironmentVariable("ProgramData", Path.Combine(Path.GetTempPath(), "prolog-tests-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("ProgramData", programData);
             // on a start, NLog's log file makes the folder before initCommLog
             Directory.CreateDirectory(Globals.logDir);
             DbService.Instance.CreateEmptyDatabase(Globals.dbFilename);
@@ -35,9 +36,20 @@ namespace Prolog.Tests
                 clientId = client.id;
             }
         }
+
+        public void Dispose()
+        {
+            Directory.Delete(programData, true);
+        }
     }
 
-    public class DbServiceTests : IClassFixture<DbFixture>
+    [CollectionDefinition("DbService")]
+    public class DbCollection : ICollectionFixture<DbFixture>
+    {
+    }
+
+    [Collection("DbService")]
+    public class DbServiceTests
     {
         static readonly DateTime day1 = new DateTime(2024, 3, 1), day2 = day1.AddDays(1);
         readonly DbFixture db;
@@ -86,7 +98,8 @@ namespace Prolog.Tests
             errors.Records.Add(new ServiceRecord { tm = day2, @event = "НС01", description = "начало" });
             md.archives.Add(ArchiveType.ErrorsLog, errors);
             md.totalTags = mtr.GetStorageColumns(MtrDataType.Totals).Select(x => new DataTag((DataTagDef)x.TagDef, x.Channel.No) { Value = 7.0, TimeStamp = day2 }).ToList();
-            md.bd = new MtrParamsSnapshot(mtr);
+            md.info.mtrParamsHash = "mh" + mtrId;
+            md.bd = new MtrParamsSnapshot(mtr) { MHash = md.info.mtrParamsHash };
             foreach (var t in md.bd)
             {
                 t.Value = mtrId;
@@ -119,6 +132,16 @@ namespace Prolog.Tests
             var bds = DbService.Instance.SelectParamSnapshots(mtr, nodeId, DateTime.MinValue, DateTime.MaxValue);
             Assert.Equal(day2, Assert.Single(bds).Timestamp);
             Assert.All(bds[0], t => Assert.Equal("1" + model, t.Value));
+
+            // the next poll finds the same parameters by their hash and reads only the device time
+            int foundId;
+            DateTime? foundTm;
+            DbService.Instance.FindParamsByMHash(mtr, "1" + model, "mh1" + model, out foundId, out foundTm);
+            var next = new MeterData { meter = mtr, bdRef = new MtrParamsSnapshotReference(foundId, foundTm.Value, day2.AddHours(1)) };
+            next.info.id = "1" + model;
+            DbService.Instance.InsertMeterData(next, out isNew);
+            bds = DbService.Instance.SelectParamSnapshots(mtr, nodeId, DateTime.MinValue, DateTime.MaxValue);
+            Assert.Equal(day2.AddHours(1), Assert.Single(bds).Timestamp);
         }
 
         /// <summary>
@@ -154,6 +177,16 @@ namespace Prolog.Tests
             var keptId = addNode(mtr, "3");
             bool isNew;
             DbService.Instance.InsertMeterData(readOut(mtr, "2"), out isNew);
+            using (var ef = new PrologContext())
+            {
+                var poll = new Poll { nodeId = nodeId, begin = day2 };
+                ef.Polls.Add(poll);
+                ef.SaveChanges();
+                var node = ef.Nodes.Find(nodeId);
+                node.activePollId = poll.id;
+                ef.Entry(node).State = System.Data.Entity.EntityState.Modified;
+                ef.SaveChanges();
+            }
             writeCommLog(nodeId, "задача опроса активна");
             writeCommLog(keptId, "задача опроса остановлена");
             Assert.Equal("задача опроса активна", Assert.Single(DbService.Instance.GetCommLog(nodeId)).message);
@@ -167,6 +200,7 @@ namespace Prolog.Tests
             using (var ef = new PrologContext())
             {
                 Assert.Null(ef.Nodes.Find(nodeId));
+                Assert.DoesNotContain(ef.Polls, x => x.nodeId == nodeId);
                 Assert.DoesNotContain(ef.Columns, x => x.nodeId == nodeId);
             }
         }
