@@ -24,8 +24,6 @@ namespace Prolog.Tests
         public DbFixture()
         {
             Environment.SetEnvironmentVariable("ProgramData", programData);
-            // on a start, NLog's log file makes the folder before initCommLog
-            Directory.CreateDirectory(Globals.logDir);
             DbService.Instance.CreateEmptyDatabase(Globals.dbFilename);
             DbService.Instance.Init();
             using (var ef = new PrologContext())

@@ -92,6 +92,7 @@ namespace DbServices
         private void initCommLog()
         {
             logger.Info("Подключение к БД COMMLOG, строка подключения: {0}", Globals.commLogConnectionString);
+            Directory.CreateDirectory(Globals.logDir);
             commLogDbConnection = new SQLiteConnection(Globals.commLogConnectionString);
             commLogDbConnection.Open();
             // The table and its per-node index are created on first use.
