@@ -7,13 +7,14 @@ using Galsanor.Meters;
 namespace Prolog
 {
     /// <summary>
-    /// Creates a node: its name, client and meter type. Its connection is set up afterwards in
+    /// Creates a node: its name, client, meter type and meter id. Its connection is set up afterwards in
     /// NodeEditForm.
     /// </summary>
     public class NodeWizard : Form
     {
         readonly TextBox textName = new TextBox { Dock = DockStyle.Fill };
         readonly ComboBox comboClient = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "name", ValueMember = "id" };
+        readonly TextBox textMtrId = new TextBox { Dock = DockStyle.Fill };
         readonly ComboBox comboMeter = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList, DisplayMember = "Caption" };
 
         public int? NewNodeID { get; private set; }
@@ -24,7 +25,7 @@ namespace Prolog
             StartPosition = FormStartPosition.CenterParent;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MinimizeBox = MaximizeBox = false;
-            Size = new System.Drawing.Size(420, 190);
+            Size = new System.Drawing.Size(420, 220);
             using (var db = new PrologContext())
                 comboClient.DataSource = db.Clients.OrderBy(x => x.name).ToList();
             if (client != null)
@@ -40,6 +41,8 @@ namespace Prolog
             table.Controls.Add(comboClient);
             table.Controls.Add(new Label { Text = "Прибор", AutoSize = true, Anchor = AnchorStyles.Left });
             table.Controls.Add(comboMeter);
+            table.Controls.Add(new Label { Text = "ИД прибора", AutoSize = true, Anchor = AnchorStyles.Left });
+            table.Controls.Add(textMtrId);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
             var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
             var ok = new Button { Text = "Создать" };
@@ -54,6 +57,9 @@ namespace Prolog
         void ok_Click(object sender, EventArgs e)
         {
             var name = textName.Text.Trim();
+            var mtrId = textMtrId.Text.Trim();
+            var meter = (Meter)comboMeter.SelectedItem;
+            var mtrType = meter.GetType().Name;
             using (var db = new PrologContext())
             {
                 string err = null;
@@ -63,13 +69,18 @@ namespace Prolog
                     err = "Не выбран абонент";
                 else if (db.Nodes.Any(x => x.name == name))
                     err = "Узел '" + name + "' уже существует";
+                else if (mtrId.Length == 0)
+                    err = "Не задан идентификатор прибора";
+                else if (db.Nodes.Any(x => x.mtrType == mtrType && x.mtrId == mtrId))
+                    err = "Прибор " + meter.Caption + " с ИД '" + mtrId + "' уже есть в базе";
                 if (err != null)
                 {
                     MessageBox.Show(this, err, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
-                var node = Node.Create((Meter)comboMeter.SelectedItem);
+                var node = Node.Create(meter);
                 node.name = name;
+                node.mtrId = mtrId;
                 node.clientId = (int)comboClient.SelectedValue;
                 node.tm = DateTime.Now;
                 db.Nodes.Add(node);
