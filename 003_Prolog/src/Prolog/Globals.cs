@@ -25,10 +25,9 @@ namespace Prolog
         public static string dbFilename { get { return Path.Combine(appDataDir, MainDbFilename); } }
         public static string commLogDbFilename { get { return Path.Combine(logDir, "commLog.db3"); } }
         /// <summary>
-        /// Computed once at type initialization, unlike the property paths, so later changes to
-        /// appDataDir do not reach it.
+        /// Follows appDataDir like the property paths, so /DataDir moves the comm log with the data.
         /// </summary>
-        public static string commLogConnectionString = GetConnectionString(commLogDbFilename, false);
+        public static string commLogConnectionString { get { return GetConnectionString(commLogDbFilename, false); } }
 
         public static string GetConnectionString(string dbFile, bool failIfMissing) {
             // With failIfMissing false, SQLite creates the file if it does not exist. The bool is
