@@ -487,7 +487,7 @@ namespace Prolog
                             {
                                 // Bytes are reversed before hex encoding, e.g. {0x12, 0xAB} gives
                                 // "AB12".
-                                var barray = ((byte[])kv.Value[0].Value).Reverse().ToArray();
+                                var barray = Enumerable.Reverse((byte[])kv.Value[0].Value).ToArray();
                                 mtrInfo.mtrParamsHash = BitConverter.ToString(barray).Replace("-", "");
                             }
                             else
