@@ -27,6 +27,10 @@ namespace MeterStandIn
 		/// </summary>
 		public int DamageReplies, DropReplies;
 		public int Port { get; private set; }
+		/// <summary>
+		/// Where the line per request goes.
+		/// </summary>
+		public TextWriter Output = Console.Out;
 
 		TcpListener tcp;
 		UdpClient udp;
@@ -137,9 +141,9 @@ namespace MeterStandIn
 			}
 		}
 
-		static void log(string transport, string what)
+		void log(string transport, string what)
 		{
-			Console.WriteLine("{0:HH:mm:ss.fff} {1} {2}", DateTime.Now, transport, what);
+			Output.WriteLine("{0:HH:mm:ss.fff} {1} {2}", DateTime.Now, transport, what);
 		}
 
 		// reads one request and returns the answer to send (null: none)

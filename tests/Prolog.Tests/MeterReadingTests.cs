@@ -31,7 +31,7 @@ namespace Prolog.Tests
 
 		static StandInMeter startMeter(Meter m)
 		{
-			var s = new StandInMeter(m, 1);
+			var s = new StandInMeter(m, 1) { Output = TextWriter.Null };
 			s.Start(0);
 			return s;
 		}

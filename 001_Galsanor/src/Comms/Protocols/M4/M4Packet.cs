@@ -156,7 +156,15 @@ namespace Galsanor.Comms.Protocols.M4
 			switch (code)
 			{
 				case 'D': return BitConverter.ToDouble(data, at);
-				case 'T': return new DateTime(2000 + data[at], data[at + 1], data[at + 2], data[at + 3], data[at + 4], data[at + 5]);
+				case 'T':
+					try
+					{
+						return new DateTime(2000 + data[at], data[at + 1], data[at + 2], data[at + 3], data[at + 4], data[at + 5]);
+					}
+					catch (ArgumentOutOfRangeException)
+					{
+						throw new ECommException(ExcSeverity.Error, CommError.Unspecified, "ошибка формата данных");
+					}
 				case 'S': return Protocol.TEXT.GetString(data, at, len);
 				case 'B':
 					var b = new byte[len];

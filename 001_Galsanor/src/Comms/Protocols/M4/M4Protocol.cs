@@ -192,10 +192,15 @@ namespace Galsanor.Comms.Protocols.M4
 					var items = new object[pkt.Data[pos++]];
 					for (int i = 0; i < items.Length; i++)
 						items[i] = M4Packet.GetValue(pkt.Data, ref pos);
+					if (items.Length < 2 || !(items[1] is DateTime))
+					{
+						dataOk = false;
+						break;
+					}
 					r.Add(new M4ArchiveRecord { dt = items[0] as DateTime? ?? DateTime.MinValue, intervalMark = (DateTime)items[1], values = items.Skip(2).ToArray() });
 				}
 			}
-			catch (Exception exc) when (exc is ECommException || exc is InvalidCastException || exc is IndexOutOfRangeException || exc is NullReferenceException)
+			catch (Exception exc) when (exc is ECommException || exc is IndexOutOfRangeException)
 			{
 				dataOk = false;
 			}
