@@ -24,10 +24,8 @@ namespace Galsanor.Comms.Protocols.M4
 		/// </summary>
 		public static readonly ArchiveType[] ArchiveCodes = { ArchiveType.Hour, ArchiveType.Day, ArchiveType.Month, ArchiveType.Control, ArchiveType.ErrorsLog, ArchiveType.ParamsLog, ArchiveType.PowerLog };
 
-		/// <summary>
-		/// Archive records asked for in one request.
-		/// </summary>
-		public const int RECORDS_PER_REQUEST = 16;
+		// archive records asked for in one request
+		const int RECORDS_PER_REQUEST = 16;
 
 		readonly BaudRate targetBaudRate;
 		BaudRate sessionStartRate;

@@ -23,7 +23,7 @@ namespace Galsanor.Comms.Protocols.SPBus
 {
 	public class SPBusProtocol : Protocol
 	{
-		public const string TIME_FORMAT = "HH-mm-ss/dd-MM-yy";
+		const string TIME_FORMAT = "HH-mm-ss/dd-MM-yy";
 		public const int LOG_RECORDS = 8;
 
 		readonly bool noDstAddress;
