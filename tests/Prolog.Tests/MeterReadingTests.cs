@@ -125,11 +125,11 @@ namespace Prolog.Tests
 				proto.connection = conn;
 				object state;
 				s.DamageReplies = 1;
-				var exc = Assert.Throws<ECommException>(() => proto.GetMeterType(null, null, out state));
+				var exc = Assert.Throws<ECommException>(() => proto.GetDeviceClock(m, null, null));
 				Assert.Equal(CommError.Checksum, exc.Reason);
 				Assert.Equal(ExcSeverity.Error, exc.Severity);
 				s.DropReplies = 1;
-				exc = Assert.Throws<ECommException>(() => proto.GetDeviceClock(m, null, null));
+				exc = Assert.Throws<ECommException>(() => proto.GetMeterType(null, null, out state));
 				Assert.Equal(CommError.Timeout, exc.Reason);
 				Assert.Same(m, proto.GetMeterType(null, null, out state));
 				Assert.Equal(new[] { 3, 1, 1, 1 }, new[] { proto.packetsSent, proto.packetsRcvd, proto.rxCRCs, proto.rxTimeouts });
