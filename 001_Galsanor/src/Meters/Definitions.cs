@@ -51,6 +51,16 @@ namespace Galsanor.Meters
 
 	public class TagDef4L : TagDef4
 	{
+		/// <summary>
+		/// Flash address of a total; negative for an SPG741 parameter whose slot the "СП" scheme
+		/// chooses (TSPG741.GetMappedDBParamOrdinal); null for other parameters (slot = Ordinal).
+		/// </summary>
+		public int? address;
+		/// <summary>
+		/// How much further the value of channel 2 lies.
+		/// </summary>
+		public int? channelOffset;
+		public Galsanor4L.BinaryType internalType;
 	}
 
 	public class TagDef4M : TagDef4
@@ -88,6 +98,13 @@ namespace Galsanor.Meters
 		/// The reduced layout of some SPT942 revisions.
 		/// </summary>
 		public bool poorMans942;
+		/// <summary>
+		/// Flash addresses of the record headers and records of the first channel and of channel 2.
+		/// </summary>
+		public int? HeadersAddr, HeadersAddr2;
+		public int RecordsAddr;
+		public int? RecordsAddr2;
+		public int RecordSize;
 	}
 
 	public class ArchiveDef4M : ArchiveDef
@@ -114,6 +131,11 @@ namespace Galsanor.Meters
 
 	public class ArchiveFieldDef4L : ArchiveFieldDef4
 	{
+		/// <summary>
+		/// Offset within the record.
+		/// </summary>
+		public int FieldOffset;
+		public Galsanor4L.BinaryType InternalType;
 	}
 
 	public class TagDefCollection

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Galsanor.Meters
@@ -144,6 +145,14 @@ namespace Galsanor.Meters
 			return d;
 		}
 
+		/// <summary>
+		/// The meter's clock from the values of its date and time tags, "dd-MM-yy" and "HH-mm-ss".
+		/// </summary>
+		public static DateTime CombineDateTime(string date, string time)
+		{
+			return DateTime.ParseExact(date + "/" + time, "dd-MM-yy/HH-mm-ss", CultureInfo.InvariantCulture);
+		}
+
 		public string GetNSDescription(int code)
 		{
 			return "нештатная ситуация НС" + code.ToString("00");
@@ -174,6 +183,185 @@ namespace Galsanor.Meters
 			addArchive(new ArchiveDef4L(), ArchiveType.Month, 48, group);
 			addArchive(new ArchiveDef4L(), ArchiveType.ErrorsLog, 500, group);
 			addArchive(new ArchiveDef4L(), ArchiveType.ParamsLog, 500, group);
+			addArchive(new ArchiveDef4L { poorMans942 = true }, ArchiveType.Hour, 720, group);
+			addArchive(new ArchiveDef4L { poorMans942 = true }, ArchiveType.Day, 92, group);
+			addArchive(new ArchiveDef4L { poorMans942 = true }, ArchiveType.Month, 24, group);
+
+			// parameter slots are numbered across ОБЩ and ТВ
+			var commonParams = Tags.All.Count(x => x.Kind == TagKind.Parameter && x.ChannelDef == common);
+			if (group != common)
+				foreach (var t in Tags.All.Where(x => x.Kind == TagKind.Parameter && x.ChannelDef == group))
+					t.Ordinal += commonParams;
+			foreach (TagDef4L t in Tags.All.Where(x => x.Kind == TagKind.TotalCtr))
+			{
+				t.address = TOTALS_ADDR + t.Ordinal * SizeOf(BinaryType.Float);
+				t.channelOffset = TOTALS_CH2_OFFSET;
+			}
+			foreach (ArchiveFieldDef4L f in ArchiveFields)
+			{
+				f.FieldOffset = f.Ordinal * SizeOf(BinaryType.Float);
+				f.InternalType = f.StdVar == StdVar.NS ? BinaryType.NSFlags : BinaryType.Float;
+			}
+			var defs = Archives.Cast<ArchiveDef4L>().ToArray();
+			var addr = ARCHIVES_ADDR;
+			foreach (var a in defs.Where(x => x.ArchiveType.IsServiceArchive))
+				addr = place(a, addr, SizeOf(a.ArchiveType == ArchiveType.ErrorsLog ? BinaryType.NSRecord : BinaryType.ParamsLogRecord));
+			foreach (var poor in new[] { false, true })
+			{
+				var a2 = addr;
+				foreach (var a in defs.Where(x => x.ArchiveType.IsIntervalArchive && x.poorMans942 == poor))
+					a2 = place(a, a2, ArchiveFields.Count(x => x.ArchiveType == a.ArchiveType) * SizeOf(BinaryType.Float));
+			}
+		}
+
+		/*
+		 * Flash image of the meter as the storage unit's .AL/.MH files carry it (the files hold
+		 * ranges of it, getAdsFileLayout; 0xFF is erased flash). 0x000: system area, the hardware
+		 * revision digit at 0x010, a byte per parameter slot at 0x100 + slot (1: operational).
+		 * 0x200: parameters, 4-byte slot n at 0x200 + 4n, ТВ2's at slot n + 50. 0x400: totals, a
+		 * Float at 0x400 + 4·Ordinal, ТВ2's 0x40 further. 0x800 on: the error and parameter logs,
+		 * then the hour, day and month archives (the reduced SPT942 set from the same address),
+		 * for each channel Capacity 4-byte record headers (year - 2000, month, day, hour), then
+		 * Capacity records of RecordSize bytes, field at FieldOffset. Times are seconds since
+		 * 2000-01-01 (uint); log records start with their time.
+		 */
+		private const int HWREV_ADDR = 0x10;
+		private const int OPER_FLAGS_ADDR = 0x100;
+		private const int PARAMS_ADDR = 0x200;
+		private const int TOTALS_ADDR = 0x400;
+		private const int TOTALS_CH2_OFFSET = 0x40;
+		private const int ARCHIVES_ADDR = 0x800;
+		private static readonly DateTime TIME_ORIGIN = new DateTime(2000, 1, 1);
+
+		public enum BinaryType
+		{
+			Float,
+			Time,
+			/// <summary>
+			/// The 4 fault bytes of an archive record.
+			/// </summary>
+			NSFlags,
+			/// <summary>
+			/// Time, fault code byte, 3 spare bytes.
+			/// </summary>
+			NSRecord,
+			/// <summary>
+			/// Time, parameter slot (ushort), 2 spare bytes, new value (Float).
+			/// </summary>
+			ParamsLogRecord
+		}
+
+		private static int place(ArchiveDef4L a, int addr, int recordSize)
+		{
+			a.RecordSize = recordSize;
+			for (int ch = 0; ch < a.ChannelDef.Count; ch++)
+			{
+				int? hdr = null;
+				if (a.ArchiveType.IsIntervalArchive)
+				{
+					hdr = addr;
+					addr += a.Capacity * 4;
+				}
+				if (ch == 0)
+				{
+					a.HeadersAddr = hdr;
+					a.RecordsAddr = addr;
+				}
+				else
+				{
+					a.HeadersAddr2 = hdr;
+					a.RecordsAddr2 = addr;
+				}
+				addr += a.Capacity * recordSize;
+			}
+			return addr;
+		}
+
+		public static int SizeOf(BinaryType t)
+		{
+			switch (t)
+			{
+				case BinaryType.NSRecord: return 8;
+				case BinaryType.ParamsLogRecord: return 12;
+				default: return 4;
+			}
+		}
+
+		/// <summary>
+		/// The value of type t at offset: double (Float), DateTime? (Time, null when erased),
+		/// byte[] (NSFlags), text (NSRecord: "НС05", ParamsLogRecord: "slot=value").
+		/// </summary>
+		public static object GetValue(BinaryType t, byte[] img, int offset)
+		{
+			switch (t)
+			{
+				case BinaryType.Float:
+					return (double)BitConverter.ToSingle(img, offset);
+				case BinaryType.Time:
+					var s = BitConverter.ToUInt32(img, offset);
+					return s == uint.MaxValue ? (DateTime?)null : TIME_ORIGIN.AddSeconds(s);
+				case BinaryType.NSFlags:
+					return img.Skip(offset).Take(4).ToArray();
+				case BinaryType.NSRecord:
+					return "НС" + img[offset + 4].ToString("00");
+				default:
+					return BitConverter.ToUInt16(img, offset + 4) + "=" +
+						Convert.ToString(GetValue(BinaryType.Float, img, offset + 8), CultureInfo.InvariantCulture);
+			}
+		}
+
+		/// <summary>
+		/// A parameter's value and whether it is operational.
+		/// </summary>
+		public static object GetValue(BinaryType t, byte[] img, int offset, out bool oper)
+		{
+			oper = img[OPER_FLAGS_ADDR + (offset - PARAMS_ADDR) / 4] == 1;
+			return GetValue(t, img, offset);
+		}
+
+		/// <summary>
+		/// Time of an archive record from its header, null when the slot is erased. Day records
+		/// are stamped at the reporting hour rh, month records also rd days on.
+		/// </summary>
+		public static DateTime? syncHeaderToDatetime(ArchiveType at, byte rd, byte rh, byte[] img, int offset)
+		{
+			if (img[offset] == 0xFF)
+				return null;
+			if (at == ArchiveType.Hour)
+				return new DateTime(2000 + img[offset], img[offset + 1], img[offset + 2], img[offset + 3], 0, 0);
+			if (at == ArchiveType.Day)
+				return new DateTime(2000 + img[offset], img[offset + 1], img[offset + 2]).AddHours(rh);
+			return new DateTime(2000 + img[offset], img[offset + 1], 1).AddHours(rh).AddDays(rd);
+		}
+
+		/// <summary>
+		/// Hardware revision from the file data (its first range starts at flash address 0).
+		/// </summary>
+		public string getModelFromImage(byte[] data)
+		{
+			return ((char)data[HWREV_ADDR]).ToString();
+		}
+
+		/// <summary>
+		/// The flash ranges a file holds, in file order: .AL all of the image, .MH all but the hour
+		/// records.
+		/// </summary>
+		public IEnumerable<FlashRange> getAdsFileLayout(bool isAL, string hwRev)
+		{
+			var poor = (this == SPT942 && hwRev == "4") || hwRev == "6";
+			var defs = Archives.Cast<ArchiveDef4L>().Where(x => x.ArchiveType.IsServiceArchive || x.poorMans942 == poor).ToArray();
+			var end = defs.Max(x => (x.RecordsAddr2 ?? x.RecordsAddr) + x.Capacity * x.RecordSize);
+			var hour = defs.Single(x => x.ArchiveType == ArchiveType.Hour);
+			var skip = isAL ? new int[0] : new[] { hour.RecordsAddr, hour.RecordsAddr2 }.Where(x => x != null).Select(x => x.Value);
+			var r = new List<FlashRange>();
+			var start = 0;
+			foreach (var s in skip)
+			{
+				r.Add(new FlashRange { Start = start, Length = s - start });
+				start = s + hour.Capacity * hour.RecordSize;
+			}
+			r.Add(new FlashRange { Start = start, Length = end - start });
+			return r;
 		}
 
 		public override int MaxBaudRate { get { return 9600; } }
@@ -229,11 +417,36 @@ namespace Galsanor.Meters
 		protected override ArchiveFieldDef4 newArchiveFieldDef() { return new ArchiveFieldDef4(); }
 	}
 
+	public class FlashRange
+	{
+		public int Start;
+		public int Length;
+	}
+
 	public class TSPT941 : Galsanor4L { internal TSPT941() : base("СПТ941", MeasureKind.T, 1, 3, 0x09, 0x41, 0x00) { } }
 	public class TSPT941_10 : Galsanor4L { internal TSPT941_10() : base("СПТ941.10", MeasureKind.T, 1, 3, 0x09, 0x41, 0x10) { } }
 	public class TSPT942 : Galsanor4L { internal TSPT942() : base("СПТ942", MeasureKind.T, 2, 6, 0x09, 0x42, 0x00) { } }
 	public class TSPT943 : Galsanor4L { internal TSPT943() : base("СПТ943", MeasureKind.T, 2, 6, 0x09, 0x43, 0x00) { } }
-	public class TSPG741 : Galsanor4L { internal TSPG741() : base("СПГ741", MeasureKind.G, 1, 2, 0x07, 0x41, 0x00) { } }
+	public class TSPG741 : Galsanor4L
+	{
+		// parameters whose slot depends on the "СП" scheme
+		private static readonly string[] SCHEME_PARAMS = { "Pб", "tс" };
+
+		internal TSPG741() : base("СПГ741", MeasureKind.G, 1, 2, 0x07, 0x41, 0x00)
+		{
+			foreach (var name in SCHEME_PARAMS)
+				((TagDef4L)FindTag(ChannelKind.Common, name)).address = -1;
+		}
+
+		/// <summary>
+		/// Parameter slot of a scheme-dependent parameter under scheme spValue: 20 + 10·СП on.
+		/// </summary>
+		public static int? GetMappedDBParamOrdinal(string fieldName, byte spValue)
+		{
+			var i = Array.IndexOf(SCHEME_PARAMS, fieldName);
+			return i < 0 ? (int?)null : 20 + 10 * spValue + i;
+		}
+	}
 
 	public class TSPT940 : Galsanor4M { internal TSPT940() : base("СПТ940", MeasureKind.T, 1, 2, 0x09, 0x40, 0x00) { } }
 	public class TSPT943rev3 : Galsanor4M { internal TSPT943rev3() : base("СПТ943 вер.3", MeasureKind.T, 2, 6, 0x09, 0x43, 0x03) { } }

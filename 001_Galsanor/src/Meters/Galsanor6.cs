@@ -65,6 +65,9 @@ namespace Galsanor.Meters
 				if (!e)
 					addArchiveField(new ArchiveFieldDef(), at, "НС", ORD_NS, common, "varchar(8)", StdVar.NS);
 			}
+			// the older G models' storage-unit files also hold archive 65528 of day records
+			if (mk == MeasureKind.G && !(this is Galsanor6N))
+				addArchive(new ArchiveDef6 { Ordinal = 65528 }, ArchiveType.Day, 24, common);
 			addArchive(new ArchiveDef6 { Ordinal = 65521 }, ArchiveType.ErrorsLog, 500, common);
 			addArchive(new ArchiveDef6 { Ordinal = 65522 }, ArchiveType.ParamsLog, 500, common);
 			addArchive(new ArchiveDef6 { Ordinal = 65523 }, ArchiveType.PowerLog, 500, common);
