@@ -1,0 +1,94 @@
+// Built once ADSFile.cs is in the Prolog build (it needs the M4/SPbus protocols) and this project
+// references stubs/Ads90StandIn: define ADSFILE then.
+#if ADSFILE
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using Ads90StandIn;
+using Galsanor.ADS;
+using Galsanor.Comms.Protocols;
+using Galsanor.Meters;
+using Xunit;
+
+namespace Prolog.Tests
+{
+    public class ADSFileTests
+    {
+        private static readonly DateTime now = new DateTime(2024, 3, 15, 10, 30, 0);
+
+        private static MeterData parse(string name, byte[] data, out string diags)
+        {
+            return new ADSFile(name, data).Parse(out diags);
+        }
+
+        [Fact]
+        public void Galsanor4LFileGivesParamsArchivesAndTotals()
+        {
+            var data = Flash4L.BuildFile((Galsanor4L)Meter.SPT943, true, 4242, now, 72, 40, 14, 5);
+            string diags;
+            var md = parse("Д002.AL", data, out diags);
+
+            Assert.True(md != null, diags);
+            Assert.Same(Meter.SPT943, md.meter);
+            Assert.Equal("4242", md.info.id);
+            Assert.Equal(Flash4L.RH, (int)md.info.rh);
+            Assert.Equal(107.5, Convert.ToDouble(md.bd.FindTag("ТВ1", "tх").Value));
+            Assert.NotEqual(md.bd.FindTag("ОБЩ", "ИД").Value, md.bd.FindTag("ТВ1", "СП").Value);
+
+            var hour = (IntervalArchive)md.archives[ArchiveType.Hour];
+            Assert.Equal(72, hour.Table.Rows.Count);
+            var t = new DateTime(2024, 3, 15, 10, 0, 0);
+            var q2 = Meter.SPT943.ArchiveFields.First(x => x.ArchiveType == ArchiveType.Hour && x.Name == "Q");
+            Assert.Equal(Flash4L.Value(q2.Ordinal, 2, t), (double)hour.Table.Rows.Find(t)["ТВ2_Q"], 3);
+            var day = (IntervalArchive)md.archives[ArchiveType.Day];
+            Assert.NotNull(day.Table.Rows.Find(new DateTime(2024, 3, 15, Flash4L.RH, 0, 0)));
+
+            Assert.Equal(2002, Convert.ToDouble(md.totalTags.Single(x => x.Name == "V2" && x.Channel.No == 2).Value));
+            Assert.Equal(10, ((ServiceArchive)md.archives[ArchiveType.ErrorsLog]).Records.Count);
+        }
+
+        [Fact]
+        public void PackedMhFileHasNoHourRecords()
+        {
+            var raw = Flash4L.BuildFile((Galsanor4L)Meter.SPG741, false, 77, now, 72, 40, 14, 5);
+            var ms = new MemoryStream();
+            using (var z = new GZipStream(ms, CompressionMode.Compress))
+                z.Write(raw, 0, raw.Length);
+            string diags;
+            var md = parse("Д003.MHp", ms.ToArray(), out diags);
+
+            Assert.True(md != null, diags);
+            Assert.Equal(0, ((IntervalArchive)md.archives[ArchiveType.Hour]).Table.Rows.Count);
+            Assert.Equal(40, ((IntervalArchive)md.archives[ArchiveType.Day]).Table.Rows.Count);
+            Assert.Equal(106.0, Convert.ToDouble(md.bd.FindTag("ОБЩ", "Pб").Value));
+        }
+
+        [Fact]
+        public void TruncatedGalsanor4LFileIsRejected()
+        {
+            var data = Flash4L.BuildFile((Galsanor4L)Meter.SPT941, true, 1, now, 72, 40, 14, 5);
+            string diags;
+            Assert.Null(parse("Д001.AL", data.Take(data.Length / 2).ToArray(), out diags));
+            Assert.Contains("некорректная длина файла", diags);
+        }
+
+        [Fact]
+        public void Galsanor4MPacketWithBadCrcIsRejected()
+        {
+            var m = (Galsanor4)Meter.SPT944;
+            var pkt = new byte[] { 0x10, 0x01, 0x90, 0x03, 0x00, 0x01, 0x00, 0x72, 0, 0 };
+            ushort crc = 0;
+            Protocol.CRC16(ref crc, pkt, 1, pkt.Length - 3);
+            crc ^= 0x5555;
+            pkt[pkt.Length - 2] = (byte)(crc >> 8);
+            pkt[pkt.Length - 1] = (byte)crc;
+            var header = new byte[64];
+            new byte[] { 0x10, 0xFF, 0x3F, m.ModelId[0], m.ModelId[1], m.ModelId[2] }.CopyTo(header, 0);
+            string diags;
+            Assert.Null(parse("Д004.MH", header.Concat(pkt).ToArray(), out diags));
+            Assert.Contains("ошибка CRC", diags);
+        }
+    }
+}
+#endif
