@@ -1,6 +1,3 @@
-// Built once ADSFile.cs is in the Prolog build (it needs the M4/SPbus protocols) and this project
-// references stubs/Ads90StandIn: define ADSFILE then.
-#if ADSFILE
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -91,4 +88,4 @@ namespace Prolog.Tests
         }
     }
 }
-#endif
+

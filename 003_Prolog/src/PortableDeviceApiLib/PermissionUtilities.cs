@@ -5,10 +5,11 @@ using System.Runtime.InteropServices;
 namespace PortableDeviceApiLib
 {
     /// <summary>
-    /// TypeIdentifier makes each of these local declarations type-equivalent, by GUID, to the same
-    /// COM interface declared elsewhere, so the GUIDs must stay unchanged.
+    /// Each declaration is the COM interface of that GUID, so the GUIDs must stay unchanged. They are
+    /// built once, with the classes that implement them (stubs/PortableDevices), since Mono has no
+    /// type equivalence between local copies.
     /// </summary>
-    [ComImport, TypeIdentifier(), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("6848F6F2-3155-4F86-B6F5-263EEEAB3143")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("6848F6F2-3155-4F86-B6F5-263EEEAB3143")]
     public interface IPortableDeviceValues
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -16,7 +17,7 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetGuidValue([In] ref _tagpropertykey key, out Guid pValue);
     }
-    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier(), Guid("FD8878AC-D841-4D17-891C-E6829CDB6934")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("FD8878AC-D841-4D17-891C-E6829CDB6934")]
     public interface IPortableDeviceResources
     {
         /// <summary>
@@ -26,7 +27,7 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetStream([In, MarshalAs(UnmanagedType.LPWStr)] string pszObjectID, [In] ref _tagpropertykey key, [In] uint dwMode, [In, Out] ref uint pdwOptimalBufferSize, [MarshalAs(UnmanagedType.Interface)] out IStream ppStream);
     }
-    [ComImport, Guid("6A96ED84-7C73-4480-9938-BF5AF477D426"), TypeIdentifier(), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("6A96ED84-7C73-4480-9938-BF5AF477D426"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IPortableDeviceContent
     {
         /// <summary>
@@ -40,7 +41,7 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Transfer([MarshalAs(UnmanagedType.Interface)] out IPortableDeviceResources ppResources);
     }
-    [Guid("7F6D695C-03DF-4439-A809-59266BEEE3A6"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport, TypeIdentifier()]
+    [Guid("7F6D695C-03DF-4439-A809-59266BEEE3A6"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport]
     public interface IPortableDeviceProperties
     {
         /// <summary>
@@ -50,7 +51,7 @@ namespace PortableDeviceApiLib
         void GetValues([In, MarshalAs(UnmanagedType.LPWStr)] string pszObjectID,
             [In, MarshalAs(UnmanagedType.Interface)] IPortableDeviceKeyCollection pKeys, [MarshalAs(UnmanagedType.Interface)] out IPortableDeviceValues ppValues);
     }
-    [ComImport, TypeIdentifier(), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("10ECE955-CF41-4728-BFA0-41EEDF1BBF19")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("10ECE955-CF41-4728-BFA0-41EEDF1BBF19")]
     public interface IEnumPortableDeviceObjectIDs
     {
         /// <summary>
@@ -60,7 +61,7 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Next([In] uint cObjects, [Out, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] pObjIDs, [In, Out] ref uint pcFetched);
     }
-    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), TypeIdentifier(), Guid("625E2DF8-6392-4CF0-9AD1-3CFA5F17775C"), ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("625E2DF8-6392-4CF0-9AD1-3CFA5F17775C"), ComImport]
     public interface IPortableDevice
     {
         /// <summary>
@@ -75,13 +76,13 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void Close();
     }
-    [Guid("2C8C6DBF-E3DC-4061-BECC-8542E810D126"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport, TypeIdentifier()]
+    [Guid("2C8C6DBF-E3DC-4061-BECC-8542E810D126"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), ComImport]
     public interface IPortableDeviceCapabilities
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetFunctionalCategories([MarshalAs(UnmanagedType.Interface)] out IPortableDevicePropVariantCollection ppCategories);
     }
-    [ComImport, TypeIdentifier(), Guid("89B2E422-4F1B-4316-BCEF-A44AFEA83EB3"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [ComImport, Guid("89B2E422-4F1B-4316-BCEF-A44AFEA83EB3"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IPortableDevicePropVariantCollection
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
@@ -89,7 +90,7 @@ namespace PortableDeviceApiLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         void GetAt([In] uint dwIndex, [In] ref tag_inner_PROPVARIANT pValue);
     }
-    [TypeIdentifier(), ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("DADA2357-E0AD-492E-98DB-DD61C53BA353")]
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("DADA2357-E0AD-492E-98DB-DD61C53BA353")]
     public interface IPortableDeviceKeyCollection
     {
         [MethodImpl(MethodImplOptions.InternalCall)]

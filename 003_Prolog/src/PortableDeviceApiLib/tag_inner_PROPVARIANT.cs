@@ -2,7 +2,6 @@ namespace PortableDeviceApiLib {
 	using System.Runtime.InteropServices;
 
 	[ StructLayout( LayoutKind.Sequential, Pack=8 ) ]
-	[TypeIdentifier( "1f001332-1a57-4934-be31-affc99f4ee0a", "PortableDeviceApiLib.tag_inner_PROPVARIANT" )]
 	public struct tag_inner_PROPVARIANT {
 		public ushort vt;
 		/// <summary>

@@ -67,7 +67,7 @@ namespace Prolog.WPD
 		public void Dispose()
 		{
 			if (this.devMgr != null)
-				Marshal.ReleaseComObject(this.devMgr);
+				if (Marshal.IsComObject(this.devMgr)) Marshal.ReleaseComObject(this.devMgr);
 		}
 
 		/// <summary>
@@ -320,7 +320,7 @@ namespace Prolog.WPD
 			} while (n > 0);
 
 			// Чистим ресурсы
-			Marshal.ReleaseComObject(sourceStream);
+			if (Marshal.IsComObject(sourceStream)) Marshal.ReleaseComObject(sourceStream);
 			Marshal.FreeCoTaskMem(pcbWritten);
 
 			return targetStream.ToArray();
