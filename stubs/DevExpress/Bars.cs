@@ -374,10 +374,12 @@ namespace DevExpress.XtraBars
 		public bool AllowLinkLighting { get; set; }
 	}
 
-	public class BarAndDockingController : Component
+	public class BarAndDockingController : Component, ISupportInitialize
 	{
 		public BarAndDockingController(IContainer container) { container?.Add(this); }
 		public BarPropertiesBar PropertiesBar { get; } = new BarPropertiesBar();
+		public void BeginInit() { }
+		public void EndInit() { }
 	}
 
 	/// <summary>Builds the main menu (MenuStrip) and toolbars (ToolStrips) into the top dock control at EndInit.</summary>
