@@ -240,7 +240,7 @@ namespace Prolog
                     nrp.node.Bus.address,
                     nrp.node.Bus.Timeout,
                     modemName,
-                    (BaudRate)nrp.node.Bus.baudRate,
+                    nrp.node.Bus.baudRate,
                     nrp.node.Bus.password);
             }
             else
