@@ -148,7 +148,7 @@ namespace Galsanor.Comms.Radius
 
 		static RadiusManager()
 		{
-			System.Reflection.AssemblyName assemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName();
+			System.Reflection.AssemblyName assemblyName = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).GetName();
 			// Version is in assemblyName.Version
 			System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
 			RadiusManager.exeDesc = String.Format("{0} v{1}",

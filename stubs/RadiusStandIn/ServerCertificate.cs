@@ -1,0 +1,44 @@
+// Stands in for the relay server's TLS identity: a certificate for the name RMsgSession (the name
+// RMsgSession checks), issued by the test CA in ca.crt, with its key, as a PKCS#12 file (no password).
+namespace RadiusStandIn
+{
+	static class ServerCertificate
+	{
+		public const string Pfx =
+			"MIIJkQIBAzCCCVcGCSqGSIb3DQEHAaCCCUgEgglEMIIJQDCCA/cGCSqGSIb3DQEHBqCCA+gwggPkAgEAMIID3QYJKoZIhvcN" +
+			"AQcBMBwGCiqGSIb3DQEMAQMwDgQIEkpthne/pFUCAggAgIIDsDlE8hRqVf0yRfEhzBfqSm0H9nYoN6IIHqgLp8WyPrK8Mbsm" +
+			"BOZoiNtLBNy8JGuDxwVj8rrL2rwqNrfqF2mAOlU5ZLDpk90/S5t0GHMVNOq4E/iuGfY2t5x8fscUoSW7w1ShDlW2kzC+JsDq" +
+			"IRJQoJUyeWeSTwkMSdY4PzlzRhHaIDHxBSW5FHUzFYDwRFUpuHtzwTO3L9PzlJYUP0dyhJwdQeUIodhJrtG03SLVnYRCnzVb" +
+			"aMey2WVhyYP/jSD8OAk28wjTdvNg8y8+JkSgI/L6mII49qKE1jT1hw1ZFf/fJgsI8JkxHU+1DGBP1WMJAP89faOtuwEyO69I" +
+			"LxCEn/vUZRZZNc/i4fTaZYT24qzn1UDN1etKz1eLqESvGPj4qPAhpyZdXRMeTjnoGIxaUw4YthR1rIxqCaGEf8DzmV/S5oRs" +
+			"GkkKS5/0v/CYQK+RXhJmCDFw/88O5AYaa+vJ1g/WiXCcqQjiz9CZD/HULMWF8WZV/RV13FjJHZGsDpg7liF7oKkRHRfgOWFe" +
+			"+eZAB3GJfR/znRYKI3rtnzddwLKy2GbTJPuFLuT00RFsPiYqBlc+zRbFJyGKXoDc2/WHzckWMnLsmGg3qJE4MfOip+yoaL2G" +
+			"manIkG/o9B+2LcXAH45h1yNfiCby5+sFsqJK+2EGjKoX1cP97NBzZ5Xv5pJBVfIMcADomUFqyCUt+VZ+i4xW2XbSoFApFSTQ" +
+			"SZwY/iDxEPlWdAzO5Z05JycYCbfHwadm6mS8ocvtpGMb/5eQ9/4C34oGav+U9iQ9ePvd565LOzBFqSMCw4SiBJJfPKlLfBPH" +
+			"pgd30d1+o8ste2o8CD6g4exQp6TJCoiEY9a8QkBGXiQnlTg7JDJT13R+kahDOCTh6AxndGfc2rvExY8OO/ludi0kJ3Jn74C0" +
+			"kl9eKxNmmpE+oF0duZfqG7ZBF8qF4qDd2rX9EpXCvrh1CPIxqFHAFOQeKMx7UektSSSv/3hxhFvj1JHBhSzS6sKWKKSUy9uK" +
+			"fYmn3Y9iVghOAAZsna2Nyb6AdbzJNXM4zc5FwHf06XJgnmzhzlrlNU2jMnzX6I2UmtmaZP6WR2omRZkyL+0yJJykiqujg8Xi" +
+			"qpOEuiML+9NfbrUMlvdZVIcsecvaYnHCNhJLNRu/T1y+0R4lnN4N8MZA1eqTp2p1seCSenJQYCCz+IG7iRbLRWqtmv+kQYoo" +
+			"9rM/k6q8L8ahbl7JHiUyvca6XfKYqLxLKA+wN3ipOAovfen2tdzS/jjVDE1UMIIFQQYJKoZIhvcNAQcBoIIFMgSCBS4wggUq" +
+			"MIIFJgYLKoZIhvcNAQwKAQKgggTuMIIE6jAcBgoqhkiG9w0BDAEDMA4ECHf6w75YON3GAgIIAASCBMhxsKQIfhVESphtjz6Y" +
+			"uS4CwKYrVE1Qs4Pj2Bl7Cp60kgG2F6r0f6KyNJmIgUv2X2T9z/oJZVX8U3cZgUZjlEKmedQSuLWnxTtl0jybn7BaG+xRYOVd" +
+			"Nl8v1gH7lWqIK3EiPDOSYticUjKk14gGtsFG0jPtFyCAeXWRE+ufisIvqtN3+IWp8PAYK676GCNR0i1GSFfrnHzaJSYFlVal" +
+			"5qTESBkJ8RNXGUokuT3mcOlXjAf0NmVYv25RvBsq7JYdd6E/quDQwdMOguMdzT3qkO1UVnHq/5OWkrcC23WkphzIJ6TbgNqy" +
+			"Tj5/en2ZOo7EbVYFG9Oqn52ZXOgZObr9a+fgZnUX3RTws4TfDzP32mPf94aqcitUUx1sEMAX8vvKjknh7iOOizBZQMBOxCqo" +
+			"qkr0Q3iKEPHFLy5EuFwyaRjA8LU97LWDknMRoZ1rgL7JUeSm76CWr9Y+25Jy09GidsAAHmdJE9v+sO0TY3Rk0I9EhuCU8jv4" +
+			"MDbf/Nt7JmqUiRkYaPLopK8rJw2MItQdr0GPaE1F2ZFKxB2vy84YSzub8HexvR+awlFpyo9a78R4rIrxdj2Af+ehk+sL2TcO" +
+			"ZD497LEtxiidq8AneJCBNrdejylTiUsWfDSjnf2Iz22o6wMW+czB2MPe/difOSmD3PoUjEItfs/HoskhZVJOrYsc1DYNKSrX" +
+			"bhC6kBRfIlrivnA9d1+IYGAfWYJHzSBJo/y2YzGoeV2oGYwpo8q0BG4zeLpOYxBVrkLo6f4MSAQ2PB6KTPfy1cL5Fsisg1QL" +
+			"lgveF2r+wndcK67lPEBqV9Exm2LGQvFTHn+FkU4ofJsMpyFdCWhetB1TU0YYrDxUbfsqNLt9Mv5dmUUIE34QZqXrTEWO2ddD" +
+			"g6jf63b2lemKA0BUSdO0MsLOKwDh9hPWm1ZFOiYI1sacyqAaOE34z5dDVzWJKksO3uRVJwgG5eoApvYR+S2RYwnwQb4ZteV0" +
+			"E6T7NuO6ehV2IYf9OW+fyG4ddFgKe2MH5/Fvdu+LRTLycrRIlIZHebu5kPpnYVhhG2OH0iVZdxWVjoY2SnBnOhYi6bLikZbJ" +
+			"eKwgYMe6crerd80R/5s3GrOvXPpsfY7xz+QZD7ljg22Voi5KwPPoaKArbR4eI8H23z0vEHvyCW8k/tn8/PXaEHtOKdPf5XiK" +
+			"9uitJUdZglkG6gbdmpn7+qFN65pkq8lYCoxxhAyS8EqEqGY9TgvQ/7JQAdO8P1zOAtcGGiftE7s227xjrtcc3stTNj0zmjnm" +
+			"N1JIgVMYa92nkjBH8SW95Puj7ZwUbd9CMta+gz9tr1yh4fEWvqiYAI95Y3tOVzyiKSeVwwQOJI8j+yFOzW2pFoyAxeiN0jtA" +
+			"yDweBWwXwUE2UdJQ7HDH9qaAv6sDc89Y7gq7+elNmew1PFQQ/jsLUug88q5lLsap12HggPeNTGyCICUcHBrO3CPGwOhUmE1p" +
+			"FgUTiJN/Jc2nepoK1PEUB7pqUSAug3d8LfECVv5sFTKyNEQxhlHK+9jBCMtqeTQYxXeAg9bILC1Z4I+9IP9RjPLsCQEV39jI" +
+			"VqjdoOmAf/iB5VUyagSMmIHnZ6iCsOJuSHA/2f7uJZ8Apl6Z52DhvCZ1Fz9lyz8SsVK51rn8ytWnh30xJTAjBgkqhkiG9w0B" +
+			"CRUxFgQUPPl8NZy6ZVEfQl0mQD6KpOtNwN8wMTAhMAkGBSsOAwIaBQAEFOc5gfS6AE2LUy4OtpkxABCitOJeBAiXCOBpzxnQ" +
+			"zQICCAA=";
+	}
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Galsanor.Comms.Connections;
+using RadiusStandIn;
+using Xunit;
+
+namespace Prolog.Tests
+{
+	// The relay's certificate is trusted once Mono trusts stubs/RadiusStandIn/ca.crt (see Program.cs there).
+	public class RadiusConnectionTests
+	{
+		static RelayServer StartRelay(int meterPort, out int port)
+		{
+			var relay = new RelayServer(new Dictionary<string, string> { { "u1", "pw1" } },
+				new Dictionary<string, string> { { "A1", "127.0.0.1:" + meterPort } });
+			port = relay.Start(0);
+			return relay;
+		}
+
+		[Fact]
+		public void BytesSentThroughTheRelayComeBackFromTheEchoMeter()
+		{
+			var meter = new TcpListener(IPAddress.Loopback, 0);
+			meter.Start();
+			var echo = new Thread(() =>
+			{
+				using (var s = meter.AcceptTcpClient().GetStream())
+				{
+					var b = new byte[256];
+					int n;
+					while ((n = s.Read(b, 0, b.Length)) > 0)
+						s.Write(b, 0, n);
+				}
+			});
+			echo.Start();
+			var relay = StartRelay(((IPEndPoint)meter.LocalEndpoint).Port, out int port);
+			var conn = new RadiusConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2);
+
+			conn.Open();
+			conn.Send(new byte[] { 0x10, 0x01, 0xFF, 0x42 });
+			var got = new byte[4];
+			conn.Read(got, 0, 4);
+			conn.Close();
+
+			Assert.Equal(new byte[] { 0x10, 0x01, 0xFF, 0x42 }, got);
+			relay.Stop();
+			meter.Stop();
+			Assert.True(echo.Join(5000));
+		}
+
+		[Fact]
+		public void WrongPasswordIsRefused()
+		{
+			var relay = StartRelay(1, out int port);
+			var conn = new RadiusConnection(5000, "127.0.0.1", (ushort)port, "u1", "wrong", "A1", 2);
+
+			var exc = Assert.Throws<ECommException>(() => conn.Open());
+
+			Assert.Equal(ExcSeverity.Stop, exc.Severity);
+			Assert.Equal(ConnectionState.Disconnected, conn.State);
+			relay.Stop();
+		}
+	}
+}
