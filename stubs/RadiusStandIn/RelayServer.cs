@@ -35,9 +35,14 @@ namespace RadiusStandIn
 			public TcpClient meter;
 		}
 
-		class Client
+		/// <summary>
+		/// A user's link: callback delivers TimeSlot and DataReceived to it, close (TLS only, a WCF
+		/// client closes its own session) sends it away.
+		/// </summary>
+		internal class Client
 		{
-			public MessageExchanger mx;
+			public Action<Callback> callback;
+			public Action close;
 			public string user;
 			public byte[] challenge;
 			public bool loggedIn;
@@ -99,20 +104,25 @@ namespace RadiusStandIn
 				tc.Close();
 				return;
 			}
-			var c = new Client { mx = new MessageExchanger(ssl, 10000) };
-			c.mx.OnRequest = (mx, rq) => onRequest(c, rq);
-			c.mx.OnChannelFailure = mx => drop(c);
-			c.mx.Start();
+			var mx = new MessageExchanger(ssl, 10000);
+			var c = new Client { callback = mx.DoCallback, close = mx.Stop };
+			mx.OnRequest = (x, rq) => Handle(c, rq, r => mx.Respond(rq, r, r.Result, r.Message));
+			mx.OnChannelFailure = x => Drop(c);
+			mx.Start();
 		}
 
-		void onRequest(Client c, Request rq)
+		/// <summary>
+		/// Runs request rq of client c: the answer goes to respond, then any callbacks to the client.
+		/// A client that fails to log in is sent away.
+		/// </summary>
+		internal void Handle(Client c, Request rq, Action<Response> respond)
 		{
 			if (rq is Hello)
 			{
 				c.user = ((Hello)rq).Username;
 				c.challenge = new byte[16];
 				rng.GetBytes(c.challenge);
-				c.mx.Respond(rq, new ServerHello { ProtocolVersion = 1, ServerInfo = "RadiusStandIn", Challenge = c.challenge }, 0);
+				respond(new ServerHello { ProtocolVersion = 1, ServerInfo = "RadiusStandIn", Challenge = c.challenge });
 				return;
 			}
 			if (rq is Authenticate)
@@ -121,40 +131,40 @@ namespace RadiusStandIn
 				c.loggedIn = c.challenge != null && users.TryGetValue(c.user ?? "", out pw)
 					&& new HMACSHA1(Encoding.ASCII.GetBytes(pw)).ComputeHash(c.challenge).SequenceEqual(((Authenticate)rq).ResponseData);
 				Console.WriteLine("{0}: {1}", c.user, c.loggedIn ? "вход выполнен" : "вход отклонён");
-				c.mx.Respond(rq, c.loggedIn ? 0 : 1, c.loggedIn ? null : "неправильное имя пользователя или пароль");
+				respond(c.loggedIn ? new Response() : new Response { Result = 1, Message = "неправильное имя пользователя или пароль" });
 				if (!c.loggedIn)
-					c.mx.Stop();
+					c.close?.Invoke();
 				return;
 			}
 			if (!c.loggedIn)
 			{
-				c.mx.Stop();
+				c.close?.Invoke();
 				return;
 			}
 			lock (buses)
 			{
 				if (rq is AcquireBus)
-					acquire(c, (AcquireBus)rq);
+					acquire(c, (AcquireBus)rq, respond);
 				else if (rq is ReleaseBus)
 				{
 					Bus bus;
 					if (buses.TryGetValue(((ReleaseBus)rq).busId, out bus))
 						free(bus, c);
-					c.mx.Respond(rq, 0);
+					respond(new Response());
 				}
 				else if (rq is SendData)
-					send(c, (SendData)rq);
+					respond(send(c, (SendData)rq));
 				else
-					c.mx.Respond(rq, 1, "запрос не поддерживается: " + rq.GetType().Name);
+					respond(new Response { Result = 1, Message = "запрос не поддерживается: " + rq.GetType().Name });
 			}
 		}
 
-		void acquire(Client c, AcquireBus rq)
+		void acquire(Client c, AcquireBus rq, Action<Response> respond)
 		{
 			string adapterId = rq.busId.Split('/')[0];
 			if (!adapters.ContainsKey(adapterId))
 			{
-				c.mx.Respond(rq, new AcquireBusResult { queuePosition = -1 }, 2, "адаптер не найден: " + adapterId);
+				respond(new AcquireBusResult { queuePosition = -1, Result = 2, Message = "адаптер не найден: " + adapterId });
 				return;
 			}
 			Bus bus;
@@ -162,20 +172,20 @@ namespace RadiusStandIn
 				buses.Add(rq.busId, bus = new Bus { id = rq.busId });
 			if (bus.owner == null || bus.owner == c)
 			{
-				c.mx.Respond(rq, new AcquireBusResult { queuePosition = 0 }, 0);
+				respond(new AcquireBusResult { queuePosition = 0 });
 				grant(bus, c);
 				return;
 			}
 			if (!bus.queue.Contains(c))
 				bus.queue.Add(c);
-			c.mx.Respond(rq, new AcquireBusResult { queuePosition = bus.queue.IndexOf(c) + 1 }, 0);
+			respond(new AcquireBusResult { queuePosition = bus.queue.IndexOf(c) + 1 });
 		}
 
 		void grant(Bus bus, Client c)
 		{
 			bool changed = bus.owner != c;
 			bus.owner = c;
-			c.mx.DoCallback(new TimeSlot { busId = bus.id, intervalMs = SLOT_MS, busOwnerChanged = changed });
+			c.callback(new TimeSlot { busId = bus.id, intervalMs = SLOT_MS, busOwnerChanged = changed });
 		}
 
 		void free(Bus bus, Client c)
@@ -192,14 +202,11 @@ namespace RadiusStandIn
 			}
 		}
 
-		void send(Client c, SendData rq)
+		Response send(Client c, SendData rq)
 		{
 			Bus bus;
 			if (!buses.TryGetValue(rq.busId, out bus) || bus.owner != c)
-			{
-				c.mx.Respond(rq, 3, "шина не выделена: " + rq.busId);
-				return;
-			}
+				return new Response { Result = 3, Message = "шина не выделена: " + rq.busId };
 			try
 			{
 				if (bus.meter == null)
@@ -215,10 +222,9 @@ namespace RadiusStandIn
 			{
 				bus.meter?.Close();
 				bus.meter = null;
-				c.mx.Respond(rq, 4, "нет связи с адаптером: " + exc.Message);
-				return;
+				return new Response { Result = 4, Message = "нет связи с адаптером: " + exc.Message };
 			}
-			c.mx.Respond(rq, 0);
+			return new Response();
 		}
 
 		void relayMeter(Bus bus, TcpClient meter)
@@ -230,7 +236,7 @@ namespace RadiusStandIn
 				while ((n = meter.GetStream().Read(buf, 0, buf.Length)) > 0)
 				{
 					lock (buses)
-						bus.owner?.mx.DoCallback(new DataReceived { busId = bus.id, data = buf.Take(n).ToArray() });
+						bus.owner?.callback(new DataReceived { busId = bus.id, data = buf.Take(n).ToArray() });
 				}
 			}
 			catch (Exception)
@@ -242,7 +248,7 @@ namespace RadiusStandIn
 			meter.Close();
 		}
 
-		void drop(Client c)
+		internal void Drop(Client c)
 		{
 			lock (buses)
 				foreach (Bus bus in buses.Values)

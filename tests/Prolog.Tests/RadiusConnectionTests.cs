@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.ServiceModel;
 using System.Threading;
 using Galsanor.Comms.Connections;
 using RadiusStandIn;
@@ -20,8 +21,10 @@ namespace Prolog.Tests
 			return relay;
 		}
 
-		[Fact]
-		public void BytesSentThroughTheRelayComeBackFromTheEchoMeter()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void BytesSentThroughTheRelayComeBackFromTheEchoMeter(bool wcf)
 		{
 			var meter = new TcpListener(IPAddress.Loopback, 0);
 			meter.Start();
@@ -37,7 +40,17 @@ namespace Prolog.Tests
 			});
 			echo.Start();
 			var relay = StartRelay(((IPEndPoint)meter.LocalEndpoint).Port, out int port);
-			var conn = new RadiusConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2);
+			ServiceHost host = null;
+			if (wcf)
+			{
+				var free = new TcpListener(IPAddress.Loopback, 0);
+				free.Start();
+				port = ((IPEndPoint)free.LocalEndpoint).Port;
+				free.Stop();
+				host = WcfUserSessions.Start(relay, port);
+			}
+			var conn = wcf ? new RadiusWcfConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2)
+				: new RadiusConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2);
 
 			conn.Open();
 			conn.Send(new byte[] { 0x10, 0x01, 0xFF, 0x42 });
@@ -46,6 +59,7 @@ namespace Prolog.Tests
 			conn.Close();
 
 			Assert.Equal(new byte[] { 0x10, 0x01, 0xFF, 0x42 }, got);
+			host?.Close();
 			relay.Stop();
 			meter.Stop();
 			Assert.True(echo.Join(5000));
