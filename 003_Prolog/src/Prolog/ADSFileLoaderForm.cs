@@ -74,6 +74,7 @@ namespace Prolog
             btnErase.Click += (s, e) => erase();
             btnCancel.Click += (s, e) => cts?.Cancel();
             FormClosed += (s, e) => closeSources();
+            Shown += (s, e) => LogForm.ShowLog();
         }
 
         private void closeSources()

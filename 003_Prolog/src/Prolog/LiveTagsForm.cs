@@ -45,7 +45,7 @@ namespace Prolog
             grid.DataSource = tags;
             Controls.Add(grid);
             Controls.Add(labelState);
-            Shown += (s, e) => Task.Factory.StartNew(poll, TaskCreationOptions.LongRunning);
+            Shown += (s, e) => { LogForm.ShowLog(); Task.Factory.StartNew(poll, TaskCreationOptions.LongRunning); };
         }
 
         void state(string text)

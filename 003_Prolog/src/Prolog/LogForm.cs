@@ -5,7 +5,8 @@ namespace Prolog
 {
     /// <summary>
     /// The program's message log: the NLog RichTextBox target (FormName "LogForm", ControlName
-    /// "rtbLog") writes into rtbLog and keeps messages until this form opens.
+    /// "rtbLog") writes into rtbLog and keeps messages until this form opens. The manual read, live
+    /// values and data loading windows show it while they work.
     /// </summary>
     internal class LogForm : Form
     {
@@ -17,6 +18,12 @@ namespace Prolog
             Text = "Сообщения";
             Size = new Size(700, 400);
             Controls.Add(rtbLog);
+        }
+
+        internal static void ShowLog()
+        {
+            var f = Application.OpenForms["LogForm"] ?? new LogForm();
+            f.Show();
         }
     }
 }

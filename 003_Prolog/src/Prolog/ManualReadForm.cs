@@ -127,6 +127,7 @@ namespace Prolog
             rp.start = checkPeriod.Checked ? dtFrom.Value.Date : (DateTime?)null;
             rp.end = checkPeriod.Checked ? dtTo.Value.Date.AddDays(1) : (DateTime?)null;
             Hide();
+            LogForm.ShowLog();
             ManualReader.internalDoRead(rp);
             DialogResult = DialogResult.OK;
         }
