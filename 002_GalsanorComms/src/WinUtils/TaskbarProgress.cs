@@ -4,8 +4,7 @@ using System.Runtime.InteropServices;
 namespace Galsanor.WinUtils
 {
 	/// <summary>
-	/// Progress shown on the window's taskbar button (Windows 7 taskbar, ITaskbarList3). Where
-	/// the system has no such taskbar the calls do nothing.
+	/// Progress shown on the window's taskbar button (Windows 7 taskbar, ITaskbarList3).
 	/// </summary>
 	public static class TaskbarProgress
 	{
@@ -36,23 +35,16 @@ namespace Galsanor.WinUtils
 		{
 		}
 
-		private static readonly ITaskbarList3 taskbar = create();
-
-		private static ITaskbarList3 create()
-		{
-			if (Environment.OSVersion.Platform != PlatformID.Win32NT || Environment.OSVersion.Version < new Version(6, 1))
-				return null;
-			return (ITaskbarList3)new TaskbarInstance();
-		}
+		private static readonly ITaskbarList3 taskbar = (ITaskbarList3)new TaskbarInstance();
 
 		public static void SetState(IntPtr hwnd, TaskbarStates state)
 		{
-			taskbar?.SetProgressState(hwnd, state);
+			taskbar.SetProgressState(hwnd, state);
 		}
 
 		public static void SetValue(IntPtr hwnd, int value, int max)
 		{
-			taskbar?.SetProgressValue(hwnd, (ulong)value, (ulong)max);
+			taskbar.SetProgressValue(hwnd, (ulong)value, (ulong)max);
 		}
 	}
 }
