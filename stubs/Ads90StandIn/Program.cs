@@ -1,5 +1,5 @@
 // Stands in for an ADS90 storage unit on a serial line: makes the .AL/.MH files of a few
-// Galsanor4L meters and answers on the given tty (one end of a pty pair, see start.sh);
+// meters (Galsanor4L, Galsanor4M, Galsanor6) and answers on the given tty (one end of a pty pair, see start.sh);
 // with --write <folder> it only writes those files to the folder.
 using System;
 using System.IO;
@@ -13,7 +13,7 @@ namespace Ads90StandIn
 		public static Ads90.StoredFile[] MakeFiles(DateTime now)
 		{
 			var meters = new[] { (Galsanor4L)Meter.SPT941, (Galsanor4L)Meter.SPT943, (Galsanor4L)Meter.SPG741 };
-			var files = new Ads90.StoredFile[meters.Length * 2];
+			var files = new Ads90.StoredFile[meters.Length * 2 + 4];
 			for (int i = 0; i < meters.Length; i++)
 				for (int j = 0; j < 2; j++)
 				{
@@ -28,6 +28,11 @@ namespace Ads90StandIn
 					}
 					files[i * 2 + j] = new Ads90.StoredFile { Name = "Д" + (i + 1).ToString("000"), Ext = j == 0 ? "AL" : "MH", Packed = packed, Data = data };
 				}
+			var others = new[] { Meter.SPT941_20, Meter.SPG761 };
+			for (int i = 0; i < others.Length; i++)
+				for (int j = 0; j < 2; j++)
+					files[meters.Length * 2 + i * 2 + j] = new Ads90.StoredFile { Name = "Д" + (meters.Length + i + 1).ToString("000"), Ext = j == 0 ? "AL" : "MH",
+						Data = MeterFiles.Build(others[i], j == 0, (10001 + meters.Length + i).ToString()) };
 			return files;
 		}
 

@@ -6,6 +6,7 @@ using Ads90StandIn;
 using Galsanor.ADS;
 using Galsanor.Comms.Protocols;
 using Galsanor.Meters;
+using MeterStandIn;
 using Xunit;
 
 namespace Prolog.Tests
@@ -68,6 +69,45 @@ namespace Prolog.Tests
             string diags;
             Assert.Null(parse("Д001.AL", data.Take(data.Length / 2).ToArray(), out diags));
             Assert.Contains("некорректная длина файла", diags);
+        }
+
+        [Fact]
+        public void Galsanor4MFileGivesParamsArchivesAndLogs()
+        {
+            string diags;
+            var md = parse("Д004.AL", MeterFiles.Build(Meter.SPT941_20, true, "4204"), out diags);
+
+            Assert.True(md != null, diags);
+            Assert.Same(Meter.SPT941_20, md.meter);
+            Assert.Equal("4204", md.info.id);
+            var hour = (IntervalArchive)md.archives[ArchiveType.Hour];
+            Assert.Equal(72, hour.Table.Rows.Count);
+            var row = hour.Table.Rows[hour.Table.Rows.Count - 1];
+            var v1 = Meter.SPT941_20.ArchiveFields.First(x => x.ArchiveType == ArchiveType.Hour && x.Name == "V1");
+            Assert.Equal((double)StandInMeter.ArchiveValue(v1, 0, (DateTime)row[0]), Convert.ToDouble(row["V1"]), 3);
+            Assert.Equal(40, ((IntervalArchive)md.archives[ArchiveType.Day]).Table.Rows.Count);
+            Assert.Equal(10, ((ServiceArchive)md.archives[ArchiveType.ErrorsLog]).Records.Count);
+            Assert.True(md.totalTags.Single(x => x.Name == "Q").TimeStamp > DateTime.Now.AddMinutes(-5));
+        }
+
+        [Fact]
+        public void Galsanor6FileGivesParamsArchivesAndTotals()
+        {
+            string diags;
+            var md = parse("Д005.MH", MeterFiles.Build(Meter.SPG761, false, "4205"), out diags);
+
+            Assert.True(md != null, diags);
+            Assert.Same(Meter.SPG761, md.meter);
+            Assert.Equal("4205", md.info.id);
+            Assert.False(md.archives.ContainsKey(ArchiveType.Hour));
+            var day = (IntervalArchive)md.archives[ArchiveType.Day];
+            Assert.Equal(270, day.Table.Rows.Count);
+            var t = (DateTime)day.Table.Rows[0][0];
+            var v = Meter.SPG761.ArchiveFields.First(x => x.ArchiveType == ArchiveType.Day && x.Name == "V");
+            Assert.Equal((double)StandInMeter.ArchiveValue(v, 2, t), double.Parse((string)day.Table.Rows[0]["V т02"], System.Globalization.CultureInfo.InvariantCulture), 3);
+            Assert.Equal(24, ((IntervalArchive)md.archives[ArchiveType.Month]).Table.Rows.Count);
+            Assert.Equal(6, md.totalTags.Count);
+            Assert.NotEmpty(((ServiceArchive)md.archives[ArchiveType.ErrorsLog]).Records);
         }
 
         [Fact]

@@ -242,6 +242,8 @@ namespace Prolog
             var node = DbService.Instance.InsertMeterData(md, out newNode);
             logger.Info("{0}: данные прибора {1} №{2} записаны в узел \"{3}\"{4}", f.Name, md.meter.Caption, md.info.id, node.name,
                 newNode ? " (новый узел)" : "");
+            if (newNode)
+                BeginInvoke((Action)MainForm.Instance.ReloadNodes);
             return true;
         }
 
