@@ -121,7 +121,7 @@ namespace Prolog
             var files = new List<SourceFile>();
             if (rbDisk.Checked)
             {
-                using (var dlg = new OpenFileDialog { Multiselect = true, Filter = "Файлы АДС90 (*.al;*.mh;*.alp;*.mhp)|*.al;*.mh;*.alp;*.mhp|Все файлы|*.*" })
+                using (var dlg = new OpenFileDialog { Multiselect = true, Filter = "Файлы АДС90 (*.al;*.mh;*.alp;*.mhp)|*.al;*.mh;*.alp;*.mhp;*.AL;*.MH;*.ALp;*.MHp|Все файлы|*.*" })
                 {
                     if (dlg.ShowDialog(this) != DialogResult.OK)
                         return;
