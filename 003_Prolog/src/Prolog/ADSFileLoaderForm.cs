@@ -121,7 +121,7 @@ namespace Prolog
             var files = new List<SourceFile>();
             if (rbDisk.Checked)
             {
-                using (var dlg = new OpenFileDialog { Multiselect = true, Filter = "Файлы АДС90 (*.al;*.mh;*.alp;*.mhp)|*.al;*.mh;*.alp;*.mhp|Все файлы|*.*" })
+                using (var dlg = new OpenFileDialog { Multiselect = true, Filter = "Файлы АДС90 (*.al;*.mh;*.alp;*.mhp)|*.al;*.mh;*.alp;*.mhp;*.AL;*.MH;*.ALp;*.MHp|Все файлы|*.*" })
                 {
                     if (dlg.ShowDialog(this) != DialogResult.OK)
                         return;
@@ -242,6 +242,8 @@ namespace Prolog
             var node = DbService.Instance.InsertMeterData(md, out newNode);
             logger.Info("{0}: данные прибора {1} №{2} записаны в узел \"{3}\"{4}", f.Name, md.meter.Caption, md.info.id, node.name,
                 newNode ? " (новый узел)" : "");
+            if (newNode)
+                BeginInvoke((Action)MainForm.Instance.ReloadNodes);
             return true;
         }
 
