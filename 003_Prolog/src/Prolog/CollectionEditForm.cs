@@ -17,7 +17,7 @@ namespace Prolog
         readonly PrologContext db = new PrologContext();
         readonly Type entityType;
         readonly string[] keyColumns;
-        readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, AutoGenerateColumns = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
+        readonly DataGridView grid = new DataGridView { AllowUserToAddRows = false, Dock = DockStyle.Fill, AutoGenerateColumns = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill };
         readonly BindingSource bs = new BindingSource();
 
         public CollectionEditForm(string caption, Type entityType, string[] columns, string[] keyColumns)
@@ -30,7 +30,7 @@ namespace Prolog
 
             var set = db.Set(entityType);
             set.Load();
-            bs.DataSource = set.Local;
+            bs.DataSource = typeof(ObservableCollectionExtensions).GetMethod("ToBindingList").MakeGenericMethod(entityType).Invoke(null, new[] { set.Local });
             bs.AddingNew += (s, e) => e.NewObject = Activator.CreateInstance(entityType);
             foreach (var c in columns)
             {
@@ -43,7 +43,9 @@ namespace Prolog
             var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
             var ok = new Button { Text = "OK" };
             ok.Click += ok_Click;
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
+            var add = new Button { Text = "Добавить" };
+            add.Click += (s, e) => { bs.AddNew(); grid.Focus(); };
+            buttons.Controls.AddRange(new Control[] { cancel, ok, add });
             Controls.Add(grid);
             Controls.Add(buttons);
             CancelButton = cancel;

@@ -28,11 +28,9 @@ namespace Prolog
             Size = new System.Drawing.Size(420, 220);
             using (var db = new PrologContext())
                 comboClient.DataSource = db.Clients.OrderBy(x => x.name).ToList();
-            if (client != null)
-                comboClient.SelectedValue = client.id;
             comboMeter.DataSource = Meter.SupportedMeters.Where(m => m.SupportedByProlog4 && !m.InDevelopment).OrderBy(m => m.Caption).ToList();
 
-            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(8) };
+            var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, RowCount = 5, Padding = new Padding(8) };
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 90));
             table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
             table.Controls.Add(new Label { Text = "Узел", AutoSize = true, Anchor = AnchorStyles.Left });
@@ -50,6 +48,8 @@ namespace Prolog
             buttons.Controls.AddRange(new Control[] { cancel, ok });
             Controls.Add(table);
             Controls.Add(buttons);
+            if (client != null)
+                Load += (s, e) => comboClient.SelectedValue = client.id;
             AcceptButton = ok;
             CancelButton = cancel;
         }
