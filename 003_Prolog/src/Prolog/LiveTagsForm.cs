@@ -41,7 +41,7 @@ namespace Prolog
             grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Name", HeaderText = "Параметр", Width = 120 });
             grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "Value", HeaderText = "Значение", AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
             grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "EU", HeaderText = "Ед.изм.", Width = 70 });
-            grid.Columns.Add(new DataGridViewTextBoxColumn { DataPropertyName = "TimeStamp", HeaderText = "Время", Width = 130, DefaultCellStyle = { Format = "dd.MM.yyyy HH:mm:ss" } });
+            grid.CellFormatting += (s, e) => { if (e.Value is byte[]) { e.Value = BitConverter.ToString((byte[])e.Value).Replace("-", ""); e.FormattingApplied = true; } };
             grid.DataSource = tags;
             Controls.Add(grid);
             Controls.Add(labelState);

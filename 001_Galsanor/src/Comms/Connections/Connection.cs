@@ -55,7 +55,7 @@ namespace Galsanor.Comms.Connections
 		protected abstract void purge(PurgeFlags flags);
 
 		/// <summary>
-		/// Connects; on failure closes again and throws ECommException(Reset, NotConnected).
+		/// Connects; on failure logs it, closes again and throws ECommException(Reset, NotConnected).
 		/// </summary>
 		public void Open()
 		{
@@ -70,9 +70,12 @@ namespace Galsanor.Comms.Connections
 			{
 				State = ConnectionState.Disconnected;
 				try { close(); } catch { }
-				if (exc is ECommException)
+				// the callers (manual read, polling service) report the failure through OnLogEvent
+				var ce = exc as ECommException ?? new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));
+				Log(LogLevel.Error, ce.Message, null);
+				if (ce == exc)
 					throw;
-				throw new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));
+				throw ce;
 			}
 		}
 
