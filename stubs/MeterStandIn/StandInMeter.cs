@@ -80,22 +80,23 @@ namespace MeterStandIn
 					run(() => serve(c));
 				}
 			}
-			catch (Exception exc) when (exc is SocketException || exc is ObjectDisposedException)
+			// InvalidOperationException: stopped before this thread began listening
+			catch (Exception exc) when (exc is SocketException || exc is ObjectDisposedException || exc is InvalidOperationException)
 			{
 			}
 		}
 
 		void serve(TcpClient c)
 		{
-			var s = c.GetStream();
-			Action<byte[], int, int> read = (b, o, n) =>
-			{
-				for (int k; n > 0; o += k, n -= k)
-					if ((k = s.Read(b, o, n)) == 0)
-						throw new EndOfStreamException();
-			};
 			try
 			{
+				var s = c.GetStream();
+				Action<byte[], int, int> read = (b, o, n) =>
+				{
+					for (int k; n > 0; o += k, n -= k)
+						if ((k = s.Read(b, o, n)) == 0)
+							throw new EndOfStreamException();
+				};
 				while (true)
 				{
 					var a = answer(read, "TCP");

@@ -1,0 +1,207 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DbServices;
+using Galsanor.Comms.Connections;
+using Galsanor.Meters;
+using MeterStandIn;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using Xunit;
+
+namespace Prolog.Tests
+{
+	/// <summary>
+	/// The main window's reading jobs: "Ручной опрос" of an unknown meter and of a node, "Текущие
+	/// значения", "Показать данные". Detection and the forms need a display (DISPLAY).
+	/// </summary>
+	[Collection("DbService")]
+	public class ManualReadTests : IDisposable
+	{
+		static int nextId = 9100;
+		readonly DbFixture db;
+		readonly MemoryTarget log = new MemoryTarget { Layout = "${message}" };
+		StandInMeter meter;
+
+		public ManualReadTests(DbFixture db)
+		{
+			this.db = db;
+			var config = new LoggingConfiguration();
+			config.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, log, "ManualReader");
+			LogManager.Configuration = config;
+		}
+
+		public void Dispose()
+		{
+			meter?.Stop();
+			LogManager.Configuration = null;
+		}
+
+		void startMeter(Meter m)
+		{
+			meter = new StandInMeter(m, 1) { Output = TextWriter.Null, Id = (nextId++).ToString() };
+			meter.Start(0);
+		}
+
+		static DateTime hoursAgo(int n)
+		{
+			var now = DateTime.Now;
+			return new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).AddHours(-n);
+		}
+
+		/// <summary>
+		/// The poll ManualReader.internalDoRead runs on its task (MainForm's part after it is left out).
+		/// </summary>
+		static bool poll(MRParams rp)
+		{
+			var proc = rp is AnyReadParams ? "pollUnknownMeterProc" : "pollGivenNodeProc";
+			var r = typeof(ManualReader).GetMethod(proc, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { rp });
+			return (bool)r.GetType().GetField("pollSuccess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(r);
+		}
+
+		/// <summary>
+		/// What ManualReadForm hands over for a meter on TCP, the hour archive of start..end.
+		/// </summary>
+		static AnyReadParams tcpRead(int port, byte? nt, DateTime start, DateTime end)
+		{
+			return new AnyReadParams { ConnType = ConnectionType.TCP, PhoneNo = "127.0.0.1:" + port, NT = nt,
+				ReadSet = new MtrReadSet(null, new[] { MtrDataType.Hour }), start = start, end = end };
+		}
+
+		Node findNode()
+		{
+			using (var ef = new PrologContext())
+				return ef.Nodes.SingleOrDefault(x => x.mtrId == meter.Id);
+		}
+
+		static int hourRows(Node node)
+		{
+			return DbService.Instance.SelectIntervalData(node.Meter, node.id, MtrDataType.Hour, hoursAgo(24), DateTime.Now).Rows.Count;
+		}
+
+		/// <summary>
+		/// A node made in the node editor, its bus TCP to the meter, loaded as ManualReader.PollSingleNode loads it.
+		/// </summary>
+		Node configuredNode(Meter m)
+		{
+			startMeter(m);
+			int id;
+			using (var ef = new PrologContext())
+			{
+				var node = Node.Create(m);
+				node.name = m.Caption + " " + meter.Id;
+				node.mtrId = meter.Id;
+				node.mtrNT = 1;
+				node.clientId = db.clientId;
+				node.Bus = new Bus { ConnectionType = ConnectionType.TCP, address = "127.0.0.1:" + meter.Port, proto = m.BusType };
+				ef.Nodes.Add(node);
+				ef.SaveChanges();
+				id = node.id;
+			}
+			var ctx = new PrologContext();
+			var n = ctx.Nodes.Find(id);
+			ctx.Entry(n).Reference(x => x.Bus).Load();
+			return n;
+		}
+
+		bool pollNode(Node node, DateTime start, DateTime end)
+		{
+			return poll(new NodeReadParams { node = node, ReadSet = new MtrReadSet(node.Meter, new[] { MtrDataType.Hour }), start = start, end = end });
+		}
+
+		static void waitFor(Func<bool> done, int ms)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!done() && sw.ElapsedMilliseconds < ms)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(50);
+			}
+		}
+
+		[Theory]
+		[InlineData("SPT941_20", null)]
+		[InlineData("SPG761", (byte)1)]
+		public void UnknownMeterIsDetectedReadAndRegistered(string model, byte? nt)
+		{
+			var m = Meter.FromTypeString("T" + model);
+			startMeter(m);
+			var start = hoursAgo(8);
+
+			Assert.True(poll(tcpRead(meter.Port, nt, start, start.AddHours(5))), string.Join("\n", log.Logs));
+
+			Assert.Contains("обнаружен " + m.Caption, log.Logs);
+			var node = findNode();
+			Assert.Same(m, node.Meter);
+			Assert.Equal((byte)1, node.mtrNT);
+			Assert.Equal(6, hourRows(node));
+		}
+
+		[Fact]
+		public void ReadFailsAndSaysSoWhenNothingAnswers()
+		{
+			startMeter(Meter.SPT941_20);
+			meter.Stop();
+			int nodes = new PrologContext().Nodes.Count();
+
+			Assert.False(poll(tcpRead(meter.Port, null, hoursAgo(8), hoursAgo(3))));
+
+			Assert.Contains(log.Logs, x => x.StartsWith("TCP 127.0.0.1:" + meter.Port + ": ошибка подключения"));
+			Assert.Equal(nodes, new PrologContext().Nodes.Count());
+		}
+
+		[Fact]
+		public void NodePollAddsNewArchiveRows()
+		{
+			var start = hoursAgo(8);
+			var node = configuredNode(Meter.SPT941_20);
+			Assert.True(pollNode(node, start, start.AddHours(3)), string.Join("\n", log.Logs));
+			Assert.Equal(4, hourRows(node));
+
+			Assert.True(pollNode(node, start, start.AddHours(6)));
+
+			Assert.Equal(7, hourRows(node));
+		}
+
+		[Fact]
+		public void LiveValuesAreShownAndRefreshed()
+		{
+			var node = configuredNode(Meter.SPG761);
+			using (var f = new LiveTagsForm(new NodeReadParams { node = node }))
+			{
+				f.Show();
+				var grid = f.Controls.OfType<DataGridView>().Single();
+				Func<string, string> value = name => grid.Rows.Cast<DataGridViewRow>().Where(r => (string)r.Cells[1].Value == name)
+					.Select(r => Convert.ToString(r.Cells[2].FormattedValue)).FirstOrDefault();
+				waitFor(() => !string.IsNullOrEmpty(value("Время")), 10000);
+				var first = value("Время");
+				Assert.Equal(meter.Id, value("ИД"));
+				waitFor(() => value("Время") != first, 10000);
+				Assert.NotEqual(first, value("Время"));
+				f.Close();
+			}
+		}
+
+		[Fact]
+		public void NodeDataIsShown()
+		{
+			var start = hoursAgo(6);
+			var node = configuredNode(Meter.SPT941_20);
+			Assert.True(pollNode(node, start, start.AddHours(3)));
+			using (var f = new DataViewForm(node.id))
+			{
+				f.Show();
+				Application.DoEvents();
+				var hours = f.Controls.OfType<TabControl>().Single().TabPages[0];
+
+				Assert.Equal("часовой архив (4)", hours.Text);
+				Assert.Equal(4, ((DataGridView)hours.Controls[0]).Rows.Count);
+				f.Close();
+			}
+		}
+	}
+}
