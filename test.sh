@@ -5,7 +5,9 @@ cd "$(dirname "$0")"
 dotnet build Prolog.slnx -c Release -nologo -v q || exit 1
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
 export MONO_IOMAP=all
-mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml /tmp/prolog-tests.xml
+# some tests open forms: they need a display
+xvfb=""; [ -z "$DISPLAY" ] && xvfb="xvfb-run -a"
+$xvfb mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml /tmp/prolog-tests.xml
 rc=$?
 line=$(grep -o '<assembly [^>]*' /tmp/prolog-tests.xml 2>/dev/null | head -1)
 passed=$(echo "$line" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p')
