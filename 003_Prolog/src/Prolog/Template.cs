@@ -12,12 +12,12 @@ namespace Prolog
     /// </summary>
     public class Template
     {
-        public readonly string FileName;
-        public readonly string id;
-        public readonly string description;
-        public readonly string meterType;
-        public readonly ReportType ReportType;
-        public readonly FastReport.Report Report = new FastReport.Report();
+        public string FileName { get; }
+        public string id { get; }
+        public string description { get; }
+        public string meterType { get; }
+        public ReportType ReportType { get; }
+        public FastReport.Report Report { get; } = new FastReport.Report();
 
         public Template(string fileName)
         {
@@ -26,7 +26,8 @@ namespace Prolog
             var root = XDocument.Load(fileName).Root;
             description = (string)root.Attribute("Description");
             meterType = (string)root.Attribute("MeterType");
-            Enum.TryParse((string)root.Attribute("ReportType"), out ReportType);
+            Enum.TryParse((string)root.Attribute("ReportType"), out ReportType rt);
+            ReportType = rt;
             Report.Load(fileName);
         }
 
