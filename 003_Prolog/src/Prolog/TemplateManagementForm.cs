@@ -62,7 +62,7 @@ namespace Prolog
         Template current => grid.CurrentRow?.DataBoundItem as Template;
 
         static bool isUserTemplate(Template t) =>
-            Path.GetDirectoryName(t.FileName).Equals(TemplateManager.USER_TEMPLATES_DIR.TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase);
+            Path.GetDirectoryName(t.FileName).Equals(Path.GetFullPath(TemplateManager.USER_TEMPLATES_DIR).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase);
 
         void add(object sender, EventArgs e)
         {
