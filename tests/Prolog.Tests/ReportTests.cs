@@ -1,0 +1,100 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using DbServices;
+using FastReport.Data;
+using Galsanor.Meters;
+using Xunit;
+
+namespace Prolog.Tests
+{
+    [Collection("DbService")]
+    public class ReportTests
+    {
+        static readonly DateTime day = new DateTime(2024, 5, 1);
+        readonly DbFixture db;
+
+        public ReportTests(DbFixture db)
+        {
+            this.db = db;
+        }
+
+        static Template template(string dir, string id, string meterType)
+        {
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, id + TemplateManager.TEMPLATE_EXT);
+            File.WriteAllText(file, "<Report MeterType=\"" + meterType + "\" ReportType=\"Day\"><Page /></Report>");
+            return new Template(file);
+        }
+
+        /// <summary>
+        /// Three hours of a СПТ941.20: temperatures 60, 70 and none, volumes 1.5, 2.5 and 3, НС bits 0, 9 and none.
+        /// </summary>
+        int nodeWithHours()
+        {
+            var mtr = Meter.FromTypeString("TSPT941_20");
+            int nodeId;
+            using (var ef = new PrologContext())
+            {
+                var node = Node.Create(mtr);
+                node.name = "отчёт";
+                node.mtrId = "14";
+                node.clientId = db.clientId;
+                ef.Nodes.Add(node);
+                ef.SaveChanges();
+                nodeId = node.id;
+            }
+            var ar = new IntervalArchive(mtr, ArchiveType.Hour);
+            foreach (var f in mtr.GetStorageColumns(MtrDataType.Hour).Where(x => x.FieldName == "t1" || x.FieldName == "V1" || x.FieldName == "НС"))
+                ar.Table.Columns.Add(f.FieldName, typeof(object)).ExtendedProperties[Archive.FLD_EXTPROP_KEY] =
+                    new ArchiveField((ArchiveFieldDef)f.TagDef, f.Channel.No);
+            ar.Table.Rows.Add(day.AddHours(1), 60.0, 1.5, new[] { 0 });
+            ar.Table.Rows.Add(day.AddHours(2), 70.0, 2.5, new[] { 9 });
+            ar.Table.Rows.Add(day.AddHours(3), null, 3.0, null);
+            DbService.Instance.InsertIntervalArchive(mtr, nodeId, ar, InsertFlags.None);
+            return nodeId;
+        }
+
+        static DataTable source(Template t, string name) => ((TableDataSource)t.Report.GetDataSource(name)).Table;
+
+        [Fact]
+        public void SummaryOfAFreePeriodAveragesTemperaturesSumsVolumesAndJoinsFlags()
+        {
+            var nodeId = nodeWithHours();
+            var t = template(Path.Combine(Path.GetTempPath(), "prolog-report-" + Guid.NewGuid().ToString("N")), "day", "TSPT941_20");
+
+            new ReportP(t).Prepare(nodeId, day, day.AddHours(3), ReportIntervalMode.Free);
+
+            Assert.Equal(new[] { day.AddHours(1), day.AddHours(2), day.AddHours(3) }, source(t, "Час").Rows.Cast<DataRow>().Select(r => (DateTime)r["tm"]));
+            var sum = source(t, "Итог").Rows.Cast<DataRow>().Single();
+            Assert.Equal(65.0, (double)sum["t1"], 6);
+            Assert.Equal(7.0, (double)sum["V1"], 6);
+            Assert.Equal(new byte[] { 1, 2, 0, 0 }, (byte[])sum["НС"]);
+            Assert.False((bool)t.Report.GetParameter("Отчёт.ИтогИзПрибора").Value);
+
+            // a fixed part of a day gets no summary of its own
+            new ReportP(t).Prepare(nodeId, day, day.AddHours(3), ReportIntervalMode.Fixed);
+            Assert.Empty(source(t, "Итог").Rows);
+        }
+
+        [Fact]
+        public void UserTemplateWithAnInstalledTemplatesIdIsRefused()
+        {
+            var installed = TemplateManager.Find("SPT941_20_Day");
+            Directory.CreateDirectory(TemplateManager.USER_TEMPLATES_DIR);
+            var copy = Path.Combine(TemplateManager.USER_TEMPLATES_DIR, installed.id + TemplateManager.TEMPLATE_EXT);
+            File.Copy(installed.FileName, copy);
+            try
+            {
+                Assert.Throws<ArgumentException>(() => TemplateManager.Reload());
+                Assert.Equal(installed.FileName, TemplateManager.Find(installed.id).FileName);
+            }
+            finally
+            {
+                File.Delete(copy);
+                TemplateManager.Reload();
+            }
+        }
+    }
+}
