@@ -24,7 +24,7 @@ namespace FastReport {
         /// Lines of text as labels and each table as a read-only DataGridView, one under another.
         /// </summary>
         internal static Form CreateForm(Report report) {
-            Form f = new Form { Text = report.Title, Size = new Size(1000, 750), StartPosition = FormStartPosition.CenterParent };
+            Form f = new Form { Text = report.Title, Size = new Size(1000, 750), StartPosition = FormStartPosition.CenterScreen };
             Panel panel = new Panel { AutoScroll = true, Size = f.ClientSize, Dock = DockStyle.Fill };
             f.Controls.Add(panel);
             int width = panel.ClientSize.Width - 2 * Margin - SystemInformation.VerticalScrollBarWidth;
