@@ -53,6 +53,12 @@ namespace DevExpress.XtraEditors
 		public XtraForm() { IconOptions = new XtraFormIconOptions(this); }
 		public XtraFormIconOptions IconOptions { get; }
 		public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+
+		protected override void OnLoad(EventArgs e)
+		{
+			UserLookAndFeel.Default.Paint(this);
+			base.OnLoad(e);
+		}
 	}
 
 	static class Members

@@ -142,14 +142,30 @@ namespace DevExpress.LookAndFeel
 	public class UserLookAndFeel
 	{
 		public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
-		string skin, palette;
+		bool dark;
 		public DefaultBoolean TouchUIMode { get; set; }
 		public bool UseWindowsXPTheme { get; set; }
 
+		/// <summary>A palette named "...Dark" paints the open forms (and XtraForms loaded later) dark; any other one restores the system colours.</summary>
 		public void SetSkinStyle(string skin, string palette)
 		{
-			this.skin = skin;
-			this.palette = palette;
+			dark = palette.EndsWith("Dark");
+			foreach (Form f in Application.OpenForms)
+				Paint(f);
+		}
+
+		internal void Paint(Control c)
+		{
+			c.BackColor = dark ? Color.FromArgb(45, 45, 48) : Color.Empty;
+			c.ForeColor = dark ? Color.Gainsboro : Color.Empty;
+			if (c is DataGridView g)
+			{
+				g.BackgroundColor = dark ? c.BackColor : SystemColors.Window;
+				g.DefaultCellStyle.BackColor = dark ? Color.FromArgb(30, 30, 30) : SystemColors.Window;
+				g.DefaultCellStyle.ForeColor = c.ForeColor;
+			}
+			foreach (Control x in c.Controls)
+				Paint(x);
 		}
 	}
 }
