@@ -13,14 +13,10 @@ using Xunit.Abstractions;
 
 namespace Prolog.Tests
 {
+	// Globals (read by MtrReader) builds its paths from %ProgramData%, which the DbService fixture sets
+	[Collection("DbService")]
 	public class MeterReadingTests
 	{
-		static MeterReadingTests()
-		{
-			// Globals (read by MtrReader) builds its paths from %ProgramData%
-			if (Environment.GetEnvironmentVariable("ProgramData") == null)
-				Environment.SetEnvironmentVariable("ProgramData", Path.GetTempPath());
-		}
 
 		readonly ITestOutputHelper output;
 

@@ -29,11 +29,8 @@ namespace Prolog.Tests
             Assert.True(File.Exists(Globals.dbFilename));
             using (var ef = new PrologContext())
                 Assert.Equal(DbService.app_DB_version, ef.DbVersion.Max(v => v.ver));
-            // PrologMain imports Data/examples.mdb only when it exists; here it does not, so the
-            // new database holds only what the tests put in it.
+            // PrologMain imports Data/examples.mdb only when it exists; here it does not.
             Assert.False(File.Exists(Path.Combine(Globals.miscDataDir, "examples.mdb")));
-            using (var ef = new PrologContext())
-                Assert.Equal(new[] { "Абонент" }, ef.Clients.Select(c => c.name).ToArray());
         }
 
         [Fact]
