@@ -7,9 +7,9 @@ runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.e
 export MONO_IOMAP=all
 # some tests open forms: they need a display
 xvfb=""; [ -z "$DISPLAY" ] && xvfb="xvfb-run -a"
-$xvfb mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml /tmp/prolog-tests.xml
+$xvfb mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml tests/Prolog.Tests/bin/results.xml
 rc=$?
-line=$(grep -o '<assembly [^>]*' /tmp/prolog-tests.xml 2>/dev/null | head -1)
+line=$(grep -o '<assembly [^>]*' tests/Prolog.Tests/bin/results.xml 2>/dev/null | head -1)
 passed=$(echo "$line" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p')
 failed=$(echo "$line" | sed -n 's/.* failed="\([0-9]*\)".*/\1/p')
 echo "${passed:-0} passed, ${failed:-1} failed"
