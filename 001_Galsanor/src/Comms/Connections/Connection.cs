@@ -55,7 +55,8 @@ namespace Galsanor.Comms.Connections
 		protected abstract void purge(PurgeFlags flags);
 
 		/// <summary>
-		/// Connects; on failure closes again and throws ECommException(Reset, NotConnected).
+		/// Connects; on failure closes again, logs the failure (callers only catch it) and throws
+		/// ECommException(Reset, NotConnected).
 		/// </summary>
 		public void Open()
 		{
@@ -70,6 +71,7 @@ namespace Galsanor.Comms.Connections
 			{
 				State = ConnectionState.Disconnected;
 				try { close(); } catch { }
+				Log(LogLevel.Error, string.Format("{0}: ошибка подключения: {1}", this, exc.Message), null);
 				if (exc is ECommException)
 					throw;
 				throw new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));

@@ -636,7 +636,8 @@ namespace Prolog.Monitor
                                 CommResourceAcquireResult found;
                                 if (task.bus.ConnectionType == ConnectionType.Radius)
                                 {
-                                    string[] radiusId = new string[] { task.bus.address };
+                                    // The slots are named "radius_N", not by bus address: any free one serves.
+                                    string[] radiusId = null;
                                     found = cl.AcquireAnyOf(task, radiusId, out task.commResource);
                                 }
                                 else
