@@ -55,12 +55,7 @@ namespace Galsanor.Comms.Connections
 		protected abstract void purge(PurgeFlags flags);
 
 		/// <summary>
-<<<<<<< HEAD
 		/// Connects; on failure logs it, closes again and throws ECommException(Reset, NotConnected).
-=======
-		/// Connects; on failure closes again, logs the failure (callers only catch it) and throws
-		/// ECommException(Reset, NotConnected).
->>>>>>> t11
 		/// </summary>
 		public void Open()
 		{
@@ -75,15 +70,10 @@ namespace Galsanor.Comms.Connections
 			{
 				State = ConnectionState.Disconnected;
 				try { close(); } catch { }
-<<<<<<< HEAD
 				// the callers (manual read, polling service) report the failure through OnLogEvent
 				var ce = exc as ECommException ?? new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));
 				Log(LogLevel.Error, ce.Message, null);
 				if (ce == exc)
-=======
-				Log(LogLevel.Error, string.Format("{0}: ошибка подключения: {1}", this, exc.Message), null);
-				if (exc is ECommException)
->>>>>>> t11
 					throw;
 				throw ce;
 			}
