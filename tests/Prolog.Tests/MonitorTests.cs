@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Concurrent;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DbServices;
+using Galsanor.Comms.Connections;
+using Galsanor.Meters;
+using MeterStandIn;
+using Prolog.Monitor;
+using Xunit;
+
+namespace Prolog.Tests
+{
+    /// <summary>
+    /// The polling service (one per process, as in the program) on the database of the fixture,
+    /// polling nodes on TCP 127.0.0.1 served by the meter stand-in.
+    /// </summary>
+    [Collection("DbService")]
+    public class MonitorTests
+    {
+        static readonly ConcurrentDictionary<int, MonitorTask> tasks = new ConcurrentDictionary<int, MonitorTask>();
+        static MonitorService svc;
+        readonly DbFixture db;
+
+        public MonitorTests(DbFixture db)
+        {
+            this.db = db;
+            if (svc == null)
+            {
+                // the program configures logging before it makes the service
+                if (NLog.LogManager.Configuration == null)
+                    NLog.LogManager.Configuration = new NLog.Config.LoggingConfiguration();
+                svc = MonitorService.Instance;
+                svc.SubscribeTasks((t, e) => tasks[t.node.id] = t);
+            }
+        }
+
+        static int freePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// A node as the node dialogs make it: TCP bus on 127.0.0.1, hourly polling; the service
+        /// is told as MainForm tells it.
+        /// </summary>
+        MonitorTask addNode(Meter mtr, string mtrId, int port)
+        {
+            int id;
+            using (var ef = new PrologContext())
+            {
+                var node = Node.Create(mtr);
+                node.name = "опрос " + mtrId;
+                node.mtrId = mtrId;
+                node.clientId = db.clientId;
+                node.pollInterval = PollInterval.i1hr;
+                node.Bus = new Bus { proto = mtr.BusType, ConnectionType = ConnectionType.TCP, address = "127.0.0.1:" + port };
+                ef.Nodes.Add(node);
+                ef.SaveChanges();
+                id = node.id;
+            }
+            DbService.Instance.NotifyNodesChanged(id, System.Data.SQLite.UpdateEventType.Insert);
+            return waitFor(() => tasks.TryGetValue(id, out var t) ? t : null);
+        }
+
+        static T waitFor<T>(Func<T> f, int seconds = 20) where T : class
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            T r;
+            while ((r = f()) == null && DateTime.Now < end)
+                Thread.Sleep(100);
+            Assert.NotNull(r);
+            return r;
+        }
+
+        static Poll pollRow(int pollId)
+        {
+            using (var ef = new PrologContext())
+                return ef.Polls.Find(pollId);
+        }
+
+        [Fact]
+        public void DueNodeIsPolledAndAFailedOneRetried()
+        {
+            var port = freePort();
+            var task = addNode(Meter.SPT941_20, "4101", port);
+            // never polled: due at once
+            Assert.True(task.Enabled && task.Expired);
+            StandInMeter meter = null;
+            svc.Start();
+            try
+            {
+                // nothing listens yet: the attempt fails and the poll stays open, not due for a while
+                var poll = waitFor(() => task.State == MonitorTaskState.Idle ? task.node.ActivePoll : null);
+                waitFor(() => pollRow(poll.id).tryCount == 1 ? "" : null);
+                Assert.Null(pollRow(poll.id).end);
+                Assert.Null(task.node.lastPollTime);
+                Assert.False(task.Expired);
+
+                // the retry (a few seconds on) reaches the meter and completes the same poll
+                meter = new StandInMeter(Meter.SPT941_20, 1) { Id = "4101", Output = TextWriter.Null };
+                meter.Start(port);
+                waitFor(() => task.node.lastPollId == poll.id ? "" : null);
+                var done = pollRow(poll.id);
+                Assert.NotNull(done.end);
+                Assert.Equal(2, done.tryCount);
+
+                // polled: due again only after the next full hour
+                Assert.False(task.Expired);
+                var next = done.end.Value.Date.AddHours(done.end.Value.Hour + 1);
+                Assert.InRange(task.node.nextPollTime.Value, next, next.AddMinutes(2));
+            }
+            finally
+            {
+                svc.Stop();
+                meter?.Stop();
+            }
+        }
+
+        [Fact]
+        public void PollResultIsStored()
+        {
+            var mtr = Meter.SPG761;
+            var meter = new StandInMeter(mtr, 1) { Id = "4102", Output = TextWriter.Null };
+            meter.Start(0);
+            var task = addNode(mtr, "4102", meter.Port);
+            svc.Start();
+            try
+            {
+                waitFor(() => task.node.lastPollId.HasValue ? "" : null);
+            }
+            finally
+            {
+                svc.Stop();
+                meter.Stop();
+            }
+
+            var poll = pollRow(task.node.lastPollId.Value);
+            Assert.Equal(task.node.id, poll.nodeId);
+            Assert.NotNull(poll.end);
+            Assert.Equal(1, poll.tryCount);
+            Assert.True(poll.pktsRcvd > 0 && poll.bytesRcvd > 0);
+            using (var ef = new PrologContext())
+            {
+                var n = ef.Nodes.Find(task.node.id);
+                Assert.Equal(poll.id, n.lastPollId);
+                Assert.Null(n.activePollId);
+            }
+
+            var now = DateTime.Now;
+            var from = now.Date.AddHours(now.Hour - 8);
+            var col = mtr.GetStorageColumns(MtrDataType.Hour).First(c => c.TagDef is ArchiveFieldDef);
+            var rows = DbService.Instance.SelectIntervalData(mtr, task.node.id, MtrDataType.Hour, from.AddHours(-1), from.AddHours(5)).Rows.Cast<DataRow>().ToList();
+            Assert.Equal(Enumerable.Range(0, 6).Select(h => from.AddHours(h)), rows.Select(r => (DateTime)r["tm"]));
+            foreach (var r in rows)
+                Assert.Equal(Convert.ToDouble(StandInMeter.ArchiveValue((ArchiveFieldDef)col.TagDef, col.Channel.No, (DateTime)r["tm"])), Convert.ToDouble(r[col.FieldName]));
+        }
+    }
+}
