@@ -55,7 +55,7 @@ namespace Galsanor.Comms.Connections
 		protected abstract void purge(PurgeFlags flags);
 
 		/// <summary>
-		/// Connects; on failure closes again and throws ECommException(Reset, NotConnected).
+		/// Connects; on failure logs the error, closes again and throws ECommException(Reset, NotConnected).
 		/// </summary>
 		public void Open()
 		{
@@ -70,9 +70,9 @@ namespace Galsanor.Comms.Connections
 			{
 				State = ConnectionState.Disconnected;
 				try { close(); } catch { }
-				if (exc is ECommException)
-					throw;
-				throw new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));
+				var ce = exc as ECommException ?? new ECommException(ExcSeverity.Reset, CommError.NotConnected, string.Format("{0}: ошибка подключения: {1}", this, exc.Message));
+				Log(LogLevel.Error, ce.Message, ce);
+				throw ce;
 			}
 		}
 
