@@ -190,6 +190,13 @@ namespace DevExpress.XtraEditors
 	{
 		public MemoEdit() : base(new RepositoryItemMemoEdit(), new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical }) { }
 		public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)props;
+
+		// Mono's multiline TextBox keeps its last set height under Dock = Fill.
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			inner.Height = Height;
+			base.OnSizeChanged(e);
+		}
 	}
 
 	/// <summary>A text editor with extra buttons (all kinds but Combo) at its right.</summary>
@@ -577,7 +584,8 @@ namespace DevExpress.XtraEditors
 			{
 				if (value < -1 || value >= Properties.Items.Count) value = -1;
 				if (value == selected) return;
-				EditValue = value < 0 ? null : Properties.Items[value].Value;
+				Select(value);
+				SetFromUser(ReadValue());
 			}
 		}
 

@@ -508,7 +508,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			d.KeyDown += (s, e) => KeyDown?.Invoke(this, e);
 		}
 
-		bool Ok(int h) => h >= 0 && h < order.Count;
+		// The bound list may shrink before the rows are reloaded (e.g. under BeginUpdate): its gone rows count as no row.
+		bool Ok(int h) => h >= 0 && h < order.Count && order[h] < source.Count;
 		GridColumn Col(int index) => (GridColumn)Dgv.Columns[index].Tag;
 
 		object Value(int src, GridColumn c)
