@@ -408,6 +408,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		readonly List<GridColumn> grouped = new List<GridColumn>();
 		readonly List<GridColumnSortInfo> sorting = new List<GridColumnSortInfo>();
 		int updateLock, dataLock, lastFocused = InvalidRowHandle;
+		object lastFocusedRow;
 		bool initializing, syncing, structureDirty, lookDirty;
 
 		public GridView()
@@ -698,7 +699,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			}
 			finally { syncing = false; }
 			Dgv.Invalidate();
-			if (prev != FocusedRowHandle || !ReferenceEquals(focusedRow, GetFocusedRow())) CheckFocus(true);
+			if (prev != FocusedRowHandle || !ReferenceEquals(lastFocusedRow, GetFocusedRow())) CheckFocus(true);
 		}
 
 		static int Compare(object a, object b)
@@ -723,6 +724,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			if (h == lastFocused && !force) return;
 			var prev = lastFocused;
 			lastFocused = h;
+			lastFocusedRow = GetFocusedRow();
 			FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, h));
 		}
 
