@@ -67,7 +67,7 @@ namespace Prolog.Monitor
             entries.RaiseListChangedEvents = true;
             entries.ResetBindings();
             if (grid.RowCount > 0)
-                grid.FirstDisplayedScrollingRowIndex = grid.RowCount - 1;
+                grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
         }
 
         void add(CommLogEntry le)
@@ -75,7 +75,7 @@ namespace Prolog.Monitor
             if (task == null)
                 return;
             entries.Add(le);
-            grid.FirstDisplayedScrollingRowIndex = grid.RowCount - 1;
+            grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells[0];
         }
 
         protected override void Dispose(bool disposing)
