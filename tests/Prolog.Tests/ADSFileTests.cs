@@ -91,6 +91,25 @@ namespace Prolog.Tests
         }
 
         [Fact]
+        public void TwoGroupGalsanor4MFileGivesTotalsAndArchives()
+        {
+            string diags;
+            var md = parse("Д006.AL", MeterFiles.Build(Meter.SPT944, true, "4406"), out diags);
+
+            Assert.True(md != null, diags);
+            Assert.Equal("4406", md.info.id);
+            var expected = Meter.SPT944.Tags.All.Where(x => x.Kind == TagKind.TotalCtr)
+                .SelectMany(x => Enumerable.Range(x.ChannelDef.Start, x.ChannelDef.Count).Select(ch => x.Name + "/" + ch));
+            Assert.Equal(expected.OrderBy(x => x), md.totalTags.Select(x => x.Name + "/" + x.Channel.No).OrderBy(x => x));
+            Assert.All(md.totalTags, x => Assert.IsType<double>(x.Value));
+            var hour = (IntervalArchive)md.archives[ArchiveType.Hour];
+            var row = hour.Table.Rows[hour.Table.Rows.Count - 1];
+            var q = Meter.SPT944.ArchiveFields.First(x => x.ArchiveType == ArchiveType.Hour && x.Name == "Q");
+            Assert.Equal((double)StandInMeter.ArchiveValue(q, 2, (DateTime)row[0]), Convert.ToDouble(row["ТВ2_Q"]), 3);
+            Assert.Equal(40, ((IntervalArchive)md.archives[ArchiveType.Control]).Table.Rows.Count);
+        }
+
+        [Fact]
         public void Galsanor6FileGivesParamsArchivesAndTotals()
         {
             string diags;

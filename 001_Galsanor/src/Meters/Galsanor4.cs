@@ -398,6 +398,9 @@ namespace Galsanor.Meters
 			wellKnown[ImportantTag.Model] = new[] { tag(common, "Мод", "", TagKind.Info, PARAM_DBTYPE) };
 			wellKnown[ImportantTag.ParamsCSum] = new[] { tag(common, "КСБД", "", TagKind.Info, "binary(2)") };
 			tag(common, "Part", "", TagKind.Info, PARAM_DBTYPE);
+			// two-group meters: a common operating time heads the ОБЩ totals (after the clock)
+			if (group != common)
+				tag(common, "Ти", "ч", TagKind.TotalCtr, "float");
 			var totals = Tags.All.Where(x => x.Kind == TagKind.TotalCtr && x.Name != "Ти").ToArray();
 			for (int i = 0; i < totals.Length; i++)
 				archiveField(ArchiveType.Control, totals[i].Name, i, ((TagDef4)totals[i]).Units, StdVar.unknown);
