@@ -174,7 +174,7 @@ namespace DevExpress.XtraBars
 			manager?.Items.Add(this);
 		}
 
-		/// <summary>Setting it (by click or by code) raises CheckedChanged; GroupIndex other than 0 makes the group exclusive.</summary>
+		/// <summary>Setting it (by click or by code) raises CheckedChanged; GroupIndex other than 0 makes the group exclusive within one menu or bar.</summary>
 		public bool Checked
 		{
 			get => isChecked;
@@ -183,7 +183,7 @@ namespace DevExpress.XtraBars
 				if (value == isChecked) return;
 				isChecked = value;
 				if (value && GroupIndex != 0 && Manager != null)
-					foreach (var other in Manager.Items.OfType<BarCheckItem>().Where(x => x != this && x.GroupIndex == GroupIndex))
+					foreach (var other in Manager.Items.OfType<BarCheckItem>().Where(x => x != this && x.GroupIndex == GroupIndex && x.views.Any(v => views.Any(w => w.Owner == v.Owner))))
 						other.Checked = false;
 				Update();
 				CheckedChanged?.Invoke(this, new ItemClickEventArgs(this, null));

@@ -493,7 +493,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 					ce.RaiseCheckStateChanged(this);
 			};
 			d.CurrentCellChanged += (s, e) => { if (!syncing) CheckFocus(); };
-			d.SelectionChanged += (s, e) => { if (!syncing) SelectionChanged?.Invoke(this, new SelectionChangedEventArgs()); };
 			d.ColumnHeaderMouseClick += (s, e) => { if (e.Button == MouseButtons.Left) SortByUser(Col(e.ColumnIndex)); };
 			d.ColumnWidthChanged += (s, e) => { if (!syncing) FromGrid(); };
 			d.ColumnDisplayIndexChanged += (s, e) => { if (!syncing) FromGrid(); };
@@ -643,7 +642,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 					dc.MinimumWidth = Math.Max(2, c.MinWidth);
 					dc.Width = Math.Max(dc.MinimumWidth, c.Width);
 					dc.Visible = c.Visible;
-					dc.DisplayIndex = d++;
+					dc.DisplayIndex = d;
+					// Mono renumbers after a move and may leave the column behind the one it displaced: that one moves on
+					if (dc.DisplayIndex != d) Dgv.Columns.Cast<DataGridViewColumn>().First(x => x.DisplayIndex == d).DisplayIndex = d + 2;
+					d++;
 					var s = sorting.FirstOrDefault(x => x.Column == c);
 					dc.HeaderCell.SortGlyphDirection = s == null ? SortOrder.None : s.SortOrder == ColumnSortOrder.Descending ? SortOrder.Descending : SortOrder.Ascending;
 				}
@@ -726,6 +728,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			lastFocused = h;
 			lastFocusedRow = GetFocusedRow();
 			FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, h));
+			// single row selection: the focused row is the selected one
+			SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
 		}
 
 		void Focus(int h)
