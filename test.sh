@@ -7,7 +7,10 @@ runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.e
 export MONO_IOMAP=all
 # some tests open forms: they need a display
 xvfb=""; [ -z "$DISPLAY" ] && xvfb="xvfb-run -a"
-$xvfb mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml tests/Prolog.Tests/bin/results.xml
+# AdsLink's test opens a pty as its serial port: the shim lets Mono's SerialPort set DTR/RTS/break there
+preload=""
+command -v gcc >/dev/null && gcc -shared -fPIC -o tests/Prolog.Tests/bin/ioctl-shim.so stubs/Ads90StandIn/ioctl-shim.c -ldl && preload="LD_PRELOAD=$PWD/tests/Prolog.Tests/bin/ioctl-shim.so"
+$xvfb env $preload mono "$runner" tests/Prolog.Tests/bin/Release/Prolog.Tests.dll -noshadow -xml tests/Prolog.Tests/bin/results.xml
 rc=$?
 line=$(grep -o '<assembly [^>]*' tests/Prolog.Tests/bin/results.xml 2>/dev/null | head -1)
 passed=$(echo "$line" | sed -n 's/.* passed="\([0-9]*\)".*/\1/p')
