@@ -89,7 +89,9 @@ namespace Prolog
         private void buttonManageTemplates_Click(object sender, EventArgs e)
         {
             // The data context is replaced after the template dialog closes, so pending edits are
-            // saved first. With OKCancel, closing the box returns Cancel and aborts.
+            // saved first. With OKCancel, closing the box returns Cancel and aborts. Tracking is
+            // off in this context, so edits are detected before asking.
+            ef.ChangeTracker.DetectChanges();
             if (ef.ChangeTracker.HasChanges() || bindingsChanged)
             {
                 DialogResult r = MessageBox.Show("Сохранить изменения свойств узла?", Application.ProductName, MessageBoxButtons.OKCancel);
@@ -110,8 +112,10 @@ namespace Prolog
                 frm.ShowDialog();
 
                 // A fresh context is used so that bindings changed by the template dialog are read
-                // from the database and not from cached entities.
+                // from the database and not from cached entities. The node is attached to it, so
+                // later edits are saved by finalize.
                 ef = new DbServices.PrologContext();
+                ef.Nodes.Attach(node);
                 getTemplateBindings();
 
                 if (tpFile != null)

@@ -287,11 +287,12 @@ namespace Prolog.Monitor
             {
                 if (n.Bus == null)
                 {
-                    // Bus is loaded only when missing, while both poll references are always
-                    // reloaded.
+                    // Bus is loaded only when missing, while the client (for a node added after
+                    // start-up) and both poll references are always reloaded.
                     ef.Entry<Node>(n).Reference(x => x.Bus).Load();
                 }
 
+                ef.Entry<Node>(n).Reference(x => x.Client).Load();
                 ef.Entry<Node>(n).Reference(x => x.LastPoll).Load();
                 ef.Entry<Node>(n).Reference(x => x.ActivePoll).Load();
 
