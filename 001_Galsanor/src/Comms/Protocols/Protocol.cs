@@ -62,7 +62,7 @@ namespace Galsanor.Comms.Protocols
 			int t;
 			switch (connType)
 			{
-				case ConnectionType.Serial: t = 1000; break;
+				case ConnectionType.Serial: t = 2000; break;
 				case ConnectionType.Modem: t = 5000; break;
 				case ConnectionType.Radius: t = 10000; break;
 				default: t = 3000; break;
