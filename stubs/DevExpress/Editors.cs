@@ -422,6 +422,14 @@ namespace DevExpress.XtraEditors
 			base.ApplyProperties();
 			Fill();
 		}
+
+		// Mono lets Escape on an open list reach the form's CancelButton: it closes the list only.
+		protected override bool ProcessDialogKey(Keys keyData)
+		{
+			if (keyData != Keys.Escape || !Combo.DroppedDown) return base.ProcessDialogKey(keyData);
+			Combo.DroppedDown = false;
+			return true;
+		}
 	}
 
 	public class ComboBoxEdit : PopupListEdit

@@ -487,9 +487,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 				ValidatingEditor(this, a);
 				e.Cancel = !a.Valid;
 			};
-			d.CurrentCellDirtyStateChanged += (s, e) =>
+			// Mono never raises CurrentCellDirtyStateChanged; its check box cell has toggled when CellContentClick comes
+			d.CellContentClick += (s, e) =>
 			{
-				if (d.IsCurrentCellDirty && Col(d.CurrentCell.ColumnIndex).ColumnEdit is RepositoryItemCheckEdit ce)
+				if (d.IsCurrentCellInEditMode && Col(e.ColumnIndex).ColumnEdit is RepositoryItemCheckEdit ce)
 					ce.RaiseCheckStateChanged(this);
 			};
 			d.CurrentCellChanged += (s, e) => { if (!syncing) CheckFocus(); };
