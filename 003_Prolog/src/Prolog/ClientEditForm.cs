@@ -48,15 +48,7 @@ namespace Prolog
                 table.Controls.Add(new Label { Text = dn?.DisplayName ?? nr?.NameInReport ?? f, AutoSize = true, Anchor = AnchorStyles.Left });
                 table.Controls.Add(tb);
             }
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK" };
-            ok.Click += (s, e) => { if (save()) DialogResult = DialogResult.OK; };
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.Add(table);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this, table, "OK", (s, e) => { if (save()) DialogResult = DialogResult.OK; });
         }
 
         bool save()

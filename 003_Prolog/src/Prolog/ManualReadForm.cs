@@ -86,15 +86,7 @@ namespace Prolog
             row("по", dtTo);
             row("Данные", readSetFrame);
 
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "Опросить" };
-            ok.Click += ok_Click;
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.Add(table);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this, table, "Опросить", ok_Click);
         }
 
         void row(string caption, Control c)

@@ -41,17 +41,9 @@ namespace Prolog
             table.Controls.Add(comboMeter);
             table.Controls.Add(new Label { Text = "ИД прибора", AutoSize = true, Anchor = AnchorStyles.Left });
             table.Controls.Add(textMtrId);
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            var cancel = new Button { Text = "Отмена", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "Создать" };
-            ok.Click += ok_Click;
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.Add(table);
-            Controls.Add(buttons);
+            DialogButtons.Add(this, table, "Создать", ok_Click);
             if (client != null)
                 Load += (s, e) => comboClient.SelectedValue = client.id;
-            AcceptButton = ok;
-            CancelButton = cancel;
         }
 
         void ok_Click(object sender, EventArgs e)

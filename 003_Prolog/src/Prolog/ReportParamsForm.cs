@@ -46,15 +46,7 @@ namespace Prolog
             var table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, Padding = new Padding(8) };
             table.Controls.AddRange(new Control[] { radioFixed, dtFixed, radioFree, new Label(), new Label { Text = "с", AutoSize = true }, dtFrom,
                 new Label { Text = "по", AutoSize = true }, dtTo });
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 36 };
-            var cancel = new Button { Text = "Закрыть", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "Отчёт" };
-            ok.Click += ok_Click;
-            buttons.Controls.AddRange(new Control[] { cancel, ok });
-            Controls.Add(table);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            DialogButtons.Add(this, table, "Отчёт", ok_Click, "Закрыть");
         }
 
         /// <summary>
