@@ -8,16 +8,11 @@ namespace Galsanor.WinComms {
     /// <summary>
     /// TCP client link to host:port (e.g. a GSM/Ethernet converter in front of the meter bus).
     /// </summary>
-    public class TCPConnection : Connection {
+    public class TCPConnection : SocketConnection {
         const int CONNECT_TIMEOUT = 15000;
 
-        readonly string host;
-        readonly ushort port;
-        Socket socket;
 
-        public TCPConnection(int timeout, string host, ushort port) : base(timeout) {
-            this.host = host;
-            this.port = port;
+        public TCPConnection(int timeout, string host, ushort port) : base(timeout, host, port) {
         }
 
         protected override void open() {
@@ -28,21 +23,6 @@ namespace Galsanor.WinComms {
                 throw new TimeoutException("истекло время ожидания подключения");
             socket.EndConnect(ar);
             socket.NoDelay = true;
-        }
-
-        // Shutdown first: it wakes a read blocked on another thread, Close alone does not under Mono.
-        protected override void close() {
-            if (socket == null)
-                return;
-            try {
-                socket.Shutdown(SocketShutdown.Both);
-            } catch (SocketException) {
-            }
-            socket.Close();
-        }
-
-        protected override void write(byte[] data) {
-            socket.Send(data);
         }
 
         protected override int read(byte[] buffer, int offset, int count, int timeout) {

@@ -6,16 +6,11 @@ namespace Galsanor.WinComms {
     /// <summary>
     /// UDP link to host:port; datagrams are read as one byte stream.
     /// </summary>
-    public class UDPConnection : Connection {
-        readonly string host;
-        readonly ushort port;
-        Socket socket;
+    public class UDPConnection : SocketConnection {
         readonly byte[] dgram = new byte[65536];
         int dgramPos, dgramLen;
 
-        public UDPConnection(int timeout, string host, ushort port) : base(timeout) {
-            this.host = host;
-            this.port = port;
+        public UDPConnection(int timeout, string host, ushort port) : base(timeout, host, port) {
         }
 
         protected override void open() {
@@ -23,21 +18,6 @@ namespace Galsanor.WinComms {
             socket = new Socket(addr.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
             socket.Connect(addr, port);
             dgramPos = dgramLen = 0;
-        }
-
-        // Shutdown first: it wakes a read blocked on another thread, Close alone does not under Mono.
-        protected override void close() {
-            if (socket == null)
-                return;
-            try {
-                socket.Shutdown(SocketShutdown.Both);
-            } catch (SocketException) {
-            }
-            socket.Close();
-        }
-
-        protected override void write(byte[] data) {
-            socket.Send(data);
         }
 
         protected override int read(byte[] buffer, int offset, int count, int timeout) {
