@@ -15,7 +15,7 @@ namespace Prolog
         /// Data is shared per machine under %ProgramData%. If the variable is missing, Path.Combine
         /// gets null and throws during type initialization.
         /// </summary>
-        public static string appDataDir = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), @"Galsanor\PrologNET");
+        public static string appDataDir = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "Galsanor", "PrologNET");
 
         public const string UserSettingsFilename = "user.config";
 
