@@ -1319,7 +1319,10 @@ namespace Prolog
         private void barButtonItemHelpFR_ItemClick(object sender, ItemClickEventArgs e)
         {
             if (File.Exists(Globals.frHelpFile))
-                Process.Start(Globals.frHelpFile);
+                if (Environment.OSVersion.Platform == PlatformID.Unix) // Mono's shell execute no longer hands a document to xdg-open
+                    Process.Start("xdg-open", "\"" + Globals.frHelpFile + "\"");
+                else
+                    Process.Start(Globals.frHelpFile);
         }
 
         #endregion
