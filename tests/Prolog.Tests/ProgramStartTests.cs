@@ -1,6 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
 using DbServices;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
@@ -8,8 +14,8 @@ using Xunit;
 namespace Prolog.Tests
 {
     /// <summary>
-    /// The start on a fresh data folder (the fixture makes the database as PrologMain does) and the
-    /// node table's views. MainForm needs a display (the test command runs under xvfb-run).
+    /// The start on a fresh data folder (Prolog.exe run on the test's display) and the node table's
+    /// views. Both need a display (the test command runs under xvfb-run).
     /// </summary>
     [Collection("DbService")]
     public class ProgramStartTests
@@ -23,14 +29,74 @@ namespace Prolog.Tests
             return m != null ? m.Invoke(o, args) : o.GetType().GetField(name, flags)?.GetValue(o) ?? o.GetType().GetProperty(name, flags).GetValue(o);
         }
 
-        [Fact]
-        public void FreshFolderGetsCurrentDatabaseAndNoExamples()
+        [DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] static extern IntPtr XDefaultRootWindow(IntPtr dpy);
+        [DllImport("libX11")] static extern int XQueryTree(IntPtr dpy, IntPtr w, out IntPtr root, out IntPtr parent, out IntPtr children, out int n);
+        [DllImport("libX11")] static extern int XFetchName(IntPtr dpy, IntPtr w, out IntPtr name);
+        [DllImport("libX11")] static extern IntPtr XInternAtom(IntPtr dpy, string name, bool onlyIfExists);
+        [DllImport("libX11")] static extern int XSendEvent(IntPtr dpy, IntPtr w, bool propagate, IntPtr mask, long[] ev);
+        [DllImport("libX11")] static extern int XFlush(IntPtr dpy);
+        [DllImport("libX11")] static extern int XCloseDisplay(IntPtr dpy);
+
+        /// <summary>
+        /// The top-level windows of that title on the display.
+        /// </summary>
+        static IEnumerable<IntPtr> windows(IntPtr dpy, string title)
         {
-            Assert.True(File.Exists(Globals.dbFilename));
-            using (var ef = new PrologContext())
-                Assert.Equal(DbService.app_DB_version, ef.DbVersion.Max(v => v.ver));
-            // PrologMain imports Data/examples.mdb only when it exists; here it does not.
-            Assert.False(File.Exists(Path.Combine(Globals.miscDataDir, "examples.mdb")));
+            XQueryTree(dpy, XDefaultRootWindow(dpy), out _, out _, out var children, out int n);
+            for (int i = 0; i < n; i++)
+            {
+                var w = Marshal.ReadIntPtr(children, i * IntPtr.Size);
+                if (XFetchName(dpy, w, out var name) != 0 && Marshal.PtrToStringAnsi(name) == title)
+                    yield return w;
+            }
+        }
+
+        [Fact]
+        public void FreshDataFolderGetsTheCurrentDatabaseAndTheMainWindow()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "prolog-start-" + Guid.NewGuid().ToString("N"));
+            var data = Path.Combine(home, "Galsanor", "PrologNET");
+            Directory.CreateDirectory(home);
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../003_Prolog/bin/Release/Prolog.exe");
+            var psi = new ProcessStartInfo("mono", Path.GetFullPath(exe)) { UseShellExecute = false };
+            psi.EnvironmentVariables["ProgramData"] = psi.EnvironmentVariables["HOME"] = home;
+            var dpy = XOpenDisplay(IntPtr.Zero);
+            // this process's own main window of the other test may still be on the display
+            var before = windows(dpy, "Пролог").ToList();
+            var p = Process.Start(psi);
+            try
+            {
+                var end = DateTime.Now.AddSeconds(60);
+                IntPtr w;
+                while ((w = windows(dpy, "Пролог").Except(before).FirstOrDefault()) == IntPtr.Zero && !p.HasExited && DateTime.Now < end)
+                    Thread.Sleep(200);
+                Assert.NotEqual(IntPtr.Zero, w);
+                using (var c = new SQLiteConnection("Data Source=" + Path.Combine(data, Globals.MainDbFilename)))
+                {
+                    c.Open();
+                    Assert.Equal((long)DbService.app_DB_version, new SQLiteCommand("select max(ver) from _dbVersion", c).ExecuteScalar());
+                }
+
+                // closed as a window manager closes it: ClientMessage WM_PROTOCOLS / WM_DELETE_WINDOW
+                var ev = new long[24];
+                ev[0] = 33;
+                ev[4] = (long)w;
+                ev[5] = (long)XInternAtom(dpy, "WM_PROTOCOLS", false);
+                ev[6] = 32;
+                ev[7] = (long)XInternAtom(dpy, "WM_DELETE_WINDOW", false);
+                XSendEvent(dpy, w, false, IntPtr.Zero, ev);
+                XFlush(dpy);
+                Assert.True(p.WaitForExit(20000));
+                Assert.Contains("штатное завершение", File.ReadAllText(Directory.GetFiles(Path.Combine(data, "Logs"), "*.log").Single()));
+            }
+            finally
+            {
+                if (!p.HasExited)
+                    p.Kill();
+                XCloseDisplay(dpy);
+                Directory.Delete(home, true);
+            }
         }
 
         [Fact]
