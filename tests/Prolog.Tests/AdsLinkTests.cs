@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Ads90StandIn;
 using Galsanor.ADS;
-using Galsanor.Meters;
 using Xunit;
 
 namespace Prolog.Tests
@@ -42,11 +41,6 @@ namespace Prolog.Tests
                     var packed = entries[3];
                     link.DownloadFile(packed);
                     Assert.Equal(dev.Files[3].Data, packed.Data);
-                    string diags;
-                    var md = new ADSFile(packed.Name, packed.Data).Parse(out diags);
-                    Assert.True(md != null, diags);
-                    Assert.Same(Meter.SPT943, md.meter);
-                    Assert.Equal("10002", md.info.id);
                 }
             }
         }

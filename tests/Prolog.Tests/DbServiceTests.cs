@@ -2,12 +2,11 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using DbServices;
+using Galsanor.Comms.Connections;
 using Galsanor.Meters;
 using NLog;
-using NLog.Config;
-using NLog.Layouts;
-using NLog.Targets;
 using Prolog;
 using Xunit;
 
@@ -35,6 +34,35 @@ namespace Prolog.Tests
             }
         }
 
+        /// <summary>
+        /// A node of the fixture's client as the node dialogs save it; port: its TCP line on 127.0.0.1.
+        /// </summary>
+        public int AddNode(Meter mtr, string mtrId, int? port = null, Action<Node> more = null)
+        {
+            using (var ef = new PrologContext())
+            {
+                var node = Node.Create(mtr);
+                node.name = mtr.Caption + " " + mtrId;
+                node.mtrId = mtrId;
+                node.clientId = clientId;
+                if (port != null)
+                    node.Bus = new Bus { proto = mtr.BusType, ConnectionType = ConnectionType.TCP, address = "127.0.0.1:" + port };
+                more?.Invoke(node);
+                ef.Nodes.Add(node);
+                ef.SaveChanges();
+                return node.id;
+            }
+        }
+
+        /// <summary>
+        /// The start of the hour n hours before this one.
+        /// </summary>
+        public static DateTime HoursAgo(int n)
+        {
+            var now = DateTime.Now;
+            return new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).AddHours(-n);
+        }
+
         public void Dispose()
         {
             Directory.Delete(programData, true);
@@ -55,20 +83,6 @@ namespace Prolog.Tests
         public DbServiceTests(DbFixture db)
         {
             this.db = db;
-        }
-
-        int addNode(Meter mtr, string mtrId)
-        {
-            using (var ef = new PrologContext())
-            {
-                var node = Node.Create(mtr);
-                node.name = mtr.Caption + " " + mtrId;
-                node.mtrId = mtrId;
-                node.clientId = db.clientId;
-                ef.Nodes.Add(node);
-                ef.SaveChanges();
-                return node.id;
-            }
         }
 
         /// <summary>
@@ -106,13 +120,14 @@ namespace Prolog.Tests
             return md;
         }
 
+        // SPT961 (Galsanor6) is stored by field name, SPT943 (Galsanor4L) gets calculated columns on select
         [Theory]
         [InlineData("SPT943")]
         [InlineData("SPT961")]
         public void MeterDataComesBackFromTheNode(string model)
         {
             var mtr = Meter.FromTypeString("T" + model);
-            var nodeId = addNode(mtr, "1" + model);
+            var nodeId = db.AddNode(mtr, "1" + model);
             bool isNew;
             var node = DbService.Instance.InsertMeterData(readOut(mtr, "1" + model), out isNew);
 
@@ -143,36 +158,21 @@ namespace Prolog.Tests
         }
 
         /// <summary>
-        /// The comm log target of PrologMain.configureLogging, written as MonitorTask.Log writes.
+        /// A comm log line as MonitorTask.Log writes it, through the logging of PrologMain.configureLogging.
         /// </summary>
         static void writeCommLog(int nodeId, string message)
         {
-            var target = new DatabaseTarget
-            {
-                ConnectionString = Globals.commLogConnectionString,
-                DBProvider = "System.Data.SQLite",
-                CommandText = "insert into CommLog(nodeId, pollId, ts, level, message, extInfo) values(@nodeId, @pollId, @ts, @level, @message, @extInfo);"
-            };
-            foreach (var p in new[] { "nodeId", "pollId", "extInfo" })
-                target.Parameters.Add(new DatabaseParameterInfo("@" + p, new SimpleLayout("${event-properties:item=" + p + "}")));
-            target.Parameters.Add(new DatabaseParameterInfo("@ts", new SimpleLayout("${date:format=yyyy-MM-dd HH\\:mm\\:ss.fff}")));
-            target.Parameters.Add(new DatabaseParameterInfo("@level", new SimpleLayout("${level}")));
-            target.Parameters.Add(new DatabaseParameterInfo("@message", new SimpleLayout("${message}")));
-            var factory = new LogFactory(new LoggingConfiguration());
-            factory.Configuration.AddRule(LogLevel.Info, LogLevel.Fatal, target, "MonitorTask");
-            factory.ReconfigExistingLoggers();
-            var ei = new LogEventInfo(LogLevel.Info, "", message);
+            var ei = new LogEventInfo(LogLevel.Info, "MonitorTask", message);
             ei.Properties["nodeId"] = nodeId;
-            factory.GetLogger("MonitorTask").Log(ei);
-            factory.Shutdown();
+            LogManager.GetLogger("MonitorTask").Log(ei);
         }
 
         [Fact]
         public void RemovedNodeTakesItsDataAndCommLog()
         {
             var mtr = Meter.SPT943;
-            var nodeId = addNode(mtr, "2");
-            var keptId = addNode(mtr, "3");
+            var nodeId = db.AddNode(mtr, "2");
+            var keptId = db.AddNode(mtr, "3");
             bool isNew;
             DbService.Instance.InsertMeterData(readOut(mtr, "2"), out isNew);
             using (var ef = new PrologContext())
@@ -185,8 +185,10 @@ namespace Prolog.Tests
                 ef.Entry(node).State = System.Data.Entity.EntityState.Modified;
                 ef.SaveChanges();
             }
+            typeof(MainForm).Assembly.GetType("Prolog.PrologMain").GetMethod("configureLogging", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             writeCommLog(nodeId, "задача опроса активна");
             writeCommLog(keptId, "задача опроса остановлена");
+            LogManager.Configuration = null;
             Assert.Equal("задача опроса активна", Assert.Single(DbService.Instance.GetCommLog(nodeId)).message);
 
             DbService.Instance.RemoveNodes(new[] { nodeId });
@@ -206,7 +208,7 @@ namespace Prolog.Tests
         [Fact]
         public void NextStartKeepsTheData()
         {
-            var nodeId = addNode(Meter.SPG761, "4");
+            var nodeId = db.AddNode(Meter.SPG761, "4");
             var nextStart = AppDomain.CreateDomain("next start", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,6 +13,7 @@ using NLog;
 using NLog.Config;
 using NLog.Targets;
 using Xunit;
+using static Prolog.Tests.DbFixture;
 
 namespace Prolog.Tests
 {
@@ -47,12 +49,6 @@ namespace Prolog.Tests
 			meter.Start(0);
 		}
 
-		static DateTime hoursAgo(int n)
-		{
-			var now = DateTime.Now;
-			return new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0).AddHours(-n);
-		}
-
 		/// <summary>
 		/// The poll ManualReader.internalDoRead runs on its task (MainForm's part after it is left out).
 		/// </summary>
@@ -80,7 +76,19 @@ namespace Prolog.Tests
 
 		static int hourRows(Node node)
 		{
-			return DbService.Instance.SelectIntervalData(node.Meter, node.id, MtrDataType.Hour, hoursAgo(24), DateTime.Now).Rows.Count;
+			return DbService.Instance.SelectIntervalData(node.Meter, node.id, MtrDataType.Hour, HoursAgo(24), DateTime.Now).Rows.Count;
+		}
+
+		/// <summary>
+		/// The node's hours start..start+5 are stored with the stand-in meter's values.
+		/// </summary>
+		internal static void assertHours(Node node, DateTime start)
+		{
+			var col = node.Meter.GetStorageColumns(MtrDataType.Hour).First(c => c.TagDef is ArchiveFieldDef);
+			var rows = DbService.Instance.SelectIntervalData(node.Meter, node.id, MtrDataType.Hour, start.AddHours(-1), start.AddHours(5)).Rows.Cast<DataRow>().ToList();
+			Assert.Equal(Enumerable.Range(0, 6).Select(h => start.AddHours(h)), rows.Select(r => (DateTime)r["tm"]));
+			foreach (var r in rows)
+				Assert.Equal(Convert.ToDouble(StandInMeter.ArchiveValue((ArchiveFieldDef)col.TagDef, col.Channel.No, (DateTime)r["tm"])), Convert.ToDouble(r[col.FieldName]));
 		}
 
 		/// <summary>
@@ -89,19 +97,7 @@ namespace Prolog.Tests
 		Node configuredNode(Meter m)
 		{
 			startMeter(m);
-			int id;
-			using (var ef = new PrologContext())
-			{
-				var node = Node.Create(m);
-				node.name = m.Caption + " " + meter.Id;
-				node.mtrId = meter.Id;
-				node.mtrNT = 1;
-				node.clientId = db.clientId;
-				node.Bus = new Bus { ConnectionType = ConnectionType.TCP, address = "127.0.0.1:" + meter.Port, proto = m.BusType };
-				ef.Nodes.Add(node);
-				ef.SaveChanges();
-				id = node.id;
-			}
+			int id = db.AddNode(m, meter.Id, meter.Port, x => x.mtrNT = 1);
 			var ctx = new PrologContext();
 			var n = ctx.Nodes.Find(id);
 			ctx.Entry(n).Reference(x => x.Bus).Load();
@@ -130,7 +126,7 @@ namespace Prolog.Tests
 		{
 			var m = Meter.FromTypeString("T" + model);
 			startMeter(m);
-			var start = hoursAgo(8);
+			var start = HoursAgo(8);
 
 			Assert.True(poll(tcpRead(meter.Port, nt, start, start.AddHours(5))), string.Join("\n", log.Logs));
 
@@ -138,7 +134,10 @@ namespace Prolog.Tests
 			var node = findNode();
 			Assert.Same(m, node.Meter);
 			Assert.Equal((byte)1, node.mtrNT);
-			Assert.Equal(6, hourRows(node));
+			Assert.Equal("01", node.mtrModel);
+			Assert.InRange(node.ClockDiff.Value.TotalSeconds, -5, 5);
+			Assert.Equal("AB12", Assert.Single(DbService.Instance.SelectParamSnapshots(m, node.id, DateTime.MinValue, DateTime.MaxValue)).MHash);
+			assertHours(node, start);
 		}
 
 		[Fact]
@@ -148,7 +147,7 @@ namespace Prolog.Tests
 			meter.Stop();
 			int nodes = new PrologContext().Nodes.Count();
 
-			Assert.False(poll(tcpRead(meter.Port, null, hoursAgo(8), hoursAgo(3))));
+			Assert.False(poll(tcpRead(meter.Port, null, HoursAgo(8), HoursAgo(3))));
 
 			Assert.Contains(log.Logs, x => x.StartsWith("TCP 127.0.0.1:" + meter.Port + ": ошибка подключения"));
 			Assert.Equal(nodes, new PrologContext().Nodes.Count());
@@ -157,7 +156,7 @@ namespace Prolog.Tests
 		[Fact]
 		public void NodePollAddsNewArchiveRows()
 		{
-			var start = hoursAgo(8);
+			var start = HoursAgo(8);
 			var node = configuredNode(Meter.SPT941_20);
 			Assert.True(pollNode(node, start, start.AddHours(3)), string.Join("\n", log.Logs));
 			Assert.Equal(4, hourRows(node));
@@ -189,7 +188,7 @@ namespace Prolog.Tests
 		[Fact]
 		public void NodeDataIsShown()
 		{
-			var start = hoursAgo(6);
+			var start = HoursAgo(6);
 			var node = configuredNode(Meter.SPT941_20);
 			Assert.True(pollNode(node, start, start.AddHours(3)));
 			using (var f = new DataViewForm(node.id))

@@ -51,17 +51,7 @@ namespace Prolog.Tests
             day.Table.Rows.Add(row);
             MDBImporter.setFieldsInfo(mtr, MtrDataType.Day, day.Table);
 
-            int nodeId;
-            using (var ef = new PrologContext())
-            {
-                var node = Node.Create(mtr);
-                node.name = "импорт 761";
-                node.mtrId = "761";
-                node.clientId = db.clientId;
-                ef.Nodes.Add(node);
-                ef.SaveChanges();
-                nodeId = node.id;
-            }
+            int nodeId = db.AddNode(mtr, "761");
             DbService.Instance.InsertIntervalArchive(mtr, nodeId, day, InsertFlags.DeleteExistingRecords | InsertFlags.BulkInsert);
 
             var stored = DbService.Instance.SelectIntervalData(mtr, nodeId, MtrDataType.Day, tm.AddDays(-1), tm).Rows[0];

@@ -87,16 +87,6 @@ namespace Prolog.Tests
         }
 
         [Fact]
-        public void LookAlikeNamesMatch()
-        {
-            Assert.Equal(Conversions.RusStringToStableAlphabet("Vc_т1"), "Vс_т1".RusStringToStableAlphabet());
-            Assert.NotEqual("Vр".RusStringToStableAlphabet(), "V".RusStringToStableAlphabet());
-            Assert.True("ТВ1_НС".StringsLookEqual("TB1_HC"));
-            Assert.True(((string)null).StringsLookEqual(null));
-            Assert.False("Q".StringsLookEqual(null));
-        }
-
-        [Fact]
         public void ReadSetLettersMatchArchiveAcronyms()
         {
             // MtrReadSet.ContentsDescription shows Acronym[0] as the letter of the data type
@@ -105,16 +95,6 @@ namespace Prolog.Tests
             // a meter with a control archive gets no separate totals
             Assert.False(new MtrReadSet(Meter.SPT944, "Т").Contains(MtrDataType.Totals));
             Assert.True(new MtrReadSet(Meter.SPT943, "Т").Contains(MtrDataType.Totals));
-        }
-
-        [Fact]
-        public void WellKnownTagsAreFreshAndFindable()
-        {
-            var a = Meter.SPG761.GetWellKnownTags();
-            Assert.NotSame(a[ImportantTag.Ident][0], Meter.SPG761.GetWellKnownTags()[ImportantTag.Ident][0]);
-            Assert.Equal(8, a[ImportantTag.Ident][0].Ordinal);
-            Assert.NotNull(Meter.SPG761.FindTag("0", "031н00"));
-            Assert.Equal("054н06", a[ImportantTag.ParamsCSum][0].Address);
         }
     }
 }

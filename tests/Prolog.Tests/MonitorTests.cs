@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Concurrent;
-using System.Data;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using DbServices;
-using Galsanor.Comms.Connections;
 using Galsanor.Meters;
 using MeterStandIn;
 using Prolog.Monitor;
@@ -54,19 +51,7 @@ namespace Prolog.Tests
         /// </summary>
         MonitorTask addNode(Meter mtr, string mtrId, int port)
         {
-            int id;
-            using (var ef = new PrologContext())
-            {
-                var node = Node.Create(mtr);
-                node.name = "опрос " + mtrId;
-                node.mtrId = mtrId;
-                node.clientId = db.clientId;
-                node.pollInterval = PollInterval.i1hr;
-                node.Bus = new Bus { proto = mtr.BusType, ConnectionType = ConnectionType.TCP, address = "127.0.0.1:" + port };
-                ef.Nodes.Add(node);
-                ef.SaveChanges();
-                id = node.id;
-            }
+            int id = db.AddNode(mtr, mtrId, port, x => x.pollInterval = PollInterval.i1hr);
             DbService.Instance.NotifyNodesChanged(id, System.Data.SQLite.UpdateEventType.Insert);
             return waitFor(() => tasks.TryGetValue(id, out var t) ? t : null);
         }
@@ -155,13 +140,7 @@ namespace Prolog.Tests
                 Assert.Null(n.activePollId);
             }
 
-            var now = DateTime.Now;
-            var from = now.Date.AddHours(now.Hour - 8);
-            var col = mtr.GetStorageColumns(MtrDataType.Hour).First(c => c.TagDef is ArchiveFieldDef);
-            var rows = DbService.Instance.SelectIntervalData(mtr, task.node.id, MtrDataType.Hour, from.AddHours(-1), from.AddHours(5)).Rows.Cast<DataRow>().ToList();
-            Assert.Equal(Enumerable.Range(0, 6).Select(h => from.AddHours(h)), rows.Select(r => (DateTime)r["tm"]));
-            foreach (var r in rows)
-                Assert.Equal(Convert.ToDouble(StandInMeter.ArchiveValue((ArchiveFieldDef)col.TagDef, col.Channel.No, (DateTime)r["tm"])), Convert.ToDouble(r[col.FieldName]));
+            ManualReadTests.assertHours(task.node, DbFixture.HoursAgo(8));
         }
     }
 }

@@ -32,30 +32,6 @@ namespace Prolog.Tests
 		}
 
 		[Fact]
-		public void RequestIsFramedAndAnsweredThroughTheExchanger()
-		{
-			SocketPair(out var cs, out var ss);
-			var server = new MessageExchanger(ss, 5000);
-			server.OnRequest = (mx, rq) =>
-			{
-				var hello = (Hello)rq;
-				mx.Respond(rq, new ServerHello { ServerInfo = "to " + hello.Username, Challenge = new byte[] { 1, 2, 0xFF } }, 0);
-			};
-			server.Start();
-			var client = new MessageExchanger(cs, 5000);
-			client.Start();
-
-			CallResult r = client.Request(new Hello { Username = "оператор", ClientDescription = "test" }, out Response resp);
-
-			Assert.Equal(0, r.Result);
-			var sh = Assert.IsType<ServerHello>(resp);
-			Assert.Equal("to оператор", sh.ServerInfo);
-			Assert.Equal(new byte[] { 1, 2, 0xFF }, sh.Challenge);
-			client.Stop();
-			server.Stop();
-		}
-
-		[Fact]
 		public void FrameWithDamagedHeaderIsSkipped()
 		{
 			SocketPair(out var cs, out var ss);

@@ -34,17 +34,7 @@ namespace Prolog.Tests
         int nodeWithHours()
         {
             var mtr = Meter.FromTypeString("TSPT941_20");
-            int nodeId;
-            using (var ef = new PrologContext())
-            {
-                var node = Node.Create(mtr);
-                node.name = "отчёт";
-                node.mtrId = "14";
-                node.clientId = db.clientId;
-                ef.Nodes.Add(node);
-                ef.SaveChanges();
-                nodeId = node.id;
-            }
+            int nodeId = db.AddNode(mtr, "14");
             var ar = new IntervalArchive(mtr, ArchiveType.Hour);
             foreach (var f in mtr.GetStorageColumns(MtrDataType.Hour).Where(x => x.FieldName == "t1" || x.FieldName == "V1" || x.FieldName == "НС"))
                 ar.Table.Columns.Add(f.FieldName, typeof(object)).ExtendedProperties[Archive.FLD_EXTPROP_KEY] =
