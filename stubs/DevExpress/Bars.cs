@@ -36,9 +36,7 @@ namespace DevExpress.XtraBars
 
 	public class BarManagerCategory
 	{
-		public BarManagerCategory(string name, Guid guid) { Name = name; Guid = guid; }
-		public string Name { get; }
-		public Guid Guid { get; }
+		public BarManagerCategory(string name, Guid guid) { }
 	}
 
 	public class BarItemAppearances
@@ -281,8 +279,6 @@ namespace DevExpress.XtraBars
 			return link;
 		}
 
-		public int Count => list.Count;
-		public BarItemLink this[int index] => list[index];
 		public void Clear() { list.Clear(); Raise(); }
 		public void Remove(BarItemLink link) { if (list.Remove(link)) Raise(); }
 		public IEnumerator<BarItemLink> GetEnumerator() => list.GetEnumerator();

@@ -22,7 +22,6 @@ namespace DevExpress.XtraEditors.Controls
 
 	public class EditorButton
 	{
-		public EditorButton() : this(ButtonPredefines.Ellipsis) { }
 		public EditorButton(ButtonPredefines kind) { Kind = kind; }
 		public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft, EditorButtonImageOptions imageOptions,
 			KeyShortcut shortcut, SerializableAppearanceObject appearance, SerializableAppearanceObject appearanceHovered,
@@ -48,7 +47,6 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		internal event Action Changed;
 		public new void AddRange(IEnumerable<EditorButton> buttons) { base.AddRange(buttons); Changed?.Invoke(); }
-		public new void Add(EditorButton b) { base.Add(b); Changed?.Invoke(); }
 	}
 
 	public class ButtonPressedEventArgs : EventArgs
@@ -75,11 +73,8 @@ namespace DevExpress.XtraEditors.Controls
 
 	public class ChangingEventArgs : CancelEventArgs
 	{
-		public ChangingEventArgs(object oldValue, object newValue) { OldValue = oldValue; NewValue = newValue; }
-		public object OldValue { get; }
 		public object NewValue { get; set; }
 	}
-	public delegate void ChangingEventHandler(object sender, ChangingEventArgs e);
 
 	public class BaseContainerValidateEditorEventArgs : EventArgs
 	{
@@ -129,7 +124,6 @@ namespace DevExpress.XtraEditors.Controls
 		internal void Raise() => Changed?.Invoke();
 		public new void Add(T item) { base.Add(item); Raise(); }
 		public new void Clear() { base.Clear(); Raise(); }
-		public new bool Remove(T item) { var r = base.Remove(item); Raise(); return r; }
 		internal void AddAll(IEnumerable items) { base.AddRange(items.Cast<T>()); Raise(); }
 	}
 
@@ -148,10 +142,7 @@ namespace DevExpress.XtraEditors.Controls
 		public void AddRange(RadioGroupItem[] items) => AddAll(items);
 	}
 
-	public class ImageComboBoxItemCollection : NotifyingList<ImageComboBoxItem>
-	{
-		public void AddRange(ImageComboBoxItem[] items) => AddAll(items);
-	}
+	public class ImageComboBoxItemCollection : NotifyingList<ImageComboBoxItem> { }
 
 	public class LookUpColumnInfoCollection : List<LookUpColumnInfo> { }
 }
@@ -163,13 +154,12 @@ namespace DevExpress.XtraEditors.Mask
 	public class MaskProperties
 	{
 		public MaskType MaskType { get; set; }
-		public string EditMask { get; set; }
 	}
 }
 
 namespace DevExpress.XtraEditors.ViewInfo
 {
-	public class BaseEditViewInfo { }
+	public class BaseEditViewInfo { } // keeps the namespace MonForm imports
 }
 
 namespace DevExpress.XtraEditors.Repository

@@ -245,12 +245,11 @@ namespace DevExpress.XtraGrid.Views.Base
 
 	public class CustomColumnDataEventArgs : EventArgs
 	{
-		internal CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object row, object value, bool isGet)
+		internal CustomColumnDataEventArgs(GridColumn column, object row, object value, bool isGet)
 		{
-			Column = column; ListSourceRowIndex = listSourceRowIndex; Row = row; Value = value; IsGetData = isGet;
+			Column = column; Row = row; Value = value; IsGetData = isGet;
 		}
 		public GridColumn Column { get; }
-		public int ListSourceRowIndex { get; }
 		public object Row { get; }
 		public object Value { get; set; }
 		public bool IsGetData { get; }
@@ -286,31 +285,15 @@ namespace DevExpress.XtraGrid.Views.Base
 
 	public class FocusedRowChangedEventArgs : EventArgs
 	{
-		public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
-		{
-			PrevFocusedRowHandle = prevFocusedRowHandle; FocusedRowHandle = focusedRowHandle;
-		}
-		public int PrevFocusedRowHandle { get; }
+		public FocusedRowChangedEventArgs(int focusedRowHandle) { FocusedRowHandle = focusedRowHandle; }
 		public int FocusedRowHandle { get; }
 	}
 	public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
-	public class ValidateRowEventArgs : EventArgs
-	{
-		public int RowHandle { get; set; }
-		public object Row { get; set; }
-		public bool Valid { get; set; } = true;
-	}
+	public class ValidateRowEventArgs : EventArgs { }
 	public delegate void ValidateRowEventHandler(object sender, ValidateRowEventArgs e);
 
-	public class CustomColumnSortEventArgs : EventArgs
-	{
-		public GridColumn Column { get; set; }
-		public object Value1 { get; set; }
-		public object Value2 { get; set; }
-		public int Result { get; set; }
-		public bool Handled { get; set; }
-	}
+	public class CustomColumnSortEventArgs : EventArgs { }
 	public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
 }
 
@@ -517,7 +500,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		{
 			var row = source[src];
 			if (c.UnboundType == UnboundColumnType.Bound) return Members.Get(row, c.FieldName);
-			var e = new CustomColumnDataEventArgs(c, src, row, null, true);
+			var e = new CustomColumnDataEventArgs(c, row, null, true);
 			CustomUnboundColumnData?.Invoke(this, e);
 			return e.Value;
 		}
@@ -527,7 +510,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 			var row = source[src];
 			if (c.UnboundType != UnboundColumnType.Bound)
 			{
-				CustomUnboundColumnData?.Invoke(this, new CustomColumnDataEventArgs(c, src, row, value, false));
+				CustomUnboundColumnData?.Invoke(this, new CustomColumnDataEventArgs(c, row, value, false));
 				return;
 			}
 			var path = c.FieldName;
@@ -725,10 +708,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 		{
 			var h = FocusedRowHandle;
 			if (h == lastFocused && !force) return;
-			var prev = lastFocused;
 			lastFocused = h;
 			lastFocusedRow = GetFocusedRow();
-			FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(prev, h));
+			FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(h));
 			// single row selection: the focused row is the selected one
 			SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
 		}

@@ -12,11 +12,7 @@ namespace DevExpress.XtraLayout.Utils
 {
 	public struct Padding
 	{
-		public Padding(int left, int right, int top, int bottom) { Left = left; Right = right; Top = top; Bottom = bottom; }
-		public int Left { get; }
-		public int Right { get; }
-		public int Top { get; }
-		public int Bottom { get; }
+		public Padding(int left, int right, int top, int bottom) { }
 	}
 }
 
@@ -202,12 +198,7 @@ namespace DevExpress.XtraTab
 		public PageAppearance Appearance { get; } = new PageAppearance();
 	}
 
-	public class TabPageChangedEventArgs : EventArgs
-	{
-		public TabPageChangedEventArgs(XtraTabPage prevPage, XtraTabPage page) { PrevPage = prevPage; Page = page; }
-		public XtraTabPage PrevPage { get; }
-		public XtraTabPage Page { get; }
-	}
+	public class TabPageChangedEventArgs : EventArgs { }
 	public delegate void TabPageChangedEventHandler(object sender, TabPageChangedEventArgs e);
 
 	public class XtraTabPageCollection : IEnumerable<XtraTabPage>
@@ -215,9 +206,6 @@ namespace DevExpress.XtraTab
 		readonly List<XtraTabPage> list = new List<XtraTabPage>();
 		readonly XtraTabControl owner;
 		internal XtraTabPageCollection(XtraTabControl owner) { this.owner = owner; }
-
-		public XtraTabPage this[int index] => list[index];
-		public int Count => list.Count;
 
 		public void Add(XtraTabPage page)
 		{
@@ -262,10 +250,9 @@ namespace DevExpress.XtraTab
 			set
 			{
 				if (value == selected) return;
-				var prev = selected;
 				selected = value;
 				ShowSelected();
-				SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs(prev, value));
+				SelectedPageChanged?.Invoke(this, new TabPageChangedEventArgs());
 			}
 		}
 

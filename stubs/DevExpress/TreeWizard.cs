@@ -75,16 +75,13 @@ namespace DevExpress.XtraTreeList
 
 	public class BeforeCollapseEventArgs : EventArgs
 	{
-		internal BeforeCollapseEventArgs(TreeListNode node) { Node = node; }
-		public TreeListNode Node { get; }
 		public bool CanCollapse { get; set; } = true;
 	}
 	public delegate void BeforeCollapseEventHandler(object sender, BeforeCollapseEventArgs e);
 
 	public class FocusedNodeChangedEventArgs : EventArgs
 	{
-		internal FocusedNodeChangedEventArgs(TreeListNode oldNode, TreeListNode node) { OldNode = oldNode; Node = node; }
-		public TreeListNode OldNode { get; }
+		internal FocusedNodeChangedEventArgs(TreeListNode node) { Node = node; }
 		public TreeListNode Node { get; }
 	}
 	public delegate void FocusedNodeChangedEventHandler(object sender, FocusedNodeChangedEventArgs e);
@@ -180,13 +177,13 @@ namespace DevExpress.XtraTreeList
 			base.OnAfterSelect(e);
 			var old = lastFocused;
 			lastFocused = FocusedNode;
-			if (old != lastFocused) FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(old, lastFocused));
+			if (old != lastFocused) FocusedNodeChanged?.Invoke(this, new FocusedNodeChangedEventArgs(lastFocused));
 		}
 
 		protected override void OnBeforeCollapse(TreeViewCancelEventArgs e)
 		{
 			base.OnBeforeCollapse(e);
-			var a = new BeforeCollapseEventArgs(e.Node.Tag as TreeListNode);
+			var a = new BeforeCollapseEventArgs();
 			BeforeCollapse?.Invoke(this, a);
 			e.Cancel = !a.CanCollapse;
 		}
@@ -220,10 +217,8 @@ namespace DevExpress.XtraWizard
 
 	public class WizardPageChangedEventArgs : EventArgs
 	{
-		internal WizardPageChangedEventArgs(BaseWizardPage prevPage, BaseWizardPage page, Direction direction) { PrevPage = prevPage; Page = page; Direction = direction; }
-		public BaseWizardPage PrevPage { get; }
+		internal WizardPageChangedEventArgs(BaseWizardPage page) { Page = page; }
 		public BaseWizardPage Page { get; }
-		public Direction Direction { get; }
 	}
 	public delegate void WizardPageChangedEventHandler(object sender, WizardPageChangedEventArgs e);
 
@@ -315,7 +310,7 @@ namespace DevExpress.XtraWizard
 		protected override void OnCreateControl()
 		{
 			base.OnCreateControl();
-			if (current == null && Pages.Count > 0) ShowPage(Pages[0], Direction.Forward);
+			if (current == null && Pages.Count > 0) ShowPage(Pages[0]);
 		}
 
 		void Move(Direction dir)
@@ -331,19 +326,18 @@ namespace DevExpress.XtraWizard
 			if (i < 0 || i >= Pages.Count) return;
 			var c = new WizardPageChangingEventArgs(current, Pages[i], dir);
 			SelectedPageChanging?.Invoke(this, c);
-			if (!c.Cancel && c.Page != null) ShowPage(c.Page, dir);
+			if (!c.Cancel && c.Page != null) ShowPage(c.Page);
 		}
 
-		void ShowPage(BaseWizardPage page, Direction dir)
+		void ShowPage(BaseWizardPage page)
 		{
-			var prev = current;
 			current = page;
 			foreach (var p in Pages) p.Visible = p == page;
 			page.BringToFront();
 			header.Text = page.Text + (string.IsNullOrEmpty(page.Description) ? "" : Environment.NewLine + page.Description);
 			page.RaiseInit();
 			UpdateButtons();
-			SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(prev, page, dir));
+			SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(page));
 		}
 
 		internal void UpdateButtons()

@@ -51,8 +51,7 @@ namespace DevExpress.Utils
 
 	public class KeyShortcut
 	{
-		public KeyShortcut(Keys key) { Key = key; }
-		public Keys Key { get; }
+		public KeyShortcut(Keys key) { }
 	}
 
 	public class SuperToolTip { }
@@ -123,7 +122,7 @@ namespace DevExpress.Utils.Drawing
 
 namespace DevExpress.Utils.Menu
 {
-	public class DXPopupMenu { }
+	public class DXPopupMenu { } // keeps the namespace NodeEditForm imports
 }
 
 namespace DevExpress.Data

@@ -21,11 +21,5 @@ namespace Galsanor.Comms.Connections
 			Severity = severity;
 			Reason = reason;
 		}
-
-		public ECommException(ExcSeverity severity, CommError reason, string message, string extendedInfo)
-			: this(severity, reason, message)
-		{
-			ExtendedInfo = extendedInfo;
-		}
 	}
 }
