@@ -50,6 +50,9 @@ namespace Prolog
                 if (t != null)
                     grid.CurrentCell = grid.Rows[TemplateManager.Templates.IndexOf(t)].Cells[0];
             };
+            // The list is shared by every manager: a closed one lets go of it, or its grid would
+            // still follow the list's later changes and fail on them.
+            FormClosed += (s, e) => grid.DataSource = null;
         }
 
         static Button button(string text, EventHandler click)
