@@ -146,7 +146,9 @@ namespace Prolog
         {
             logger.Info("Подключение к АДС90 на порту {0}", portName);
             link = new AdsLink(portName, token, (sender, op, percent) => showProgress(percent));
-            link.Handshake();
+            // Erase is offered only for an accumulator that answered.
+            try { link.Handshake(); }
+            catch { link.Dispose(); link = null; throw; }
             link.ReceiveDirectory();
             var l = link;
             for (int i = 0; i < l.FileCount; i++)
