@@ -16,7 +16,7 @@ namespace Prolog.Tests
     {
         public ProgramStartTests(DbFixture db) { }
 
-        static object call(object o, string name, params object[] args)
+        internal static object call(object o, string name, params object[] args)
         {
             var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var m = o.GetType().GetMethod(name, flags);

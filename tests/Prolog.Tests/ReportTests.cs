@@ -3,6 +3,8 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using DbServices;
+using DevExpress.XtraBars;
+using DevExpress.XtraGrid.Views.Grid;
 using FastReport.Data;
 using Galsanor.Meters;
 using Xunit;
@@ -76,6 +78,51 @@ namespace Prolog.Tests
             // a fixed part of a day gets no summary of its own
             new ReportP(t).Prepare(nodeId, day, day.AddHours(3), ReportIntervalMode.Fixed);
             Assert.Empty(source(t, "Итог").Rows);
+        }
+
+        /// <summary>
+        /// A user template renamed as the template manager renames it stays in its node's reports
+        /// (MainForm's list, filled again when the manager closes).
+        /// </summary>
+        [Fact]
+        public void RenamedUserTemplateStaysInItsNodesReports()
+        {
+            template(TemplateManager.USER_TEMPLATES_DIR, "old", "TSPT941_20");
+            TemplateManager.Reload();
+            int nodeId;
+            using (var ef = new PrologContext())
+            {
+                var node = Node.Create(Meter.FromTypeString("TSPT941_20"));
+                node.name = "по шаблону";
+                node.mtrId = "15";
+                node.clientId = db.clientId;
+                ef.Nodes.Add(node);
+                ef.NodeTemplateBindings.Add(new NodeTemplateBinding { Node = node, templateName = "old" });
+                ef.SaveChanges();
+                nodeId = node.id;
+            }
+            try
+            {
+                using (var form = new MainForm())
+                {
+                    ProgramStartTests.call(form, "ReloadNodes");
+                    var view = (GridView)ProgramStartTests.call(form, "nodesView");
+                    var reports = (PopupMenu)ProgramStartTests.call(form, "popupMenuReports");
+                    view.FocusedRowHandle = view.LocateByValue("id", nodeId);
+                    Assert.Equal(new[] { "old" }, reports.ItemLinks.Select(x => x.Item.Caption));
+
+                    TemplateManager.Rename(TemplateManager.Find("old"), "new");
+                    ProgramStartTests.call(form, "fillReportsList");
+
+                    Assert.Equal(new[] { "new" }, reports.ItemLinks.Select(x => x.Item.Caption));
+                }
+            }
+            finally
+            {
+                foreach (var id in new[] { "old", "new" })
+                    File.Delete(Path.Combine(TemplateManager.USER_TEMPLATES_DIR, id + TemplateManager.TEMPLATE_EXT));
+                TemplateManager.Reload();
+            }
         }
 
         [Fact]

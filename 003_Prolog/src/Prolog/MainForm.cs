@@ -630,6 +630,8 @@ namespace Prolog
         {
             using (var frm = new TemplateManagementForm())
                 frm.ShowDialog();
+            // A template renamed or removed there changes the node's reports.
+            fillReportsList();
         }
         
 
@@ -1343,6 +1345,9 @@ namespace Prolog
             {
                 // The node came from another context, so it is attached to this one only to load
                 // its template bindings.
+                // Bindings loaded before are dropped: attached again they would keep their old
+                // template names over the database's (a template renamed since).
+                selectedNode.TemplateBindings?.Clear();
                 dbc2.Nodes.Attach(this.selectedNode);
                 dbc2.Entry(selectedNode).Collection(x => x.TemplateBindings).Load();
             }

@@ -113,8 +113,10 @@ namespace Prolog
 
                 // A fresh context is used so that bindings changed by the template dialog are read
                 // from the database and not from cached entities. The node is attached to it, so
-                // later edits are saved by finalize.
+                // later edits are saved by finalize; its bindings loaded before are dropped, or,
+                // attached with it, they would stand for the database's.
                 ef = new DbServices.PrologContext();
+                node.TemplateBindings.Clear();
                 ef.Nodes.Attach(node);
                 getTemplateBindings();
 

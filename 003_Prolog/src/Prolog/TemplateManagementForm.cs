@@ -2,14 +2,15 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 
 namespace Prolog
 {
     /// <summary>
     /// "Управление шаблонами отчётов": lists the installed and the user's templates, adds a template
-    /// file to the user's ones, removes a user template, previews a template (with a node's data
-    /// when opened for a node, else with sample data) and opens it in the designer (installed
-    /// templates read-only).
+    /// file to the user's ones, renames a user template (the nodes bound to it stay bound) and
+    /// removes one, previews a template (with a node's data when opened for a node, else with
+    /// sample data) and opens it in the designer (installed templates read-only).
     /// </summary>
     public class TemplateManagementForm : Form
     {
@@ -38,6 +39,7 @@ namespace Prolog
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36 };
             buttons.Controls.Add(button("Добавить...", add));
+            buttons.Controls.Add(button("Переименовать...", rename));
             buttons.Controls.Add(button("Удалить", remove));
             buttons.Controls.Add(button("Просмотр", preview));
             buttons.Controls.Add(button("Дизайнер", design));
@@ -87,6 +89,29 @@ namespace Prolog
                 {
                     MessageBox.Show(this, "Шаблон не добавлен: " + ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
+            }
+        }
+
+        void rename(object sender, EventArgs e)
+        {
+            var t = current;
+            if (t == null)
+                return;
+            if (!isUserTemplate(t))
+            {
+                MessageBox.Show(this, "Установленный с программой шаблон не переименовывается", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            var name = Convert.ToString(XtraInputBox.Show(new XtraInputBoxArgs(this, "Новое имя шаблона '" + t.id + "':", Text, t.id))).Trim();
+            if (name == "" || name == t.id)
+                return;
+            try
+            {
+                TemplateManager.Rename(t, name);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, "Шаблон не переименован: " + ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 
