@@ -79,18 +79,7 @@ namespace Prolog.Tests
         {
             template(TemplateManager.USER_TEMPLATES_DIR, "old", "TSPT941_20");
             TemplateManager.Reload();
-            int nodeId;
-            using (var ef = new PrologContext())
-            {
-                var node = Node.Create(Meter.FromTypeString("TSPT941_20"));
-                node.name = "по шаблону";
-                node.mtrId = "15";
-                node.clientId = db.clientId;
-                ef.Nodes.Add(node);
-                ef.NodeTemplateBindings.Add(new NodeTemplateBinding { Node = node, templateName = "old" });
-                ef.SaveChanges();
-                nodeId = node.id;
-            }
+            var nodeId = db.AddNode(Meter.SPT941_20, "15", more: n => n.TemplateBindings = new[] { new NodeTemplateBinding { templateName = "old" } });
             try
             {
                 using (var form = new MainForm())
