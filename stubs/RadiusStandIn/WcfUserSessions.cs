@@ -25,6 +25,8 @@ namespace RadiusStandIn
 			var host = new ServiceHost(new WcfUserSessions(relay), new Uri("net.tcp://127.0.0.1:" + port + "/Radius"));
 			host.AddServiceEndpoint(typeof(Radius.IUserSession), new NetTcpBinding(SecurityMode.None), "");
 			host.Open();
+			// Mono's net.tcp listener leaves its transaction as this thread's ambient one (as the client's factory does)
+			System.Transactions.Transaction.Current = null;
 			return host;
 		}
 

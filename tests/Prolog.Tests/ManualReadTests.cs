@@ -1,4 +1,5 @@
 using System;
+using System.Data.SQLite;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -165,6 +166,36 @@ namespace Prolog.Tests
 			Assert.True(pollNode(node, start, start.AddHours(6)));
 
 			Assert.Equal(7, hourRows(node));
+		}
+
+		[Fact]
+		public void EditAfterARelayPollIsInTheFile()
+		{
+			var start = hoursAgo(8);
+			var node = configuredNode(Meter.SPT941_20);
+			var relay = RadiusConnectionTests.StartRelay(meter.Port, out int _);
+			var host = RadiusConnectionTests.StartWcf(relay, out int port);
+			node.Bus.ConnectionType = ConnectionType.Radius;
+			node.Bus.address = RadiusConnection.CombineAddr("127.0.0.1", (ushort)port, "u1", "A1", 1);
+			node.Bus.password = "pw1";
+			Assert.True(pollNode(node, start, start.AddHours(3)), string.Join("\n", log.Logs));
+			host.Close();
+			relay.Stop();
+
+			node.Bus.password = "bad";
+			using (var ef = new PrologContext())
+			{
+				ef.Entry(node.Bus).State = System.Data.Entity.EntityState.Modified;
+				ef.SaveChanges();
+			}
+
+			using (var file = new SQLiteConnection("Data Source=" + Globals.dbFilename))
+			{
+				file.Open();
+				var cmd = new SQLiteCommand("SELECT password FROM Buses WHERE id=@id", file);
+				cmd.Parameters.AddWithValue("@id", node.Bus.id);
+				Assert.Equal("bad", cmd.ExecuteScalar());
+			}
 		}
 
 		[Fact]

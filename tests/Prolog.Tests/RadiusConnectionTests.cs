@@ -13,12 +13,21 @@ namespace Prolog.Tests
 	// The relay's certificate is trusted once Mono trusts stubs/RadiusStandIn/ca.crt (see Program.cs there).
 	public class RadiusConnectionTests
 	{
-		static RelayServer StartRelay(int meterPort, out int port)
+		internal static RelayServer StartRelay(int meterPort, out int port)
 		{
 			var relay = new RelayServer(new Dictionary<string, string> { { "u1", "pw1" } },
 				new Dictionary<string, string> { { "A1", "127.0.0.1:" + meterPort } });
 			port = relay.Start(0);
 			return relay;
+		}
+
+		internal static ServiceHost StartWcf(RelayServer relay, out int port)
+		{
+			var free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			return WcfUserSessions.Start(relay, port);
 		}
 
 		[Theory]
@@ -42,13 +51,7 @@ namespace Prolog.Tests
 			var relay = StartRelay(((IPEndPoint)meter.LocalEndpoint).Port, out int port);
 			ServiceHost host = null;
 			if (wcf)
-			{
-				var free = new TcpListener(IPAddress.Loopback, 0);
-				free.Start();
-				port = ((IPEndPoint)free.LocalEndpoint).Port;
-				free.Stop();
-				host = WcfUserSessions.Start(relay, port);
-			}
+				host = StartWcf(relay, out port);
 			var conn = wcf ? new RadiusWcfConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2)
 				: new RadiusConnection(5000, "127.0.0.1", (ushort)port, "u1", "pw1", "A1", 2);
 

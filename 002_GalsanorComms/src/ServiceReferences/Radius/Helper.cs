@@ -13,6 +13,9 @@ namespace Radius {
             var factory = new DuplexChannelFactory<IUserSession>(new InstanceContext(callback), new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress(string.Format("net.tcp://{0}:{1}/Radius", host, port)));
             IUserSession session = factory.CreateChannel();
+            // Mono's net.tcp factory opens under a transaction scope that it never disposes; its transaction
+            // stays this thread's ambient one, and Entity Framework would enlist the shared database connection in it (never committed).
+            System.Transactions.Transaction.Current = null;
             byte[] challenge = session.Hello(username, clientDescription, out serverVersion);
             CallResult r = session.Authenticate(new HMACSHA1(Encoding.ASCII.GetBytes(password)).ComputeHash(challenge));
             loginSucceeded = r != null && r.result == 0;
