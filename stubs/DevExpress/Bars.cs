@@ -382,9 +382,11 @@ namespace DevExpress.XtraBars
 		public void EndInit() { }
 	}
 
-	/// <summary>Builds the main menu (MenuStrip) and toolbars (ToolStrips) into the top dock control at EndInit.</summary>
-	public class BarManager : Component, ISupportInitialize
+	/// <summary>Builds the main menu (MenuStrip) and toolbars (ToolStrips) into the top dock control at EndInit; runs an item on its ItemShortcut while its form has the keyboard.</summary>
+	public class BarManager : Component, ISupportInitialize, IMessageFilter
 	{
+		Keys ranKey;
+
 		public BarManager(IContainer container)
 		{
 			container?.Add(this);
@@ -413,6 +415,7 @@ namespace DevExpress.XtraBars
 
 		public void EndInit()
 		{
+			if (Form != null) Application.AddMessageFilter(this);
 			var top = DockControls.FirstOrDefault(d => d.Dock == DockStyle.Top);
 			foreach (var d in DockControls) d.Size = d.Dock == DockStyle.Left || d.Dock == DockStyle.Right ? new Size(0, d.Height) : new Size(d.Width, 0);
 			if (top == null) return;
@@ -427,6 +430,26 @@ namespace DevExpress.XtraBars
 				if (strip is MenuStrip ms && Form is Form f) f.MainMenuStrip = ms;
 			}
 			Fit(top);
+		}
+
+		public bool PreFilterMessage(ref Message m)
+		{
+			const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
+			var code = (Keys)(int)m.WParam;
+			// the key's release is not for the window the item opened (a Mono button clicks on a Space it never saw pressed)
+			if ((m.Msg == WM_KEYUP || m.Msg == WM_SYSKEYUP) && code == ranKey) { ranKey = Keys.None; return true; }
+			if (m.Msg != WM_KEYDOWN && m.Msg != WM_SYSKEYDOWN || Control.FromHandle(m.HWnd)?.FindForm() != Form.FindForm()) return false;
+			var item = Items.FirstOrDefault(i => i.ItemShortcut?.Key == (code | Control.ModifierKeys) && i.Enabled && i.Visibility != BarItemVisibility.Never);
+			if (item == null) return false;
+			ranKey = code;
+			item.Click(null);
+			return true;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing) Application.RemoveMessageFilter(this);
+			base.Dispose(disposing);
 		}
 
 		static void Fit(Control top) => top.Height = top.Controls.Cast<Control>().Sum(c => c.Height);
