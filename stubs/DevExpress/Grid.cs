@@ -777,7 +777,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 			return h < 0 ? InvalidRowHandle : h;
 		}
 
-		public int[] GetSelectedRows() => Dgv == null ? new int[0] : Dgv.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index).OrderBy(x => x).ToArray();
+		/// <summary>Single row selection: the focused row is the selected one (the grid's own selection moves after CurrentCellChanged).</summary>
+		public int[] GetSelectedRows() => Ok(FocusedRowHandle) ? new[] { FocusedRowHandle } : new int[0];
 		public void SelectRow(int rowHandle) { if (Ok(rowHandle)) Dgv.Rows[rowHandle].Selected = true; }
 		public void ClearSelection() => Dgv?.ClearSelection();
 
