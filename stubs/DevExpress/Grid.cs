@@ -146,7 +146,7 @@ namespace DevExpress.XtraGrid.Columns
 		public int MinWidth { get => minWidth; set { minWidth = value; Look(); } }
 		public int MaxWidth { get; set; }
 
-		/// <summary>Without group rows, grouping sorts by the column first.</summary>
+		/// <summary>Sorts by the column first and puts a group row above each run of its values.</summary>
 		public void Group() => view?.GroupBy(this);
 
 		internal void SetFromGrid(int index, int w)
@@ -396,7 +396,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public void SetBoundPropertyName(Control control, string propertyName) { }
 	}
 
-	/// <summary>The rows of the grid's data source (sorted; grouping only sorts), columns by field path, unbound columns through an event.</summary>
+	/// <summary>The rows of the grid's data source (sorted; a group row with a negative handle above each group, none collapses), columns by field path, unbound columns through an event.</summary>
 	public class GridView : BaseView, ISupportInitialize
 	{
 		public const int InvalidRowHandle = int.MinValue;
@@ -405,6 +405,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 		IList source = new object[0];
 		IBindingList watched;
 		List<int> order = new List<int>();
+		// grid row -> row handle (data rows 0.., group rows -1, -2, ...)
+		List<int> rows = new List<int>();
+		readonly List<GroupRow> groups = new List<GroupRow>();
 		readonly List<GridColumn> grouped = new List<GridColumn>();
 		readonly List<GridColumnSortInfo> sorting = new List<GridColumnSortInfo>();
 		int updateLock, dataLock, lastFocused = InvalidRowHandle;
@@ -471,14 +474,15 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		void Hook(DataGridView d)
 		{
-			d.CellValueNeeded += (s, e) => { if (Ok(e.RowIndex) && e.ColumnIndex >= 0) e.Value = Value(order[e.RowIndex], Col(e.ColumnIndex)); };
-			d.CellValuePushed += (s, e) => { if (Ok(e.RowIndex)) Push(order[e.RowIndex], Col(e.ColumnIndex), e.Value); };
+			d.CellValueNeeded += (s, e) => { var h = Handle(e.RowIndex); if (Ok(h) && e.ColumnIndex >= 0) e.Value = Value(order[h], Col(e.ColumnIndex)); };
+			d.CellValuePushed += (s, e) => { var h = Handle(e.RowIndex); if (Ok(h)) Push(order[h], Col(e.ColumnIndex), e.Value); };
 			d.CellFormatting += OnCellFormatting;
 			d.CellPainting += OnCellPainting;
+			d.RowPrePaint += OnRowPrePaint;
 			d.CellBeginEdit += (s, e) =>
 			{
 				var c = Col(e.ColumnIndex);
-				e.Cancel = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly;
+				e.Cancel = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly || !Ok(Handle(e.RowIndex));
 			};
 			d.CellValidating += (s, e) =>
 			{
@@ -511,6 +515,8 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		// The bound list may shrink before the rows are reloaded (e.g. under BeginUpdate): its gone rows count as no row.
 		bool Ok(int h) => h >= 0 && h < order.Count && order[h] < source.Count;
+		int Handle(int index) => index >= 0 && index < rows.Count && (rows[index] < 0 || Ok(rows[index])) ? rows[index] : InvalidRowHandle;
+		int At(int h) => !Ok(h) && !IsGroupRow(h) ? -1 : groups.Count == 0 ? h : rows.IndexOf(h);
 		GridColumn Col(int index) => (GridColumn)Dgv.Columns[index].Tag;
 
 		object Value(int src, GridColumn c)
@@ -548,11 +554,12 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 		void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
 		{
-			if (!Ok(e.RowIndex) || e.ColumnIndex < 0) return;
+			var h = Handle(e.RowIndex);
+			if (!Ok(h) || e.ColumnIndex < 0) return;
 			var c = Col(e.ColumnIndex);
 			var look = new AppearanceObject();
-			RowStyle?.Invoke(this, new RowStyleEventArgs(e.RowIndex, look));
-			RowCellStyle?.Invoke(this, new RowCellStyleEventArgs(e.RowIndex, c, e.Value, look));
+			RowStyle?.Invoke(this, new RowStyleEventArgs(h, look));
+			RowCellStyle?.Invoke(this, new RowCellStyleEventArgs(h, c, e.Value, look));
 			if (!look.ForeColor.IsEmpty) e.CellStyle.ForeColor = e.CellStyle.SelectionForeColor = look.ForeColor;
 			if (!look.BackColor.IsEmpty) e.CellStyle.BackColor = look.BackColor;
 			if (c.ColumnEdit is RepositoryItemImageComboBox ic)
@@ -560,17 +567,18 @@ namespace DevExpress.XtraGrid.Views.Grid
 			else if (c.ColumnEdit is RepositoryItemCheckEdit)
 				e.Value = e.Value is bool b && b;
 			else
-				e.Value = Text(e.RowIndex, c, e.Value);
+				e.Value = Text(h, c, e.Value);
 			e.FormattingApplied = true;
 		}
 
 		void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
 		{
-			if (!Ok(e.RowIndex) || e.ColumnIndex < 0) return;
+			var h = Handle(e.RowIndex);
+			if (!Ok(h) || e.ColumnIndex < 0) return;
 			var c = Col(e.ColumnIndex);
 			if (CustomDrawCell != null)
 			{
-				var a = new RowCellCustomDrawEventArgs(e.RowIndex, c, e.CellBounds, new GraphicsCache(e.Graphics), () => e.Paint(e.ClipBounds, DataGridViewPaintParts.All));
+				var a = new RowCellCustomDrawEventArgs(h, c, e.CellBounds, new GraphicsCache(e.Graphics), () => e.Paint(e.ClipBounds, DataGridViewPaintParts.All));
 				CustomDrawCell(this, a);
 				if (a.Handled || a.drawn) { e.Handled = true; return; }
 			}
@@ -584,6 +592,32 @@ namespace DevExpress.XtraGrid.Views.Grid
 				TextRenderer.DrawText(e.Graphics, Convert.ToString(e.FormattedValue), e.CellStyle.Font, r, e.CellStyle.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
 				e.Handled = true;
 			}
+		}
+
+		/// <summary>Paints a group row across the grid: CustomDrawGroupRow first, else the background and "caption: value".</summary>
+		void OnRowPrePaint(object sender, DataGridViewRowPrePaintEventArgs e)
+		{
+			var h = Handle(e.RowIndex);
+			if (!IsGroupRow(h)) return;
+			var g = groups[-1 - h];
+			var b = e.RowBounds;
+			var info = new GridGroupRowInfo(Dgv, e.Graphics, Text(g.First, g.Column, g.Value))
+			{
+				Column = g.Column, ViewInfo = new GridViewInfo { View = this }, Bounds = b,
+				ButtonBounds = new Rectangle(b.X + 4 + g.Level * 16, b.Y + 2, 12, b.Height - 4)
+			};
+			info.GroupText = g.Column.Caption + ": " + info.value;
+			var selected = (e.State & DataGridViewElementStates.Selected) != 0;
+			info.Appearance.BackColor = selected ? Dgv.DefaultCellStyle.SelectionBackColor : Dgv.DefaultCellStyle.BackColor;
+			info.Appearance.ForeColor = selected ? Dgv.DefaultCellStyle.SelectionForeColor : Dgv.DefaultCellStyle.ForeColor;
+			var a = new RowObjectCustomDrawEventArgs { Info = info, Cache = new GraphicsCache(e.Graphics) };
+			CustomDrawGroupRow?.Invoke(this, a);
+			if (!a.Handled)
+			{
+				info.DrawBackground();
+				ObjectPainter.DrawObject(a.Cache, info.CreatePainter(), info);
+			}
+			e.Handled = true;
 		}
 
 		internal void Changed(bool structure)
@@ -668,6 +702,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		{
 			if (grid == null || initializing || grid.initializing || updateLock > 0 || dataLock > 0) return;
 			var focusedRow = GetFocusedRow();
+			var focusedGroup = IsGroupRow(FocusedRowHandle) ? groups[-1 - FocusedRowHandle] : null;
 			var prev = FocusedRowHandle;
 			var ds = grid.DataSource;
 			source = (ds == null ? null : ListBindingHelper.GetList(ds) as IList) ?? new object[0];
@@ -679,9 +714,10 @@ namespace DevExpress.XtraGrid.Views.Grid
 			}
 			order = Enumerable.Range(0, source.Count).ToList();
 			var keys = grouped.Select(c => new GridColumnSortInfo(c, ColumnSortOrder.Ascending)).Concat(sorting.Where(s => !grouped.Contains(s.Column))).ToList();
+			object[][] vals = null;
 			if (keys.Count > 0)
 			{
-				var vals = keys.Select(k => order.Select(i => Value(i, k.Column)).ToArray()).ToArray();
+				vals = keys.Select(k => order.Select(i => Value(i, k.Column)).ToArray()).ToArray();
 				order.Sort((a, b) =>
 				{
 					for (int k = 0; k < keys.Count; k++)
@@ -692,12 +728,27 @@ namespace DevExpress.XtraGrid.Views.Grid
 					return a.CompareTo(b);
 				});
 			}
+			// a group row above the first row of each level whose value changes (grouped columns lead the keys)
+			groups.Clear();
+			rows = new List<int>(order.Count);
+			for (int n = 0; n < order.Count; n++)
+			{
+				int l = 0;
+				if (n > 0) while (l < grouped.Count && Compare(vals[l][order[n]], vals[l][order[n - 1]]) == 0) l++;
+				for (; l < grouped.Count; l++)
+				{
+					groups.Add(new GroupRow { Column = grouped[l], Value = vals[l][order[n]], Level = l, First = n });
+					rows.Add(-groups.Count);
+				}
+				rows.Add(n);
+			}
 			syncing = true;
 			try
 			{
-				if (Dgv.Columns.Count > 0 && Dgv.RowCount != order.Count) Dgv.RowCount = order.Count;
+				if (Dgv.Columns.Count > 0 && Dgv.RowCount != rows.Count) Dgv.RowCount = rows.Count;
 				var h = focusedRow == null ? -1 : FindRow(focusedRow);
-				var want = h >= 0 ? h : order.Count > 0 ? 0 : InvalidRowHandle;
+				var g = focusedGroup == null ? -1 : groups.FindIndex(x => x.Column == focusedGroup.Column && Compare(x.Value, focusedGroup.Value) == 0);
+				var want = g >= 0 ? -1 - g : h >= 0 ? h : rows.Count > 0 ? rows[0] : InvalidRowHandle;
 				if (want != FocusedRowHandle) Focus(want);
 			}
 			finally { syncing = false; }
@@ -736,20 +787,21 @@ namespace DevExpress.XtraGrid.Views.Grid
 		void Focus(int h)
 		{
 			var first = Dgv.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).FirstOrDefault();
-			if (Ok(h) && first != null)
-				Dgv.CurrentCell = Dgv[first.Index, h];
-			else if (!Ok(h))
+			var i = At(h);
+			if (i >= 0 && first != null)
+				Dgv.CurrentCell = Dgv[first.Index, i];
+			else if (i < 0)
 				Dgv.CurrentCell = null;
 		}
 
 		public int FocusedRowHandle
 		{
-			get => Dgv?.CurrentCell != null && Ok(Dgv.CurrentCell.RowIndex) ? Dgv.CurrentCell.RowIndex : InvalidRowHandle;
+			get => Dgv?.CurrentCell != null ? Handle(Dgv.CurrentCell.RowIndex) : InvalidRowHandle;
 			set
 			{
 				if (grid == null) return;
 				Focus(value);
-				if (Ok(value)) MakeRowVisible(value);
+				MakeRowVisible(value);
 			}
 		}
 
@@ -762,7 +814,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 		public int DataRowCount => order.Count;
 		public int RowCount => order.Count;
 		public int SelectedRowsCount => GetSelectedRows().Length;
-		public bool IsGroupRow(int rowHandle) => false;
+		public bool IsGroupRow(int rowHandle) => rowHandle < 0 && -1 - rowHandle < groups.Count;
 		public bool IsDataRow(int rowHandle) => Ok(rowHandle);
 
 		public int FindRow(object row)
@@ -778,25 +830,26 @@ namespace DevExpress.XtraGrid.Views.Grid
 		}
 
 		/// <summary>Single row selection: the focused row is the selected one (the grid's own selection moves after CurrentCellChanged).</summary>
-		public int[] GetSelectedRows() => Ok(FocusedRowHandle) ? new[] { FocusedRowHandle } : new int[0];
-		public void SelectRow(int rowHandle) { if (Ok(rowHandle)) Dgv.Rows[rowHandle].Selected = true; }
+		public int[] GetSelectedRows() => FocusedRowHandle != InvalidRowHandle ? new[] { FocusedRowHandle } : new int[0];
+		public void SelectRow(int rowHandle) { if (At(rowHandle) >= 0) Dgv.Rows[At(rowHandle)].Selected = true; }
 		public void ClearSelection() => Dgv?.ClearSelection();
 
 		public void MakeRowVisible(int rowHandle)
 		{
-			if (!Ok(rowHandle) || IsRowVisible(rowHandle) == RowVisibleState.Visible) return;
-			Dgv.FirstDisplayedScrollingRowIndex = rowHandle;
+			if (At(rowHandle) < 0 || IsRowVisible(rowHandle) == RowVisibleState.Visible) return;
+			Dgv.FirstDisplayedScrollingRowIndex = At(rowHandle);
 		}
 
 		public RowVisibleState IsRowVisible(int rowHandle)
 		{
-			if (!Ok(rowHandle) || Dgv.FirstDisplayedScrollingRowIndex < 0) return RowVisibleState.Hidden;
+			var i = At(rowHandle);
+			if (i < 0 || Dgv.FirstDisplayedScrollingRowIndex < 0) return RowVisibleState.Hidden;
 			var first = Dgv.FirstDisplayedScrollingRowIndex;
-			return rowHandle >= first && rowHandle < first + Dgv.DisplayedRowCount(true) ? RowVisibleState.Visible : RowVisibleState.Hidden;
+			return i >= first && i < first + Dgv.DisplayedRowCount(true) ? RowVisibleState.Visible : RowVisibleState.Hidden;
 		}
 
-		public void RefreshRow(int rowHandle) { if (Ok(rowHandle)) Dgv.InvalidateRow(rowHandle); }
-		public void RefreshRowCell(int rowHandle, GridColumn column) { if (Ok(rowHandle) && column?.cell?.DataGridView != null) Dgv.InvalidateCell(column.cell.Index, rowHandle); }
+		public void RefreshRow(int rowHandle) { if (At(rowHandle) >= 0) Dgv.InvalidateRow(At(rowHandle)); }
+		public void RefreshRowCell(int rowHandle, GridColumn column) { if (At(rowHandle) >= 0 && column?.cell?.DataGridView != null) Dgv.InvalidateCell(column.cell.Index, At(rowHandle)); }
 		public void RefreshData() => LoadRows();
 		public void PostEditor() => Dgv?.CommitEdit(DataGridViewDataErrorContexts.Commit);
 
@@ -806,12 +859,11 @@ namespace DevExpress.XtraGrid.Views.Grid
 			if (Dgv == null) return info;
 			var p = Dgv.PointToClient(grid.PointToScreen(pt));
 			var ht = Dgv.HitTest(p.X, p.Y);
-			if (ht.Type == DataGridViewHitTestType.Cell && Ok(ht.RowIndex))
-			{
-				info.RowHandle = ht.RowIndex;
-				info.Column = Col(ht.ColumnIndex);
-				info.HitTest = GridHitTest.RowCell;
-			}
+			var h = ht.Type == DataGridViewHitTestType.Cell ? Handle(ht.RowIndex) : InvalidRowHandle;
+			if (h == InvalidRowHandle) return info;
+			info.RowHandle = h;
+			info.Column = IsGroupRow(h) ? null : Col(ht.ColumnIndex);
+			info.HitTest = IsGroupRow(h) ? GridHitTest.GroupRow : GridHitTest.RowCell;
 			return info;
 		}
 
@@ -917,6 +969,13 @@ namespace DevExpress.XtraGrid.Views.Grid
 			EndUpdate();
 		}
 
+		class GroupRow
+		{
+			public GridColumn Column;
+			public object Value;
+			public int Level, First;
+		}
+
 		public void BeginInit() => initializing = true;
 
 		public void EndInit()
@@ -930,7 +989,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
-	public enum GridHitTest { None, RowCell }
+	public enum GridHitTest { None, RowCell, GroupRow }
 
 	public class GridHitInfo
 	{
@@ -938,9 +997,9 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public GridColumn Column { get; internal set; }
 		public GridHitTest HitTest { get; internal set; }
 		public bool InRowCell => HitTest == GridHitTest.RowCell;
-		public bool InRow => InRowCell;
+		public bool InRow => InRowCell || InGroupRow;
 		public bool InDataRow => InRowCell;
-		public bool InGroupRow => false;
+		public bool InGroupRow => HitTest == GridHitTest.GroupRow;
 	}
 
 	public class GridViewInfo
@@ -948,9 +1007,15 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public GridView View { get; set; }
 	}
 
-	/// <summary>Group row drawing data; never raised here as the grid has no group rows.</summary>
+	/// <summary>A group row being drawn: drawn as its background and GroupText after the button (no button is drawn, none collapses); its editor info is the value's text.</summary>
 	public class GridGroupRowInfo : ObjectInfoArgs
 	{
+		readonly DataGridView grid;
+		readonly Graphics graphics;
+		internal readonly string value;
+
+		internal GridGroupRowInfo(DataGridView grid, Graphics graphics, string value) { this.grid = grid; this.graphics = graphics; this.value = value; }
+
 		public string GroupText { get; set; }
 		public Rectangle ButtonBounds { get; set; }
 		public Rectangle Bounds { get; set; }
@@ -958,8 +1023,30 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 		public GridViewInfo ViewInfo { get; set; }
 		public AppearanceObject Appearance { get; } = new AppearanceObject();
 		public ObjectInfoArgs EditorInfo { get; set; }
-		public void CreateEditorInfo(Rectangle bounds, Color foreColor) { }
+		public void CreateEditorInfo(Rectangle bounds, Color foreColor) => EditorInfo = new TextInfo(value, grid.Font, bounds, foreColor);
 		public ObjectPainter CreatePainter() => new ObjectPainter();
+
+		internal void DrawBackground()
+		{
+			using (var b = new SolidBrush(Appearance.BackColor)) graphics.FillRectangle(b, Bounds);
+			using (var p = new Pen(grid.GridColor)) graphics.DrawLine(p, Bounds.Left, Bounds.Bottom - 1, Bounds.Right, Bounds.Bottom - 1);
+		}
+
+		internal override void Draw(GraphicsCache cache) =>
+			new TextInfo((GroupText ?? "").Replace("[#image]", ""), grid.Font, Rectangle.FromLTRB(ButtonBounds.Right + 4, Bounds.Top, Bounds.Right, Bounds.Bottom), Appearance.GetForeColor()).Draw(cache);
+	}
+
+	class TextInfo : ObjectInfoArgs
+	{
+		readonly string text;
+		readonly Font font;
+		readonly Rectangle bounds;
+		readonly Color color;
+
+		internal TextInfo(string text, Font font, Rectangle bounds, Color color) { this.text = text; this.font = font; this.bounds = bounds; this.color = color; }
+
+		internal override void Draw(GraphicsCache cache) =>
+			TextRenderer.DrawText(cache.Graphics, text, font, bounds, color, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
 	}
 }
 
@@ -967,7 +1054,7 @@ namespace DevExpress.XtraGrid.Views.Grid.Drawing
 {
 	public class GroupRowPainter : ObjectPainter
 	{
-		public void DrawGroupRowBackground(ObjectInfoArgs e) { }
+		public void DrawGroupRowBackground(ObjectInfoArgs e) => (e as GridGroupRowInfo)?.DrawBackground();
 	}
 
 	public class GridElementsPainter

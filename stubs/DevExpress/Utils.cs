@@ -113,11 +113,15 @@ namespace DevExpress.Utils.Drawing
 		public void DrawImageUnscaled(Image image, Rectangle r) => Graphics.DrawImageUnscaled(image, r);
 	}
 
-	public class ObjectInfoArgs { }
+	/// <summary>Something to draw; it draws itself whatever the painter (the grid's group row and its value text).</summary>
+	public class ObjectInfoArgs
+	{
+		internal virtual void Draw(GraphicsCache cache) { }
+	}
 
 	public class ObjectPainter
 	{
-		public static void DrawObject(GraphicsCache cache, ObjectPainter painter, ObjectInfoArgs e) { }
+		public static void DrawObject(GraphicsCache cache, ObjectPainter painter, ObjectInfoArgs e) => e?.Draw(cache);
 	}
 }
 

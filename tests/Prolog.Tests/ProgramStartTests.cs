@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using DbServices;
+using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
 
@@ -63,6 +64,28 @@ namespace Prolog.Tests
 
                 call(form, "deleteUserLayout", "Мой");
                 Assert.False(File.Exists(Path.Combine(Globals.appDataDir, "Views", "Мой.xml")));
+            }
+        }
+
+        /// <summary>
+        /// Grouped by clients (the toolbar's toggle), a focused client group row offers only the
+        /// client's deletion.
+        /// </summary>
+        [Fact]
+        public void ClientGroupRowOffersOnlyClientDeletion()
+        {
+            using (var form = new MainForm())
+            {
+                call(form, "ReloadNodes");
+                form.applyStdLayout(MainForm.stdLayoutFull);
+                var view = (GridView)call(form, "nodesView");
+                ((BarButtonItem)call(form, "barButtonTreeViewNodes")).Down = true;
+                call(form, "barButtonTreeViewNodes_Click", null, null);
+
+                view.FocusedRowHandle = -1;
+                Assert.True(view.IsGroupRow(view.FocusedRowHandle));
+                Assert.True(((BarItem)call(form, "barButtonDeleteClient")).Enabled);
+                Assert.False(((BarItem)call(form, "barButtonProperties")).Enabled);
             }
         }
     }
