@@ -92,16 +92,25 @@ namespace Prolog
             }
         }
 
-        void rename(object sender, EventArgs e)
+        /// <summary>
+        /// The selected template when it is a user's one; an installed one is refused with that message (null).
+        /// </summary>
+        Template currentUserTemplate(string refusal)
         {
             var t = current;
+            if (t != null && !isUserTemplate(t))
+            {
+                MessageBox.Show(this, refusal, Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return null;
+            }
+            return t;
+        }
+
+        void rename(object sender, EventArgs e)
+        {
+            var t = currentUserTemplate("Установленный с программой шаблон не переименовывается");
             if (t == null)
                 return;
-            if (!isUserTemplate(t))
-            {
-                MessageBox.Show(this, "Установленный с программой шаблон не переименовывается", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                return;
-            }
             var name = Convert.ToString(XtraInputBox.Show(new XtraInputBoxArgs(this, "Новое имя шаблона '" + t.id + "':", Text, t.id))).Trim();
             if (name == "" || name == t.id)
                 return;
@@ -117,14 +126,9 @@ namespace Prolog
 
         void remove(object sender, EventArgs e)
         {
-            var t = current;
+            var t = currentUserTemplate("Установленный с программой шаблон не удаляется");
             if (t == null)
                 return;
-            if (!isUserTemplate(t))
-            {
-                MessageBox.Show(this, "Установленный с программой шаблон не удаляется", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                return;
-            }
             if (MessageBox.Show(this, "Удалить шаблон '" + t.id + "'?", Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
                 return;
             File.Delete(t.FileName);
