@@ -72,14 +72,15 @@ namespace Prolog.Tests
 
         /// <summary>
         /// A user template renamed as the template manager renames it stays in its node's reports
-        /// (MainForm's list, filled again when the manager closes).
+        /// (MainForm's list, filled again when the manager closes); a rename to a name the node is
+        /// still bound to (a removed template) is refused by the bindings and changes nothing.
         /// </summary>
         [Fact]
         public void RenamedUserTemplateStaysInItsNodesReports()
         {
             template(TemplateManager.USER_TEMPLATES_DIR, "old", "TSPT941_20");
             TemplateManager.Reload();
-            var nodeId = db.AddNode(Meter.SPT941_20, "15", more: n => n.TemplateBindings = new[] { new NodeTemplateBinding { templateName = "old" } });
+            var nodeId = db.AddNode(Meter.SPT941_20, "15", more: n => n.TemplateBindings = new[] { new NodeTemplateBinding { templateName = "old" }, new NodeTemplateBinding { templateName = "gone" } });
             try
             {
                 using (var form = new MainForm())
@@ -94,11 +95,17 @@ namespace Prolog.Tests
                     ProgramStartTests.call(form, "fillReportsList");
 
                     Assert.Equal(new[] { "new" }, reports.ItemLinks.Select(x => x.Item.Caption));
+
+                    Assert.ThrowsAny<Exception>(() => TemplateManager.Rename(TemplateManager.Find("new"), "gone"));
+                    ProgramStartTests.call(form, "fillReportsList");
+
+                    Assert.Equal(new[] { "new" }, reports.ItemLinks.Select(x => x.Item.Caption));
+                    Assert.True(File.Exists(TemplateManager.Find("new").FileName));
                 }
             }
             finally
             {
-                foreach (var id in new[] { "old", "new" })
+                foreach (var id in new[] { "old", "new", "gone" })
                     File.Delete(Path.Combine(TemplateManager.USER_TEMPLATES_DIR, id + TemplateManager.TEMPLATE_EXT));
                 TemplateManager.Reload();
             }

@@ -759,6 +759,8 @@ namespace Prolog
             {
                 frm.ShowDialog(initialPage);
             }
+            // The editor's template manager may have renamed or removed the node's templates.
+            fillReportsList();
         }
 
         private void barButtonProperties_ItemClick(object sender, ItemClickEventArgs e)

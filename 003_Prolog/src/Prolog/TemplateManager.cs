@@ -89,19 +89,19 @@ namespace Prolog
 
         /// <summary>
         /// Renames a template's file to newName (its new id) in its place in the list; the nodes'
-        /// bindings follow it.
+        /// bindings follow it. The bindings go first, so a rename they refuse changes nothing.
         /// </summary>
         public static void Rename(Template t, string newName)
         {
             if (Find(newName) != null)
                 throw new System.Exception("шаблон '" + newName + "' уже есть");
             var newFile = Path.Combine(Path.GetDirectoryName(t.FileName), newName + TEMPLATE_EXT);
+            TemplateRenamed(t.id, newName);
             File.Move(t.FileName, newFile);
             var newt = new Template(newFile);
             tDict.Remove(t.id);
             tDict.Add(newt.id, newt);
             templates[templates.IndexOf(t)] = newt;
-            TemplateRenamed(t.id, newt.id);
         }
 
         /// <summary>
