@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 
 namespace Ads90StandIn
 {
@@ -23,6 +24,8 @@ namespace Ads90StandIn
 		// the directory is a table of this many 20-byte slots, unused ones erased (0xFF)
 		private const int DIR_SLOTS = 32;
 		private static readonly Encoding cp866 = Encoding.GetEncoding(866);
+		// a slow line: each reply's header (0x10, NT, code and the length) goes out a byte at a time
+		public bool ByteWiseHeader;
 
 		/// <summary>
 		/// Answers requests until the stream ends.
@@ -90,7 +93,7 @@ namespace Ads90StandIn
 		/// Directory and file replies carry a 3-byte length and a 2-byte checksum, the others
 		/// one checksum byte; the checksum is 0xFFFF less every byte after 0x10.
 		/// </summary>
-		private static void reply(Stream s, byte nt, byte code, byte[] data, bool withLength)
+		private void reply(Stream s, byte nt, byte code, byte[] data, bool withLength)
 		{
 			var m = new List<byte> { 0x10, nt, code };
 			if (withLength)
@@ -103,7 +106,13 @@ namespace Ads90StandIn
 			if (withLength)
 				m.Add((byte)(cs >> 8));
 			m.Add(0x16);
-			s.Write(m.ToArray(), 0, m.Count);
+			var head = ByteWiseHeader ? (withLength ? 6 : 3) : 0;
+			for (int o = 0; o < head; o++, Thread.Sleep(20))
+			{
+				s.Write(m.ToArray(), o, 1);
+				s.Flush();
+			}
+			s.Write(m.ToArray(), head, m.Count - head);
 			s.Flush();
 		}
 	}

@@ -15,13 +15,13 @@ namespace Prolog.Tests
         [DllImport("libc", SetLastError = true)] private static extern int unlockpt(int fd);
         [DllImport("libc")] private static extern IntPtr ptsname(int fd);
 
-        [Fact]
-        public void DirectoryAndFileComeFromAds90()
+        /// <summary>
+        /// Serves dev on a pty and hands the program's link on the other end to use.
+        /// </summary>
+        private static void withLink(Ads90 dev, Action<AdsLink> use)
         {
             Assert.True((Environment.GetEnvironmentVariable("LD_PRELOAD") ?? "").Contains("ioctl-shim"),
                 "SerialPort needs the pty ioctl shim: run through ./test.sh, which builds it with gcc and preloads it");
-            var dev = new Ads90();
-            dev.Files.AddRange(Ads90StandIn.Program.MakeFiles(DateTime.Now));
             // Mono's FileStream takes only a descriptor it opened itself, and its handle is that descriptor
             using (var master = new FileStream("/dev/ptmx", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
             {
@@ -30,6 +30,16 @@ namespace Prolog.Tests
                 // the master's reads fail once the port is closed, which ends Serve
                 new Thread(() => { try { dev.Serve(master); } catch (Exception) { } }) { IsBackground = true }.Start();
                 using (var link = new AdsLink(Marshal.PtrToStringAnsi(ptsname(fd)), CancellationToken.None, (s, op, p) => { }))
+                    use(link);
+            }
+        }
+
+        [Fact]
+        public void DirectoryAndFileComeFromAds90()
+        {
+            var dev = new Ads90();
+            dev.Files.AddRange(Ads90StandIn.Program.MakeFiles(DateTime.Now));
+            withLink(dev, link =>
                 {
                     link.Handshake();
                     link.ReceiveDirectory();
@@ -41,8 +51,40 @@ namespace Prolog.Tests
                     var packed = entries[3];
                     link.DownloadFile(packed);
                     Assert.Equal(dev.Files[3].Data, packed.Data);
-                }
-            }
+                });
+        }
+
+        [Fact]
+        public void FullDirectoryAndFileOverASlowLine()
+        {
+            // every directory slot holds a file, and each reply's header arrives a byte at a time
+            var dev = new Ads90 { ByteWiseHeader = true };
+            dev.Files.AddRange(Enumerable.Range(1, 32).Select(i => new Ads90.StoredFile { Name = i.ToString("000"), Ext = "AL",
+                Data = Enumerable.Range(0, 300 + i).Select(x => (byte)x).ToArray() }));
+            withLink(dev, link =>
+                {
+                    link.Handshake();
+                    link.ReceiveDirectory();
+                    Assert.Equal(32, link.FileCount);
+                    Assert.Equal(dev.Files.Sum(x => x.Data.Length), link[31].End);
+                    link.DownloadFile(link[31]);
+                    Assert.Equal(dev.Files[31].Data, link[31].Data);
+                });
+        }
+
+        [Fact]
+        public void ErrorReplyFailsTheDownload()
+        {
+            var dev = new Ads90();
+            dev.Files.Add(new Ads90.StoredFile { Name = "Д001", Ext = "AL", Data = new byte[10] });
+            withLink(dev, link =>
+                {
+                    link.Handshake();
+                    // the stand-in answers a request for a file it does not hold with error code 1
+                    var missing = new AdsDirEntry { Index = 5 };
+                    Assert.Contains("код ошибки 1", Assert.ThrowsAny<Exception>(() => link.DownloadFile(missing)).Message);
+                    Assert.Null(missing.Data);
+                });
         }
     }
 }

@@ -176,7 +176,7 @@ namespace Prolog
 
 			ushort CheckSumVal = 0xffff;
 
-			readPortC(Buf, 1, 2);
+			for (int r = 0; r < 2; r += readPortC(Buf, 1 + r, 2 - r)) { }
 
 			p.NT = Buf[1];
 			p.Func = (Packet4.Code)Buf[2];
@@ -196,7 +196,7 @@ namespace Prolog
 			// Directory and file replies carry a 3-byte little-endian length that is included in
 			// the checksum. Buf[6] = 0 limits ToInt32 to those 3 bytes.
 			if (p.Func == Packet4.Code.GetDirectory || p.Func == Packet4.Code.GetFile) {
-				readPortC(Buf, 3, 3);
+				for (int r = 0; r < 3; r += readPortC(Buf, 3 + r, 3 - r)) { }
 				UpdateCheckSum(ref CheckSumVal, Buf, 3, 3);
 				Buf[6] = 0;
 				N = BitConverter.ToInt32(Buf, 3);
@@ -246,6 +246,7 @@ namespace Prolog
 				Stat.CrcErrors++;
 				throw new Exception("Checksum");
 			}
+			FailOnErrorPacket(p);
 
 			onProgress(this, currentAdsOp, 100);
 		}
@@ -335,9 +336,10 @@ namespace Prolog
 					if (ae.Packed) {
 						ae.Name += "p";
 					}
-					// Each read takes 4 bytes and is masked to the 3 bytes of the field.
+					// Each read takes 4 bytes of the slot and is masked to the 3 bytes of the field;
+					// End's read starts one byte before its field, so as to end with the slot, and is shifted down.
 					ae.Start = BitConverter.ToInt32(pkt.Data, p + 14) & 0x00FFFFFF;
-					ae.End = BitConverter.ToInt32(pkt.Data, p + 17) & 0x00FFFFFF;
+					ae.End = (BitConverter.ToInt32(pkt.Data, p + 16) >> 8) & 0x00FFFFFF;
 
 					files.Add(ae);
 				}
