@@ -130,11 +130,13 @@ namespace Prolog
 						ex = null;
 					}
 
-					if (e.StartsWith("НС") || e.StartsWith("ДС")) {
-						if (e.EndsWith("+")) {
+					// The fault is read from the event as recorded, before any Info text.
+					string ev = r.Attributes["Event"].Value;
+					if (ev.StartsWith("НС") || ev.StartsWith("ДС")) {
+						if (ev.EndsWith("+")) {
 							// The text between the two-letter prefix and the final '+' must parse
 							// as 0..255. For example, "НС12+" gives 12.
-							byte x = Convert.ToByte(e.Substring(2, e.Length - 3));
+							byte x = Convert.ToByte(ev.Substring(2, ev.Length - 3));
 							ex = ((Galsanor4)m).GetNSDescription(x);
 						}
 					}
