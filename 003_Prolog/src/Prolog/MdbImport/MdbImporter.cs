@@ -181,7 +181,7 @@ namespace Prolog.MdbImport
                                 string v = row[codeCol].ToString();
                                 if (typeCol != null)
                                 {
-                                    rec.@event = string.Format("НС{0:00}{1}", v, row[typeCol].ToString());
+                                    rec.@event = string.Format("НС{0}{1}", v.PadLeft(2, '0'), row[typeCol].ToString());
                                 }
                                 else
                                 {
@@ -1236,8 +1236,8 @@ namespace Prolog.MdbImport
                             }
                             switch (par)
                             {
-                                case 24: info.rh = Convert.ToByte(v); break;
-                                case 25: info.rd = Convert.ToByte(v); break;
+                                case 24: info.rh = (v == null) ? (byte?)null : Convert.ToByte(v); break;
+                                case 25: info.rd = (v == null) ? (byte?)null : Convert.ToByte(v); break;
                                 case 99: info.hwRev = v.ToString(); break;
                             }
                         }
@@ -1263,11 +1263,10 @@ namespace Prolog.MdbImport
                     }
 
                 }
-                rdrParams.Close();
 
                 dbs.UpdateMeterInfo(ef, nr, info);
             }
-
+            rdrParams.Close();
         }
 
 
@@ -1457,6 +1456,7 @@ namespace Prolog.MdbImport
                     if (t == null)
                     {
                         // A column with no matching tag aborts this node's parameter import.
+                        rdrParams.Close();
                         throw new Exception(string.Format("параметр {0} не найден в списке настроечных параметров", colName));
                     }
 
@@ -1631,8 +1631,8 @@ namespace Prolog.MdbImport
         private void ImportConnections(PrologContext ef)
         {
             // Adds a bus for each node with a nonzero connection type and a non-empty address,
-            // unless one with the same connection type and address already exists. Changes are
-            // saved after every row.
+            // unless one with the same protocol, connection type and address already exists.
+            // Changes are saved after every row.
             logger.Info("импорт соединений");
 
             OleDbCommand cmd = new OleDbCommand("SELECT * FROM Nodes LEFT JOIN Abonents ON Nodes.Abon_ID = Abonents.ID", mdbConnection);
@@ -1712,9 +1712,9 @@ namespace Prolog.MdbImport
                         b.localAddr = null;
                     }
 
-                    // The check ignores the protocol, so two meter types sharing an address get
-                    // one bus.
-                    bool exists = DbService.Instance.BusExists(b.ConnectionType, b.address);
+                    // A bus carries one protocol, so two meter types sharing an address get a bus
+                    // each, as Import's bus lookup for a new node expects.
+                    bool exists = ef.Buses.Any(x => x.proto == b.proto && x.connType == b.connType && x.address == b.address);
                     if (!exists)
                     {
                         ef.Buses.Add(b);
@@ -2032,6 +2032,10 @@ namespace Prolog.MdbImport
                             catch (System.Data.Entity.Validation.DbEntityValidationException e)
                             {
                                 var r = e.EntityValidationErrors.First();
+                                // The node is not saved, so nothing can be imported into it.
+                                logger.Error("узел '{0}' не сохранён: {1}", un, string.Join("; ", r.ValidationErrors.Select(x => x.ErrorMessage)));
+                                ef.Entry(n).State = System.Data.Entity.EntityState.Detached;
+                                continue;
                             }
 
                         }
