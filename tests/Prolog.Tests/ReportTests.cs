@@ -63,11 +63,37 @@ namespace Prolog.Tests
             Assert.Equal(65.0, (double)sum["t1"], 6);
             Assert.Equal(7.0, (double)sum["V1"], 6);
             Assert.Equal(new byte[] { 1, 2, 0, 0 }, (byte[])sum["НС"]);
+            Assert.Equal(new byte[] { 1, 0, 0, 0 }, (byte[])source(t, "Час").Rows[0]["НС"]);
             Assert.False((bool)t.Report.GetParameter("Отчёт.ИтогИзПрибора").Value);
 
             // a fixed part of a day gets no summary of its own
             new ReportP(t).Prepare(nodeId, day, day.AddHours(3), ReportIntervalMode.Fixed);
             Assert.Empty(source(t, "Итог").Rows);
+        }
+
+        [Fact]
+        public void HeatNodeReportHasItsPipes()
+        {
+            var nodeId = db.AddNode(Meter.SPT941_20, "16", more: n => { n.pipes[0].dn = 50; n.pipeObjs = n.pipes.ToList(); });
+            var t = template(Path.Combine(Path.GetTempPath(), "prolog-report-" + Guid.NewGuid().ToString("N")), "day", "TSPT941_20");
+
+            new ReportP(t).Prepare(nodeId, day, day.AddDays(1), ReportIntervalMode.Fixed);
+
+            Assert.Equal(50, (int)t.Report.GetParameter("Узел.Тр1.Диаметр").Value);
+        }
+
+        /// <summary>
+        /// Integer values of an ordinary variable are summed (averaged for a temperature) like doubles.
+        /// </summary>
+        [Fact]
+        public void SummaryTakesIntegerValues()
+        {
+            var t = template(Path.Combine(Path.GetTempPath(), "prolog-report-" + Guid.NewGuid().ToString("N")), "day", "TSPT941_20");
+            var accumulate = typeof(ReportP).GetMethod("accumulate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var args = new object[] { 60.0, StdVar.T, 70, 1 };
+
+            Assert.Equal(130.0, accumulate.Invoke(new ReportP(t), args));
+            Assert.Equal(2, args[3]);
         }
 
         /// <summary>

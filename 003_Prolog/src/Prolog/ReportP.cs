@@ -288,7 +288,7 @@ namespace Prolog {
             // Counted before the type checks, so every non-null value adds to the averaging
             // divisor.
             nonNullsCtr++;
-            if (value is float || value is double) {
+            if (value is float || value is double || value is int || value is long || value is short || value is byte) {
                 if (acc == null)
                     return Convert.ToDouble(value);
                 else
@@ -297,10 +297,9 @@ namespace Prolog {
             } else if (varType == StdVar.NS) {
                 if (value is byte[] && meter is Galsanor4) {
                     if (acc == null) {
-                        return (byte[])value;
+                        // A copy, so the ORs below leave the first row's array as it was.
+                        return ((byte[])value).Clone();
                     } else {
-                        // The first non-null array is returned as the accumulator without a copy,
-                        // so later ORs write into that first row's array.
                         byte[] accBytes = (byte[])acc;
                         byte[] valBytes = (byte[])value;
                         for (int i = 0; i < accBytes.Length; i++) {
@@ -328,7 +327,7 @@ namespace Prolog {
                 return value;
             }
 
-            // Reached for any other variable type with non-floating values, and also for NS on
+            // Reached for any other variable type with values of other types, and also for NS on
             // other meter types. The exception ends Prepare through its catch.
             throw new NotImplementedException($"метод накопления не реализован для стандартного типа переменной '{varType}'");
         }
@@ -526,7 +525,7 @@ namespace Prolog {
                 }
                 // Pipe properties are excluded here and added per pipe below as Тр1..Тр6.
                 AddObjectToDict(nodeType, node, "Узел.", new Type[] { typeof(DbServices.Pipe) });
-                if (meter.MeasureKind == MeasureKind.G || meter.MeasureKind == MeasureKind.unknown) {
+                if (meter.MeasureKind == MeasureKind.G || meter.MeasureKind == MeasureKind.T) {
                     // A blank NodeT supplies pipes for sample data; pipes must hold at least 6
                     // entries.
                     DbServices.Node tNode = node != null ? node : new DbServices.NodeT();
