@@ -148,6 +148,10 @@ namespace Prolog.Tests
             {
                 Assert.Throws<ArgumentException>(() => TemplateManager.Reload());
                 Assert.Equal(installed.FileName, TemplateManager.Find(installed.id).FileName);
+
+                // the same at the program's start: the type initializer keeps the manager usable
+                typeof(TemplateManager).TypeInitializer.Invoke(null, null);
+                Assert.Equal(installed.FileName, TemplateManager.Find(installed.id).FileName);
             }
             finally
             {

@@ -21,12 +21,13 @@ namespace Prolog
         public const string TEMPLATES_DIR_NAME = "ReportTemplates";
         /// <summary>
         /// TEMPLATE_EXT is set before Reload because loadDir builds its file mask from it. In the
-        /// other order the mask would be just "*" and would match every file.
+        /// other order the mask would be just "*" and would match every file. A user template with
+        /// an installed template's id is refused here as in Reload, and the manager keeps what loaded.
         /// </summary>
         static TemplateManager()
         {
             TEMPLATE_EXT = ".prx";
-            Reload();
+            try { Reload(); } catch (System.ArgumentException) { }
         }
 
         public static SyncBindingList<Template> Templates
