@@ -393,7 +393,7 @@ namespace Prolog {
             if (nodeId.HasValue && wholeUnit) {
                 tString = DbServices.DbService.Instance.SelectIntervalData(meter, nodeId.Value,
                                         MtrDataType.FromMeterArchiveType(masterArchiveType), end, end);
-                summaryIsFromMeter = true;
+                summaryIsFromMeter = tString.Rows.Count > 0;
             } else {
                 tString = dtData.Clone();
             }
@@ -434,8 +434,6 @@ namespace Prolog {
 
                 //указываем, что итоги рассчитаны программно 
                 tString.Rows.Add(accum);
-                // Resets the flag set at 359 when the meter archive returned no rows. If
-                // calculation is not allowed, the flag stays true with an empty table.
                 summaryIsFromMeter = false;
                 #endregion
             }
@@ -647,12 +645,14 @@ namespace Prolog {
                 ex.ImageFormat = ImageExportFormat.Png;
                 ex.PageRange = FastReport.PageRange.PageNumbers;
                 ex.PageNumbers = "1";
-                MemoryStream m = new MemoryStream();
-                frTemplate.Export(ex, m);
-                Image preview = ImageResizer.Resize(new Bitmap(m), new Size(300, 300), true);
-                frTemplate.ReportInfo.Picture = preview;
-                m.Close();
-                return preview;
+                using (MemoryStream m = new MemoryStream()) {
+                    frTemplate.Export(ex, m);
+                    Image preview;
+                    using (Bitmap page = new Bitmap(m))
+                        preview = ImageResizer.Resize(page, new Size(300, 300), true);
+                    frTemplate.ReportInfo.Picture = preview;
+                    return preview;
+                }
 
             } catch (Exception) {
                 return null;
