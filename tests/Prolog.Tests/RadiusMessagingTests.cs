@@ -55,5 +55,53 @@ namespace Prolog.Tests
 			rx.Stop();
 			cs.Close();
 		}
+
+		[Fact]
+		public void FramesReadTogetherAreAllDelivered()
+		{
+			SocketPair(out var cs, out var ss);
+			var got = new List<string>();
+			var arrived = new ManualResetEvent(false);
+			var rx = new MessageExchanger(ss, 5000);
+			rx.OnCallback = (mx, cb) => { lock (got) got.Add(((DataReceived)cb).busId); if (((DataReceived)cb).busId == "second") arrived.Set(); };
+			rx.Start();
+
+			byte[] bad = Frame(new DataReceived { busId = "bad" });
+			bad[5] ^= 0x5A;
+			var all = new MemoryStream();
+			foreach (var f in new[] { bad, Frame(new DataReceived { busId = "first" }), Frame(new DataReceived { busId = "second" }) })
+				all.Write(f, 0, f.Length);
+			cs.Write(all.ToArray(), 0, (int)all.Length);
+
+			Assert.True(arrived.WaitOne(3000));
+			lock (got) Assert.Equal(new[] { "first", "second" }, got);
+			rx.Stop();
+			cs.Close();
+		}
+
+		// Stray bytes that fill the buffer are dropped; a frame of the buffer's whole size is delivered
+		// when its last byte comes apart.
+		[Fact]
+		public void FrameFillingTheWholeBufferIsDelivered()
+		{
+			SocketPair(out var cs, out var ss);
+			var arrived = new ManualResetEvent(false);
+			var rx = new MessageExchanger(ss, 5000);
+			rx.OnCallback = (mx, cb) => arrived.Set();
+			rx.Start();
+
+			byte[] big = Frame(new DataReceived { busId = "b", data = new byte[12000] });
+			big = Frame(new DataReceived { busId = new string('b', 16384 - big.Length + 1), data = new byte[12000] });
+			Assert.Equal(16384, big.Length);
+			cs.Write(new byte[16384], 0, 16384);
+			Thread.Sleep(150);
+			cs.Write(big, 0, big.Length - 1);
+			Thread.Sleep(150);
+			cs.Write(big, big.Length - 1, 1);
+
+			Assert.True(arrived.WaitOne(3000));
+			rx.Stop();
+			cs.Close();
+		}
 	}
 }

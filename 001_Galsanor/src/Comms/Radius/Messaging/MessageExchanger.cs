@@ -75,7 +75,7 @@ namespace Galsanor.Comms.Radius.Messaging
 
 		private int readAvailable()
 		{
-			if (this.bPtr == this.buf.Length - 1)
+			if (this.bPtr == this.buf.Length)
 				this.bPtr = 0;
 
 			int rcvd = this.stream.Read(this.buf, this.bPtr, this.buf.Length - this.bPtr);
@@ -93,13 +93,10 @@ namespace Galsanor.Comms.Radius.Messaging
 				{
 					// ждём заголовок
 					int markerIndex = -1;
-					// Reads until a marker sits at index 0 and a whole header is buffered; a
-					// marker found further on is shifted down to 0.
+					// Scans the buffered bytes first, then reads until a marker sits at index 0 and
+					// a whole header is buffered; a marker found further on is shifted down to 0.
 					do
 					{
-						if (this.readAvailable() == 0)
-							return;
-
 						if (markerIndex < 0)
 						{
 							// ищем заголовок
@@ -112,6 +109,9 @@ namespace Galsanor.Comms.Radius.Messaging
 								markerIndex = 0;
 							}
 						}
+
+						if ((markerIndex < 0 || this.bPtr < FrameHeader.Length) && this.readAvailable() == 0)
+							return;
 					} while (markerIndex < 0 || this.bPtr < FrameHeader.Length);
 
 					// разбираем заголовок:
