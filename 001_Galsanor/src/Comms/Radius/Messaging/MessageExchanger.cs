@@ -267,7 +267,7 @@ namespace Galsanor.Comms.Radius.Messaging
 			rcvSlot rs = new rcvSlot();
 			lock (this.responseWaitDict)
 			{
-				req.Id = MessageExchanger.sequenceGen++;
+				req.Id = Interlocked.Increment(ref MessageExchanger.sequenceGen) - 1;
 				this.responseWaitDict.Add(req.Id, rs);
 			}
 
@@ -290,6 +290,7 @@ namespace Galsanor.Comms.Radius.Messaging
 				lock (this.responseWaitDict)
 				{
 					this.responseWaitDict.Remove(req.Id);
+					rs.evnt.Close();
 				}
 			}
 		}
