@@ -1,44 +1,45 @@
-// Stands in for the relay server's TLS identity: a certificate for the name RMsgSession (the name
-// RMsgSession checks), issued by the test CA in ca.crt, with its key, as a PKCS#12 file (no password).
+// Stands in for the relay server's TLS identity: a certificate for localhost and 127.0.0.1 (RMsgSession
+// checks the host it connects to), issued by the test CA in ca.crt, with its key, as a PKCS#12 file (no
+// password).
 namespace RadiusStandIn
 {
 	static class ServerCertificate
 	{
 		public const string Pfx =
-			"MIIJkQIBAzCCCVcGCSqGSIb3DQEHAaCCCUgEgglEMIIJQDCCA/cGCSqGSIb3DQEHBqCCA+gwggPkAgEAMIID3QYJKoZIhvcN" +
-			"AQcBMBwGCiqGSIb3DQEMAQMwDgQIEkpthne/pFUCAggAgIIDsDlE8hRqVf0yRfEhzBfqSm0H9nYoN6IIHqgLp8WyPrK8Mbsm" +
-			"BOZoiNtLBNy8JGuDxwVj8rrL2rwqNrfqF2mAOlU5ZLDpk90/S5t0GHMVNOq4E/iuGfY2t5x8fscUoSW7w1ShDlW2kzC+JsDq" +
-			"IRJQoJUyeWeSTwkMSdY4PzlzRhHaIDHxBSW5FHUzFYDwRFUpuHtzwTO3L9PzlJYUP0dyhJwdQeUIodhJrtG03SLVnYRCnzVb" +
-			"aMey2WVhyYP/jSD8OAk28wjTdvNg8y8+JkSgI/L6mII49qKE1jT1hw1ZFf/fJgsI8JkxHU+1DGBP1WMJAP89faOtuwEyO69I" +
-			"LxCEn/vUZRZZNc/i4fTaZYT24qzn1UDN1etKz1eLqESvGPj4qPAhpyZdXRMeTjnoGIxaUw4YthR1rIxqCaGEf8DzmV/S5oRs" +
-			"GkkKS5/0v/CYQK+RXhJmCDFw/88O5AYaa+vJ1g/WiXCcqQjiz9CZD/HULMWF8WZV/RV13FjJHZGsDpg7liF7oKkRHRfgOWFe" +
-			"+eZAB3GJfR/znRYKI3rtnzddwLKy2GbTJPuFLuT00RFsPiYqBlc+zRbFJyGKXoDc2/WHzckWMnLsmGg3qJE4MfOip+yoaL2G" +
-			"manIkG/o9B+2LcXAH45h1yNfiCby5+sFsqJK+2EGjKoX1cP97NBzZ5Xv5pJBVfIMcADomUFqyCUt+VZ+i4xW2XbSoFApFSTQ" +
-			"SZwY/iDxEPlWdAzO5Z05JycYCbfHwadm6mS8ocvtpGMb/5eQ9/4C34oGav+U9iQ9ePvd565LOzBFqSMCw4SiBJJfPKlLfBPH" +
-			"pgd30d1+o8ste2o8CD6g4exQp6TJCoiEY9a8QkBGXiQnlTg7JDJT13R+kahDOCTh6AxndGfc2rvExY8OO/ludi0kJ3Jn74C0" +
-			"kl9eKxNmmpE+oF0duZfqG7ZBF8qF4qDd2rX9EpXCvrh1CPIxqFHAFOQeKMx7UektSSSv/3hxhFvj1JHBhSzS6sKWKKSUy9uK" +
-			"fYmn3Y9iVghOAAZsna2Nyb6AdbzJNXM4zc5FwHf06XJgnmzhzlrlNU2jMnzX6I2UmtmaZP6WR2omRZkyL+0yJJykiqujg8Xi" +
-			"qpOEuiML+9NfbrUMlvdZVIcsecvaYnHCNhJLNRu/T1y+0R4lnN4N8MZA1eqTp2p1seCSenJQYCCz+IG7iRbLRWqtmv+kQYoo" +
-			"9rM/k6q8L8ahbl7JHiUyvca6XfKYqLxLKA+wN3ipOAovfen2tdzS/jjVDE1UMIIFQQYJKoZIhvcNAQcBoIIFMgSCBS4wggUq" +
-			"MIIFJgYLKoZIhvcNAQwKAQKgggTuMIIE6jAcBgoqhkiG9w0BDAEDMA4ECHf6w75YON3GAgIIAASCBMhxsKQIfhVESphtjz6Y" +
-			"uS4CwKYrVE1Qs4Pj2Bl7Cp60kgG2F6r0f6KyNJmIgUv2X2T9z/oJZVX8U3cZgUZjlEKmedQSuLWnxTtl0jybn7BaG+xRYOVd" +
-			"Nl8v1gH7lWqIK3EiPDOSYticUjKk14gGtsFG0jPtFyCAeXWRE+ufisIvqtN3+IWp8PAYK676GCNR0i1GSFfrnHzaJSYFlVal" +
-			"5qTESBkJ8RNXGUokuT3mcOlXjAf0NmVYv25RvBsq7JYdd6E/quDQwdMOguMdzT3qkO1UVnHq/5OWkrcC23WkphzIJ6TbgNqy" +
-			"Tj5/en2ZOo7EbVYFG9Oqn52ZXOgZObr9a+fgZnUX3RTws4TfDzP32mPf94aqcitUUx1sEMAX8vvKjknh7iOOizBZQMBOxCqo" +
-			"qkr0Q3iKEPHFLy5EuFwyaRjA8LU97LWDknMRoZ1rgL7JUeSm76CWr9Y+25Jy09GidsAAHmdJE9v+sO0TY3Rk0I9EhuCU8jv4" +
-			"MDbf/Nt7JmqUiRkYaPLopK8rJw2MItQdr0GPaE1F2ZFKxB2vy84YSzub8HexvR+awlFpyo9a78R4rIrxdj2Af+ehk+sL2TcO" +
-			"ZD497LEtxiidq8AneJCBNrdejylTiUsWfDSjnf2Iz22o6wMW+czB2MPe/difOSmD3PoUjEItfs/HoskhZVJOrYsc1DYNKSrX" +
-			"bhC6kBRfIlrivnA9d1+IYGAfWYJHzSBJo/y2YzGoeV2oGYwpo8q0BG4zeLpOYxBVrkLo6f4MSAQ2PB6KTPfy1cL5Fsisg1QL" +
-			"lgveF2r+wndcK67lPEBqV9Exm2LGQvFTHn+FkU4ofJsMpyFdCWhetB1TU0YYrDxUbfsqNLt9Mv5dmUUIE34QZqXrTEWO2ddD" +
-			"g6jf63b2lemKA0BUSdO0MsLOKwDh9hPWm1ZFOiYI1sacyqAaOE34z5dDVzWJKksO3uRVJwgG5eoApvYR+S2RYwnwQb4ZteV0" +
-			"E6T7NuO6ehV2IYf9OW+fyG4ddFgKe2MH5/Fvdu+LRTLycrRIlIZHebu5kPpnYVhhG2OH0iVZdxWVjoY2SnBnOhYi6bLikZbJ" +
-			"eKwgYMe6crerd80R/5s3GrOvXPpsfY7xz+QZD7ljg22Voi5KwPPoaKArbR4eI8H23z0vEHvyCW8k/tn8/PXaEHtOKdPf5XiK" +
-			"9uitJUdZglkG6gbdmpn7+qFN65pkq8lYCoxxhAyS8EqEqGY9TgvQ/7JQAdO8P1zOAtcGGiftE7s227xjrtcc3stTNj0zmjnm" +
-			"N1JIgVMYa92nkjBH8SW95Puj7ZwUbd9CMta+gz9tr1yh4fEWvqiYAI95Y3tOVzyiKSeVwwQOJI8j+yFOzW2pFoyAxeiN0jtA" +
-			"yDweBWwXwUE2UdJQ7HDH9qaAv6sDc89Y7gq7+elNmew1PFQQ/jsLUug88q5lLsap12HggPeNTGyCICUcHBrO3CPGwOhUmE1p" +
-			"FgUTiJN/Jc2nepoK1PEUB7pqUSAug3d8LfECVv5sFTKyNEQxhlHK+9jBCMtqeTQYxXeAg9bILC1Z4I+9IP9RjPLsCQEV39jI" +
-			"VqjdoOmAf/iB5VUyagSMmIHnZ6iCsOJuSHA/2f7uJZ8Apl6Z52DhvCZ1Fz9lyz8SsVK51rn8ytWnh30xJTAjBgkqhkiG9w0B" +
-			"CRUxFgQUPPl8NZy6ZVEfQl0mQD6KpOtNwN8wMTAhMAkGBSsOAwIaBQAEFOc5gfS6AE2LUy4OtpkxABCitOJeBAiXCOBpzxnQ" +
-			"zQICCAA=";
+			"MIIJqQIBAzCCCW8GCSqGSIb3DQEHAaCCCWAEgglcMIIJWDCCBA8GCSqGSIb3DQEHBqCCBAAwggP8AgEAMIID9QYJKoZIhvcN" +
+			"AQcBMBwGCiqGSIb3DQEMAQMwDgQIYTHppVtAdgYCAggAgIIDyIZUsLMxB5U4Ezozq7MFnWkv2pry/8Wz26uipgeixgEmwysl" +
+			"ja+U4jTFxoLncjVTSEqEA48tkYikwYp2P7PxHvwt8ViBd/5r7byRtZ5KERFsI3E+CvC8hbJ35uUjBMFW0JVBBfMzQXK/M6FJ" +
+			"pDBqWTWfU1Ffd1Gufh2Q+ZlXKnYphxh0nkComM1qJHaygzMF/teebEeRUucsc3s0j1bbvaqWxdMFEwqVyNFSAXDcDgH7DoH9" +
+			"xkur735HZ1mrgaitRH3G3pZE0CdsIxDIRhpXrlXctCSnpelaIQS/R/UZH0AaTiz8rQMMpZFhDPbXHwB1mAI+nHN0zyhPuDki" +
+			"9KD2tJUSnBUUBZdrTlauw5SkzRGURfk1qe7a0rGtrmAmgHs91K+JeMv01P/VBRBppdMmvoyuGuQn0FtFP1n9LB2xo6iFmh+G" +
+			"cGgviYW1fBtq5n2cTiFym+pFf46ny1rgjK0u2LgQonLPZ6A4mFWQzEiJEG8lrtr0T3j41soD0DOkE8Ac3Q01xkqSUDkjUHFQ" +
+			"YdtfMePk4sWLb4ECJz38Ud1YqrSdCglyhYfuvRFNloJunsM664Dllgb14iOEHYOtq9N87bI973XiJL0zKvs0Zd/rGWCTRf9v" +
+			"U88IEXXztev1KSuYU0M9Bpzmfaz/oALQG7Lk+tl7gjOplEqPKK5gVpcAezKAaSTfj0YBqU6bYh6OYjbvKwb5vK8re8EqQds9" +
+			"253olb9TYRXXPDHVr2hxAqPSsKi/eH2O3SMymxeq2F4l1bRseg+80EN5gIFae2Yr1mnsSVl3BD81WIGPNX/A8ODIz9Tb2S6D" +
+			"60BQqcNw+K636gKujCddjQYf95RaUgpQH52wx6bPjdAIYT+If7Sg9nXHkr/4qbGFV1GMVt/bDErOVZVq9UQwNfvhuQGi8Vtr" +
+			"KuTEmcJE5sR4IuZh2Xx1x3Utdbn1BN3Cjr5H91SGeLko2huBEpXkWsprTiWb9dKFzpED9mrcN2IFoep2xBP2WUN1X+BaVEc1" +
+			"xf4/v9wA1YcduILpQOEDJeKnpBsWgmRER1L8MNesTi9T/q1VYARgF349zClc53eGMjKZKqzFrDJ/tWRoc6wFutNBKsaXdlZJ" +
+			"jWaXsWhHS+e2YE347JdNEzotHL5zhVY2VdgLRcLjU4cBcAf3dasomWh1lxluCGTDh2HsovWnT7LvP0THrGtdf8iBZkUy7QCg" +
+			"rSXAHwvgS/KLpz7XKfxqe9BBTm2yQwTvEXOynFEJjxCpnJS/zYHyyia7aaTHNwTifs6Dz/Sg2m12ND8s2umoYmK/bCUnMIIF" +
+			"QQYJKoZIhvcNAQcBoIIFMgSCBS4wggUqMIIFJgYLKoZIhvcNAQwKAQKgggTuMIIE6jAcBgoqhkiG9w0BDAEDMA4ECGIrLfxk" +
+			"H11ZAgIIAASCBMiw/UbsAMbGzhaZrnuwwoZ6yRjMMmzbukH/G/X82VSVTDh33i+C9+KqSP8cDtd5S1wV7UYVzrR7wt9tTl3E" +
+			"Otvupi4SvBzkinetzl2rMh1hoB/xz8BWJE6iy/ecYlx0x7jRMNlOQ7S2y9nP8Sh8UxR7tgLictHKVsrmtO+KSwZEwKzyOlhX" +
+			"bCt7VJrXPkNZiWMIoogEfRaHyRnviVVvm0UgufNuZrZg2QiAfbWb/v305or2rvcDFxXWhRyK9bGd79Djg2BYZVzQkO/uz43b" +
+			"DWH4Cb2CT3gp2MrVE8tBqkHTQFcjoAol9v60iNzPbRluXCNZSyCwfdUVHmmgPUfJdS0q59LBAzR3Sh6K8fnVha7rEL5amfKj" +
+			"ErUAqPmc/4y4jHMnZArrxnokerx+fpqpLYQqJa8eUj2j6QaJ0UpmJg72foDqDXpVOeTbXLPyjh7oklkSRwoeo4shT9NcrK1e" +
+			"+p9N1b1WRdXaNHsbir5CuBaS+dMhvhZ7TfbrCrDjruNURH0C9NXEUb5pewbTyk13jxIbMI5S2nxM4JlkuEkz84nADIxjVU9k" +
+			"En7YAe9HPjoCMcSdCEPQ0ox7L/NzZgbkIDWWqLakhaItolPta+R4XoM3PQkgzDh2Tp3hHo9HwxjPDxszm6RJCaOWnPMW91KB" +
+			"wMbiKZSrsAOc7jLirjQHuAGOGUmPnjd2Sv5EbB6d7CF89I/Q2aUucqZj+EmuwYYp42JQP7t/2admrR+2bbzp2mTQfnsc96qK" +
+			"DWOziLXyzOFJBIyOEIjuYGAvYPQHqrx1uuj/PwuhgfgcHdwkkj4aX+/HwtCEhTWmLBgg1Ac/xbZWgygg84WE8ttnmYxQt5pt" +
+			"01jgh0Af55AgWlFyORyD4+zpI6eqxhQ8oRmEW0+Pcu3nWmJVCJhlod8v2fwLlTboOzrH4LV+mYwFPkxaZRjDMtFWI6W8lC0y" +
+			"qTinpZN+fCat18UZsndeV4RAlokHxXaycYsvHMiOHorQpgfD9Q/A2tiNz1RyleV5RSNAfhCjYMUlutDs6oNz7T7hUsrRQm7e" +
+			"ldcwD+y4eygVl78hn8B5P3PncPhmE2setupOIoBqg7M7sBBgSPpSWaW2uCh31A90DXgV1FSF5YAMJFoZg9bdl0XMi4RTZky5" +
+			"hkrxHys7+jHxQjraNI9PYltbDHrU9SFEnE1u9AgInvwnH2Z/NIiSjgQkdvsBGVSk63D8mqOH8cbuEBXPNJGQPKyxGTmO/A2I" +
+			"6PAWwZquCMg3HIcwu2OBwTFrDG810pXDEi9U01pv40RJ3SwrXvyar1KZHeBazE+p/EXnHRIqWisKSFGG4lua+nGTmIMuOnde" +
+			"BD9rnewfY8lYRUou8RCgBJuF6KvFEU04epAJtp7yBfoI+KN/j2NcYd9hmFyEnk1wQ83KD0O6hTK8Hpmfp/59wRe4GMvkaCSz" +
+			"6Ghovx3wfERierPD8ZiuaznW5grds6Juy/2FWozON1b4Z6yTrHt7V+xYKHHxeY/vQOcl7WwHeJSmHVn+imPyYWC4Lsek7kjB" +
+			"VXsFCQiH0gMIJosi9ard9hYKO9VT6uQvnjKSQIvSWS7GnTcXkHa0BAC3uoABJg0OTy7pvGg3VjcSyuse8A05FjWr1u191Ki8" +
+			"PBCBVdk6xz5ST7MxJTAjBgkqhkiG9w0BCRUxFgQUZpwm+mnkFgNh96zKq4c1lCNHcecwMTAhMAkGBSsOAwIaBQAEFF4YFudm" +
+			"cqmnjUPBUUq0oPnx6y3vBAjAfLiJsT/VlAICCAA=";
 	}
 }

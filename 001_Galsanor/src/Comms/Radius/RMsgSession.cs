@@ -48,7 +48,7 @@ namespace Galsanor.Comms.Radius
 							false,
 							(o, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; }
 						);
-						((SslStream)this.stream).AuthenticateAsClient(this.GetType().Name);
+						((SslStream)this.stream).AuthenticateAsClient(this.srvHost);
 
 						this.mx = new RSC.MessageExchanger(this.stream, RMsgSession.OPERATION_TIMEOUT);
 						// Handlers are attached before Start so a callback arriving as soon as the
