@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Threading;
 using Galsanor.Comms.Connections;
+using Galsanor.Comms.Radius;
+using Galsanor.Comms.Radius.Messaging;
 using RadiusStandIn;
 using Xunit;
 
@@ -79,6 +83,45 @@ namespace Prolog.Tests
 			Assert.Equal(ExcSeverity.Stop, exc.Severity);
 			Assert.Equal(ConnectionState.Disconnected, conn.State);
 			relay.Stop();
+		}
+
+		// A server that refuses the login and keeps the link open sees the client close it.
+		[Fact]
+		public void RefusedLoginClosesTheLink()
+		{
+			var server = new TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			var closed = new ManualResetEvent(false);
+			new Thread(() =>
+			{
+				var ssl = new SslStream(server.AcceptTcpClient().GetStream());
+				ssl.AuthenticateAsServer(new X509Certificate2(Convert.FromBase64String((string)typeof(RelayServer).Assembly
+					.GetType("RadiusStandIn.ServerCertificate").GetField("Pfx").GetValue(null))));
+				var mx = new MessageExchanger(ssl, 5000);
+				mx.OnRequest = (x, rq) => x.Respond(rq, rq is Hello ? new ServerHello { Challenge = new byte[16] } : new Response(), rq is Hello ? 0 : 1);
+				mx.OnChannelFailure = x => closed.Set();
+				mx.Start();
+			}) { IsBackground = true }.Start();
+			var conn = new RadiusConnection(5000, "127.0.0.1", (ushort)((IPEndPoint)server.LocalEndpoint).Port, "u1", "pw1", "A1", 2);
+
+			Assert.Throws<ECommException>(() => conn.Open());
+
+			Assert.True(closed.WaitOne(3000));
+			server.Stop();
+		}
+
+		[Fact]
+		public void RefusedBusQueryReturnsTheFailedResult()
+		{
+			var relay = StartRelay(1, out int port);
+			RadiusSession session = RadiusManager.GetServerSession(typeof(RMsgSession), "127.0.0.1", port, "u1", "pw1");
+
+			CallResult r = session.IsBusConnected("A1/2", out bool connected);
+
+			session.Close();
+			relay.Stop();
+			Assert.NotEqual(0, r.Result);
+			Assert.False(connected);
 		}
 	}
 }

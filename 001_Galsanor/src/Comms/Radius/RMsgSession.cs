@@ -36,9 +36,10 @@ namespace Galsanor.Comms.Radius
 
 				if (this.stream == null)
 				{
+					TcpClient tc = null;
 					try
 					{
-						TcpClient tc = new TcpClient();
+						tc = new TcpClient();
 						tc.Connect(this.srvHost, (int)this.srvTcpPort);
 
 						// The server certificate is accepted only when validation reports no
@@ -62,6 +63,10 @@ namespace Galsanor.Comms.Radius
 					}
 					catch (System.Exception ex)
 					{
+						// The receive loop, the stream and the socket of a failed open are closed here:
+						// the manager drops this session without Close.
+						this.mx?.Stop();
+						tc?.Close();
 						sessionOpenException = ex;
 						throw;
 					}
@@ -159,7 +164,7 @@ namespace Galsanor.Comms.Radius
 
 			RSC.Response _rr;
 			CallResult r = this.mx.Request(ab, out _rr);
-			AcquireBusResult abr = (AcquireBusResult)_rr;
+			AcquireBusResult abr = _rr as AcquireBusResult;
 
 			queuePosition = (abr != null) ? abr.queuePosition : -1;
 
@@ -194,7 +199,7 @@ namespace Galsanor.Comms.Radius
 
 			RSC.Response _rr;
 			CallResult r = this.mx.Request(p, out _rr);
-			isConnected = ((IsBusConnectedAnswer)_rr).connected;
+			isConnected = (_rr as IsBusConnectedAnswer)?.connected ?? false;
 
 			return r;
 		}
