@@ -125,7 +125,9 @@ namespace Galsanor.Comms.Radius
 				{
 					TimeSlot ts = (TimeSlot)callback;
 					RadiusConnection msgConn;
-					if (this.connections.TryGetValue(ts.busId, out msgConn))
+					lock (this.connections)
+						this.connections.TryGetValue(ts.busId, out msgConn);
+					if (msgConn != null)
 					{
 						msgConn.OnTimeslot(TimeSpan.FromMilliseconds(ts.intervalMs), ts.busOwnerChanged);
 					}
@@ -134,7 +136,9 @@ namespace Galsanor.Comms.Radius
 				{
 					DataReceived drd = (DataReceived)callback;
 					RadiusConnection msgConn;
-					if (this.connections.TryGetValue(drd.busId, out msgConn))
+					lock (this.connections)
+						this.connections.TryGetValue(drd.busId, out msgConn);
+					if (msgConn != null)
 					{
 						msgConn.OnData(drd.data);
 					}

@@ -210,7 +210,9 @@ namespace Galsanor.Comms.Radius
 		public static CallResult AcquireBus(string sessionId, string busId, out int queuedPos)
 		{
 			RadiusSession session;
-			if (!sessions.TryGetValue(sessionId, out session))
+			lock (sessions)
+				sessions.TryGetValue(sessionId, out session);
+			if (session == null)
 			{
 				queuedPos = -1;
 				// An unknown session id returns without contacting any server.
@@ -222,7 +224,9 @@ namespace Galsanor.Comms.Radius
 		public static CallResult ReleaseBus(string sessionId, string busId)
 		{
 			RadiusSession session;
-			if (!sessions.TryGetValue(sessionId, out session))
+			lock (sessions)
+				sessions.TryGetValue(sessionId, out session);
+			if (session == null)
 			{
 				return new CallResult(-2147221488, null);
 			}
@@ -232,7 +236,9 @@ namespace Galsanor.Comms.Radius
 		public static CallResult Send(string sessionId, string busId, byte[] data)
 		{
 			RadiusSession session;
-			if (!sessions.TryGetValue(sessionId, out session))
+			lock (sessions)
+				sessions.TryGetValue(sessionId, out session);
+			if (session == null)
 			{
 				return new CallResult(-2147221488, null);
 			}
