@@ -36,9 +36,10 @@ namespace Galsanor.Comms.Radius
 
 				if (this.stream == null)
 				{
+					TcpClient tc = null;
 					try
 					{
-						TcpClient tc = new TcpClient();
+						tc = new TcpClient();
 						tc.Connect(this.srvHost, (int)this.srvTcpPort);
 
 						// The server certificate is accepted only when validation reports no
@@ -48,7 +49,7 @@ namespace Galsanor.Comms.Radius
 							false,
 							(o, cert, chain, sslPolicyErrors) => { return sslPolicyErrors == SslPolicyErrors.None; }
 						);
-						((SslStream)this.stream).AuthenticateAsClient(this.GetType().Name);
+						((SslStream)this.stream).AuthenticateAsClient(this.srvHost);
 
 						this.mx = new RSC.MessageExchanger(this.stream, RMsgSession.OPERATION_TIMEOUT);
 						// Handlers are attached before Start so a callback arriving as soon as the
@@ -62,6 +63,10 @@ namespace Galsanor.Comms.Radius
 					}
 					catch (System.Exception ex)
 					{
+						// The receive loop, the stream and the socket of a failed open are closed here:
+						// the manager drops this session without Close.
+						this.mx?.Stop();
+						tc?.Close();
 						sessionOpenException = ex;
 						throw;
 					}
@@ -120,7 +125,9 @@ namespace Galsanor.Comms.Radius
 				{
 					TimeSlot ts = (TimeSlot)callback;
 					RadiusConnection msgConn;
-					if (this.connections.TryGetValue(ts.busId, out msgConn))
+					lock (this.connections)
+						this.connections.TryGetValue(ts.busId, out msgConn);
+					if (msgConn != null)
 					{
 						msgConn.OnTimeslot(TimeSpan.FromMilliseconds(ts.intervalMs), ts.busOwnerChanged);
 					}
@@ -129,7 +136,9 @@ namespace Galsanor.Comms.Radius
 				{
 					DataReceived drd = (DataReceived)callback;
 					RadiusConnection msgConn;
-					if (this.connections.TryGetValue(drd.busId, out msgConn))
+					lock (this.connections)
+						this.connections.TryGetValue(drd.busId, out msgConn);
+					if (msgConn != null)
 					{
 						msgConn.OnData(drd.data);
 					}
@@ -159,7 +168,7 @@ namespace Galsanor.Comms.Radius
 
 			RSC.Response _rr;
 			CallResult r = this.mx.Request(ab, out _rr);
-			AcquireBusResult abr = (AcquireBusResult)_rr;
+			AcquireBusResult abr = _rr as AcquireBusResult;
 
 			queuePosition = (abr != null) ? abr.queuePosition : -1;
 
@@ -194,7 +203,7 @@ namespace Galsanor.Comms.Radius
 
 			RSC.Response _rr;
 			CallResult r = this.mx.Request(p, out _rr);
-			isConnected = ((IsBusConnectedAnswer)_rr).connected;
+			isConnected = (_rr as IsBusConnectedAnswer)?.connected ?? false;
 
 			return r;
 		}
