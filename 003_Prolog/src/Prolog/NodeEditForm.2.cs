@@ -162,9 +162,7 @@ namespace Prolog
             if (e.RowHandle < 0)
                 return;
 
-            // The row handle is used as an index into templatesBindingsList. This holds only while
-            // the grid rows stay in list order.
-            if (templatesBindingsList[e.RowHandle].template == null)
+            if (((LocalTemplateBinding)gridViewTemplates.GetRow(e.RowHandle)).template == null)
             {
                 e.Appearance.ForeColor = Color.Gray; // template with thiss id does not exist 
                 e.HighPriority = true;
@@ -259,7 +257,7 @@ namespace Prolog
         {
             // Setting Text raises TextChanged again. The second pass finds nothing to trim, so it
             // stops there.
-            textEditName.Text = textEditName.Text?.Trim();
+            textEditName.Text = textEditName.Text?.TrimStart();
         }
 
  
@@ -539,7 +537,7 @@ namespace Prolog
 
         protected override void OnVisibleChanged(EventArgs e)
         {
-
+            base.OnVisibleChanged(e);
             if (Visible && !Disposing)
             {   
                 if (DesignMode)
@@ -634,9 +632,9 @@ namespace Prolog
                         return "необходимо указать идентификатор адаптера";
                     }
 
-                    // getCurrentAddress builds the same combined address, but it picks the last
-                    // argument from the bus type and not the meter class.
-                    address = Galsanor.Comms.Connections.RadiusConnection.CombineAddr(server, py, username, radId, meter is Galsanor.Meters.Galsanor4 ? 1 : 2);
+                    // getCurrentAddress builds the same combined address, with the last argument
+                    // taken from the bus type.
+                    address = Galsanor.Comms.Connections.RadiusConnection.CombineAddr(server, py, username, radId, meter.BusType == Galsanor.Meters.BusProtocolType.RSbus ? 1 : 2);
 
                     password = pwd;
                     goto case ConnectionType.Offline;       

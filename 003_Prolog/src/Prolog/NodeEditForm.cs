@@ -467,6 +467,9 @@ namespace Prolog
         /// </summary>
         private void finalize()
         {
+            // The name editor keeps spaces typed at the end, so the name is trimmed here.
+            this.node.name = this.node.name?.Trim();
+
             // read-set
             this.node.ReadSet = this.readSetFrame.Set;
 
@@ -558,6 +561,7 @@ namespace Prolog
                         }
                         MessageBox.Show("Ошибка при сохранении данных:\r\n\r\n" + errmsg, Application.ProductName,
                             MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        return;
                     }
 
                     // registering change
