@@ -177,7 +177,7 @@ namespace Prolog
 			// 
 			// BusEditor
 			// 
-			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.Controls.Add(this.connGroupControl);
 			this.Controls.Add(this.groupControl2);

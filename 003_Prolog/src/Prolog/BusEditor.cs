@@ -37,6 +37,7 @@ namespace Prolog
 
 		protected override void OnVisibleChanged(EventArgs e)
 		{
+			base.OnVisibleChanged(e);
 			// This runs on every show and rebuilds the connection frame.
 			if (Visible && !Disposing) {
 				onShow();
@@ -79,7 +80,8 @@ namespace Prolog
 				connEditFrame = new RadiusFrameControl(host, port, login, Bus.password, apn);
 			}
 
-			connGroupControl.Controls.Clear();
+			while (connGroupControl.Controls.Count > 0)
+				connGroupControl.Controls[0].Dispose();
 			if (connEditFrame != null) {
 				connGroupControl.Controls.Add(connEditFrame);
 				connEditFrame.Dock = DockStyle.Fill;
@@ -133,8 +135,9 @@ namespace Prolog
 
 		private void BusEditor_Validating(object sender, CancelEventArgs e)
 		{
-			// Validating the control commits the address and connection settings to Bus.
-			validate();
+			// Validating the control commits the address and connection settings to Bus. Rejected
+			// settings keep the editor open.
+			e.Cancel = !validate();
 		}
 	}
 }

@@ -345,6 +345,7 @@ namespace Prolog
 
         protected override void OnVisibleChanged(EventArgs e)
         {
+            base.OnVisibleChanged(e);
         }
 
         /// <summary>
@@ -427,9 +428,9 @@ namespace Prolog
                     if (String.IsNullOrEmpty(adpId))
                         return "необходимо указать идентификатор адаптера";
 
-                    // The last argument is 1 for Galsanor4 meters and 2 for all others.
+                    // The last argument is 1 for RSbus meters and 2 for all others.
                     this.address = RadiusConnection.CombineAddr(addr, port, un, adpId,
-                        this.meter is Galsanor4 ? 1 : 2);
+                        this.meter.BusType == BusProtocolType.RSbus ? 1 : 2);
                     this.password = pw;
                     break;
 
