@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using DbServices;
 using DevExpress.XtraBars;
+using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
 
@@ -21,7 +22,9 @@ namespace Prolog.Tests
     [Collection("DbService")]
     public class ProgramStartTests
     {
-        public ProgramStartTests(DbFixture db) { }
+        readonly DbFixture db;
+
+        public ProgramStartTests(DbFixture db) { this.db = db; }
 
         internal static object call(object o, string name, params object[] args)
         {
@@ -130,6 +133,42 @@ namespace Prolog.Tests
 
                 call(form, "deleteUserLayout", "Мой");
                 Assert.False(File.Exists(Path.Combine(Globals.appDataDir, "Views", "Мой.xml")));
+            }
+        }
+
+        /// <summary>
+        /// A user attribute put into a node's cell of the node table is stored, changed, and removed
+        /// when cleared.
+        /// </summary>
+        [Fact]
+        public void NodePropertyCellIsSaved()
+        {
+            var prop = new Property { name = "Room" };
+            using (var ef = new PrologContext()) { ef.Properties.Add(prop); ef.SaveChanges(); }
+            int nodeId = db.AddNode(Galsanor.Meters.Meter.SPT941_20, "94123");
+            try
+            {
+                using (var form = new MainForm())
+                {
+                    call(form, "ReloadNodes");
+                    form.applyStdLayout(MainForm.stdLayoutFull);
+                    var view = (GridView)call(form, "nodesView");
+                    var col = view.Columns[DbService.Instance.userPropertyFieldPrefix + "Room"];
+                    var row = (Node)view.GetRow(view.LocateByValue("id", nodeId));
+                    foreach (var v in new[] { "101", "102", "" })
+                    {
+                        var e = Activator.CreateInstance(typeof(CustomColumnDataEventArgs), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { col, row, v, false }, null);
+                        call(form, "nodesView_CustomUnboundColumnData", view, e);
+                        using (var ef = new PrologContext())
+                            Assert.Equal(v == "" ? new string[0] : new[] { v }, ef.NodeProperties.Where(x => x.nodeId == nodeId).Select(x => x.value).ToArray());
+                        Assert.Equal(v == "" ? 0 : 1, row.Properties.Count);
+                    }
+                }
+            }
+            finally
+            {
+                DbService.Instance.RemoveNodes(new[] { nodeId });
+                using (var ef = new PrologContext()) { ef.Properties.Remove(ef.Properties.Find(prop.id)); ef.SaveChanges(); }
             }
         }
 

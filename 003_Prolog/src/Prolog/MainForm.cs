@@ -106,7 +106,8 @@ namespace Prolog
 
             WindowsFormsSettings.AnimationMode = AnimationMode.DisableAll;            
             // For example, 144 dpi gives 1.5, and 96 dpi gives 1.
-            dpiScalingFactor = this.CreateGraphics().DpiX / 96;
+            using (var g = this.CreateGraphics())
+                dpiScalingFactor = g.DpiX / 96;
 
             barButtonItemMassAddNodes.Visibility = BarItemVisibility.Never;
             barButtonDeleteAll.Visibility = BarItemVisibility.Never;
@@ -147,7 +148,7 @@ namespace Prolog
 
             this.EnsureShown();
             if (PrologMain.dbCreatedNew) {
-                var mdbPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles), "\\Prolog\\MDB\\prolog.mdb");
+                var mdbPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFiles), "Prolog\\MDB\\prolog.mdb");
                 var needConvert = File.Exists(mdbPath);
                 logger.Trace($"файл БД Пролог v3.x '{mdbPath}'{(needConvert ? " " : " не ")}обнаружен");
                 if (needConvert)
@@ -400,7 +401,8 @@ namespace Prolog
             else
             {
                 DbServices.Node updNode = fullReloadNode(nodeId);
-                nodesView.RefreshRow(updNode.uiRowId);
+                if (updNode != null)
+                    nodesView.RefreshRow(updNode.uiRowId);
             }
 
             focusAtNode(nodeId);
@@ -519,10 +521,12 @@ namespace Prolog
 
         private async void databaseImport_Click(object sender, ItemClickEventArgs e)
         {
-            OpenFileDialog ofd = new OpenFileDialog();
-            ofd.Filter = "База данных MS Access|*.mdb";
-            if (ofd.ShowDialog() == DialogResult.OK)
-                await interactiveImportMDB(ofd.FileName);
+            using (OpenFileDialog ofd = new OpenFileDialog())
+            {
+                ofd.Filter = "База данных MS Access|*.mdb";
+                if (ofd.ShowDialog() == DialogResult.OK)
+                    await interactiveImportMDB(ofd.FileName);
+            }
         }
 
         private void mi_ProgressHandler(int progress)
@@ -651,7 +655,7 @@ namespace Prolog
                 return;
 
             var nodeProp = row.Properties.SingleOrDefault(x=>x.propId == prop.id);
-            if (nodeProp == null)
+            if (nodeProp == null && e.IsGetData)
                 return;
 
             // The cell is empty for clients without nodes and for nodes that have no value stored
@@ -661,20 +665,26 @@ namespace Prolog
             else
             if (e.IsSetData)
             {
-                if (Convert.ToString(e.Value) != string.Empty)
+                var state = EntityState.Modified;
+                if (nodeProp == null && Convert.ToString(e.Value) != string.Empty)
                 {
-                    nodeProp = new DbServices.NodeProperty() { Property = prop, Node = row };
+                    nodeProp = new DbServices.NodeProperty() { nodeId = row.id, propId = prop.id, Property = prop, Node = row };
                     row.Properties.Add(nodeProp);
+                    state = EntityState.Added;
                 }
                 if (nodeProp == null)
                     return;
                 nodeProp.value = Convert.ToString(e.Value);
                 if (nodeProp.value == string.Empty)
+                {
                     row.Properties.Remove(nodeProp);
+                    state = EntityState.Deleted;
+                }
 
                 using (var dbn = new DbServices.PrologContext())
                 {   
                     dbn.Nodes.Attach(row);
+                    dbn.Entry(nodeProp).State = state;
                     dbn.SaveChanges();
                 }
             }
@@ -992,7 +1002,10 @@ namespace Prolog
             foreach (var l in popupMenuViews.ItemLinks.ToArray())
             {
                 if (l.Item != barButtonItemRemoveLayout && l.Item != barButtonItemSaveLayout)
+                {
                     popupMenuViews.ItemLinks.Remove(l);
+                    barManager.Items.Remove(l.Item);
+                }
             }
 
             addLayoutGroupItems(this.PredefinedLayouts);
@@ -1202,7 +1215,7 @@ namespace Prolog
 
             // Only user layouts are offered as the default name. Predefined names start with '*'
             // and the current layout has a reserved name, so neither can be overwritten from here.
-            var preSelectName = (activeLayoutName.StartsWith("*") || this.activeLayoutName == MainForm.CURR_LAYOUT_NAME )? "" : this.activeLayoutName;
+            var preSelectName = (activeLayoutName == null || activeLayoutName.StartsWith("*") || this.activeLayoutName == MainForm.CURR_LAYOUT_NAME )? "" : this.activeLayoutName;
 
             var xb = new XtraInputBoxArgs(this, "Выберите существующий вид или введите название для нового вида", "Сохранение текущего вида", null);
             var cb = new ComboBoxEdit();
@@ -1375,6 +1388,8 @@ namespace Prolog
             this.barLargeButtonReports.Enabled = true;
             this.barLargeButtonReports.ButtonStyle = BarButtonStyle.DropDown;
             this.barLargeButtonReports.Hint = "";
+            foreach (BarItemLink l in this.popupMenuReports.ItemLinks)
+                this.barManager.Items.Remove(l.Item);
             this.popupMenuReports.ItemLinks.Clear();
             this.popupMenuReports.LinksPersistInfo.Clear();
 
