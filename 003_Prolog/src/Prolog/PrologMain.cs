@@ -152,9 +152,8 @@ namespace Prolog
                 }
                 else if (arg.StartsWith(OPTION_DATADIR, StringComparison.OrdinalIgnoreCase))
                 {
-                    // A path that contains '=' splits into more than two parts and is rejected.
-                    // For example, "/DataDir=C:\a=b" gives three parts.
-                    var split = arg.Split('=');
+                    // The path is everything after the first '=', so "/DataDir=C:\a=b" gives "C:\a=b".
+                    var split = arg.Split(new[] { '=' }, 2);
                     if (split.Length != 2)
                     {
                         MessageBox.Show("некорректный формат опции командной строки", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Stop);
@@ -513,7 +512,9 @@ namespace Prolog
         internal static void RestartWithAnotherDB(string pathToDb3)
         {
             var psi = new ProcessStartInfo();
-            psi.Arguments = OPTION_DATADIR + pathToDb3;
+            // Quoted so that a path with spaces stays one argument; a trailing backslash is doubled
+            // so that it does not escape the closing quote.
+            psi.Arguments = "\"" + OPTION_DATADIR + pathToDb3 + (pathToDb3.EndsWith("\\") ? "\\\"" : "\"");
             if (Debugger.IsAttached)
                 psi.Arguments += " " + OPTION_ATTACH_DEBUGGER;
             psi.FileName = Application.ExecutablePath;
