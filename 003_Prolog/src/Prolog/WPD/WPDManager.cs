@@ -98,6 +98,7 @@ namespace Prolog.WPD
 					IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(nextObj));
 					Marshal.StructureToPtr(nextObj, ptr, false);
 					PropVariant pv = (PropVariant)Marshal.PtrToStructure(ptr, typeof(PropVariant));
+					Marshal.FreeHGlobal(ptr);
 					Guid id = (Guid)Marshal.PtrToStructure(pv.pointerValue, typeof(Guid));
 					if (id.Equals(functionalCategory))
 					{
