@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using DbServices;
 using Galsanor.Meters;
@@ -107,6 +108,41 @@ namespace Prolog.Tests
             {
                 svc.Stop();
                 meter?.Stop();
+            }
+        }
+
+        /// <summary>
+        /// A node's poll stopped from the monitor window while it is read (Disable, Cancel):
+        /// Cancel returns only once the scheduler has closed the attempt (held off here by its lock).
+        /// </summary>
+        [Fact]
+        public void CancelReturnsWhenTheRunningAttemptIsClosed()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);    // connects, never answers
+            silent.Start();
+            var task = addNode(Meter.SPT941_20, "4103", ((IPEndPoint)silent.LocalEndpoint).Port);
+            var schedLock = typeof(MonitorService).GetField("tasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(svc);
+            svc.Start();
+            try
+            {
+                waitFor(() => task.Reader.State == ReaderState.Reading ? "" : null);
+                var poll = task.node.ActivePoll;
+                task.Disable("по команде пользователя");
+                System.Threading.Tasks.Task cancel;
+                lock (schedLock)
+                {
+                    cancel = System.Threading.Tasks.Task.Run(() => task.Cancel());
+                    waitFor(() => task.Reader.State == ReaderState.Idle ? "" : null);
+                    Assert.False(cancel.Wait(1000));
+                }
+                Assert.True(cancel.Wait(10000));
+                Assert.Equal(MonitorTaskState.Idle, task.State);
+                Assert.Equal(1, pollRow(poll.id).tryCount);
+            }
+            finally
+            {
+                svc.Stop();
+                silent.Stop();
             }
         }
 

@@ -243,16 +243,20 @@ namespace Prolog.Monitor
         {
             State = SrvState.Stopped;
             // State is set to Stopped first so the scheduler starts no new connections while
-            // running tasks are being cancelled.
+            // running tasks are being cancelled. A task is checked under its own lock, which the
+            // scheduler holds from its State check until the task runs. The tasks are cancelled
+            // outside the lock on tasks, which the scheduler needs to post-process their attempts.
+            MonitorTask[] tl;
             lock (tasks)
+                tl = tasks.Values.ToArray();
+            foreach (var task in tl)
             {
-                foreach (var t_kvp in tasks)
+                bool active;
+                lock (task)
+                    active = task.State == MonitorTaskState.Connecting || task.State == MonitorTaskState.Polling;
+                if (active)
                 {
-                    var task = t_kvp.Value;
-                    if (task.State == MonitorTaskState.Connecting || task.State == MonitorTaskState.Polling)
-                    {
-                        task.Cancel();
-                    }
+                    task.Cancel();
                 }
             }
         }
@@ -616,6 +620,9 @@ namespace Prolog.Monitor
                             }
                             lock (task)
                             {
+                                // Stop may have run since the tasks were selected.
+                                if (State != SrvState.Running)
+                                    break;
                                 if (task.node.ActivePoll == null) // creating initial Poll record in DB for node
                                 {
                                     try
@@ -732,7 +739,7 @@ namespace Prolog.Monitor
             SleepUtil.AllowSleep();
         }
 
-        int srvThreadId;
+        internal int srvThreadId;
 
 
         void createNewPoll(Node node)

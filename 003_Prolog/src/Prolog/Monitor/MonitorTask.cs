@@ -233,7 +233,7 @@ namespace Prolog.Monitor
         }
 
         // запускается в отдельном потоке
-        private async void doPoll(Connection connection)
+        private async Task doPoll(Connection connection)
         {
 
             Thread.CurrentThread.Name = string.Format("poll_nodeId_{0}", node.id);
@@ -336,7 +336,7 @@ namespace Prolog.Monitor
             State = MonitorTaskState.Polling;
             // LongRunning gives doPoll its own thread, which it names and blocks on with Sleep and
             // synchronous I/O.
-            pollSysTask = Task.Factory.StartNew(() => doPoll(connection), cts.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+            pollSysTask = Task.Factory.StartNew(() => doPoll(connection), cts.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default).Unwrap();
             return pollSysTask;
         }
 
@@ -393,7 +393,10 @@ namespace Prolog.Monitor
         }
         internal void WaitFor()
         {
-            pollSysTask?.Wait();
+            // The poll ends only after the scheduler thread has post-processed its attempt, so
+            // the scheduler thread itself does not wait for it.
+            if (Thread.CurrentThread.ManagedThreadId != owner.srvThreadId)
+                pollSysTask?.Wait();
         }
     }
 }
