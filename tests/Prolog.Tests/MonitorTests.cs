@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using DbServices;
+using Galsanor.Comms.Connections;
 using Galsanor.Meters;
 using MeterStandIn;
 using Prolog.Monitor;
@@ -109,6 +110,45 @@ namespace Prolog.Tests
                 svc.Stop();
                 meter?.Stop();
             }
+        }
+
+        static object call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+        }
+
+        static MonitorTask idleTask(string address)
+        {
+            var n = Node.Create(Meter.SPT941_20);
+            n.Bus = new Bus { address = address };
+            return new MonitorTask(svc, n);
+        }
+
+        [Fact]
+        public void ChannelIsTakenOnlyWhenFreeAndGivenBackAsHeld()
+        {
+            MonitorTask a = idleTask("127.0.0.1:1"), b = idleTask("127.0.0.1:2");
+            var list = new CommResourceList();
+            var com1 = new CommResource(list, ConnectionType.Serial, "COM1", null);
+            call(list, "Add", com1);
+            var args = new object[] { a, null, null };
+            Assert.Equal(CommResourceAcquireResult.OK, call(list, "AcquireAnyOf", args));
+            Assert.Same(com1, args[2]);
+            // the only channel is held for another address
+            args = new object[] { b, null, null };
+            Assert.Equal(CommResourceAcquireResult.Busy, call(list, "AcquireAnyOf", args));
+            Assert.Null(args[2]);
+
+            // the port is replaced while a holds it: b takes the new channel and keeps it when a lets go
+            var com1b = new CommResource(list, ConnectionType.Serial, "COM1", null);
+            call(list, "Add", com1b);
+            Assert.Equal(CommResourceAcquireResult.OK, call(list, "AcquireAnyOf", b, null, null));
+            call(com1, "Release");
+            Assert.Same(b, com1b.occupiedBy);
+            // and removed while b holds it
+            call(list, "Remove", "COM1");
+            call(com1b, "Release");
+            Assert.Null(com1b.occupiedBy);
         }
 
         /// <summary>

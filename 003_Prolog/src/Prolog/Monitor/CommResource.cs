@@ -99,7 +99,8 @@ namespace Prolog.Monitor
                     cr.occupiedBy = mt;
                 }
 
-                return CommResourceAcquireResult.OK;
+                // Busy when every channel of the subset is held by tasks of other addresses.
+                return cr != null ? CommResourceAcquireResult.OK : CommResourceAcquireResult.Busy;
             }
         }
 
@@ -107,7 +108,8 @@ namespace Prolog.Monitor
         {
             lock (rl)
             {
-                rl[r.name].occupiedBy = null;
+                // The channel itself is freed: one replaced or removed by name is no longer in rl.
+                r.occupiedBy = null;
             }
         }
     }
