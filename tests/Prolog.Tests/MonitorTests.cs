@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -7,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using DbServices;
 using Galsanor.Comms.Connections;
+using Galsanor.Comms.Win;
 using Galsanor.Meters;
 using MeterStandIn;
 using Prolog.Monitor;
@@ -149,6 +152,29 @@ namespace Prolog.Tests
             call(list, "Remove", "COM1");
             call(com1b, "Release");
             Assert.Null(com1b.occupiedBy);
+        }
+
+        [Fact]
+        public void ExcludedModemPluggedInIsNotUsed()
+        {
+            var settings = (ApplicationSettingsBase)typeof(MonitorService).Assembly.GetType("Prolog.Properties.Settings").GetProperty("Default").GetValue(null);
+            var was = settings["ExcludedModems"];
+            settings["ExcludedModems"] = "Modem X";
+            var modems = ((IDictionary)typeof(MonitorService).GetField("commsDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(svc))[ConnectionType.Modem];
+            try
+            {
+                foreach (var name in new[] { "Modem X", "Modem Y" })
+                    call(svc, "ModemPoolChanged", ModemsChangedEventType.ModemAdded,
+                        Activator.CreateInstance(typeof(Modem), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { "none", name, null }, null));
+                Assert.Equal(CommResourceAcquireResult.Unavailable, call(modems, "AcquireAnyOf", null, new[] { "Modem X" }, null));
+                Assert.Equal(CommResourceAcquireResult.OK, call(modems, "AcquireAnyOf", null, new[] { "Modem Y" }, null));
+            }
+            finally
+            {
+                settings["ExcludedModems"] = was;
+                call(modems, "Remove", "Modem X");
+                call(modems, "Remove", "Modem Y");
+            }
         }
 
         /// <summary>

@@ -435,7 +435,9 @@ namespace Prolog.Monitor
             {
                 case ModemsChangedEventType.ModemAdded:
                     {
-                        addModemResource(m);
+                        // An excluded modem is kept out of the pool, as at start-up.
+                        if (!GetExcludedModems().Contains(m.Name, StringComparer.OrdinalIgnoreCase))
+                            addModemResource(m);
                         break;
                     }
                 case ModemsChangedEventType.ModemRemoved:
@@ -529,7 +531,7 @@ namespace Prolog.Monitor
                                     // poll keeps its node object.
                                     task.NodeInfoChanged = true;
                                 }
-                                else
+                                else if (node != null)
                                 {
                                     createTask(ef, node);
                                 }
@@ -922,9 +924,11 @@ namespace Prolog.Monitor
         bool threadRunAllowed;
         public void Dispose()
         {
-            // Unsubscribing first stops new node events. Clearing the flag ends the loop after the
-            // current pass, which may block for up to 5 seconds before the thread is aborted.
+            // Unsubscribing first stops new node and modem events. Clearing the flag ends the loop
+            // after the current pass, which may block for up to 5 seconds before the thread is
+            // aborted.
             dbs.OnNodesChanged -= NodesTableChanged;
+            ModemManager.Instance.OnModemsChanged -= ModemPoolChanged;
             threadRunAllowed = false;
 
             if (schedThread != null && !schedThread.Join(5000))
