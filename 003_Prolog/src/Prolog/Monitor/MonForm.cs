@@ -20,8 +20,8 @@ namespace Prolog.Monitor
     {
         /// <summary>
         /// Display cache kept in each MonitorTask.Tag. rowId is the grid row handle the task got
-        /// when added, and the prev counters hold the Rx/Tx totals seen at the last paint of the
-        /// activity cell.
+        /// when added (rows are refreshed by the handle they have now), and the prev counters hold
+        /// the Rx/Tx totals seen at the last paint of the activity cell.
         /// </summary>
         internal class TaskDispInfo
         {
@@ -141,9 +141,11 @@ namespace Prolog.Monitor
                 if (!(task.Tag is TaskDispInfo))
                     throw new Exception("TaskDispInfo not initialized");
 
-                int rowId = (task.Tag as TaskDispInfo).rowId;
+                // The row is looked up now, since removals and sorting move the rows. A task
+                // already removed from the list has no row.
+                int rowId = tasksView.FindRow(task);
                 if (rowId < 0)
-                    throw new Exception("task rowid not initialized");
+                    return;
 
                 tasksView.RefreshRow(rowId);
             }
@@ -197,8 +199,9 @@ namespace Prolog.Monitor
                     // counters.
                     bool b0 = t.RxCount > ps.prevRxCnt;
                     bool b1 = t.TxCount > ps.prevTxCnt;
+                    int rowId = tasksView.FindRow(t);
                     if (b0 != ps.RxOn || b1 != ps.TxOn)
-                        tasksView.RefreshRowCell(ps.rowId, colRxTx);
+                        tasksView.RefreshRowCell(rowId, colRxTx);
 
                     // Non-short-circuit | evaluates all three tests. Progress is compared as a
                     // truncated int, so a change from 41.2 to 41.8 causes no repaint.
@@ -206,7 +209,7 @@ namespace Prolog.Monitor
                         t.Phase != ps.Phase |
                         (int) t.Progress != ps.Progress)
                     {
-                        tasksView.RefreshRowCell(ps.rowId, colAdvProgress);
+                        tasksView.RefreshRowCell(rowId, colAdvProgress);
                         ps.State = t.State;
                         ps.Phase = t.Phase;
                         ps.Progress = (int) t.Progress;
