@@ -68,5 +68,33 @@ namespace Prolog.Tests
 				s.Stop();
 			}
 		}
+
+		class PurgeFails : TCPConnection
+		{
+			public PurgeFails(int port) : base(2000, "127.0.0.1", (ushort)port) { }
+			protected override void purge(PurgeFlags flags)
+			{
+				if (flags == PurgeFlags.TX) throw new NotSupportedException("purge failed");
+				base.purge(flags);
+			}
+		}
+
+		[Fact]
+		public void FailedPurgeAfterAFailedAttemptEndsTheRead()
+		{
+			var s = new StandInMeter(Meter.SPT941_20, 1) { Output = TextWriter.Null };
+			s.Start(0);
+			var conn = new PurgeFails(s.Port);
+			conn.Open();
+			var reader = new MtrReader(s.Meter, null, null, null, null, new MtrReadSet(s.Meter, new[] { MtrDataType.Hour }), null, null,
+				(m, id, dt) => DateTime.MinValue,
+				(Meter m, string id, string hash, out int nodeId, out DateTime? ts) => { nodeId = -1; ts = null; });
+			s.DamageReplies = 1;
+			string diag;
+			Assert.Equal(ReaderResult.Error, reader.ReadAll(conn, out diag));
+			Assert.Equal("purge failed", diag);
+			conn.Close();
+			s.Stop();
+		}
 	}
 }

@@ -326,12 +326,13 @@ namespace Prolog
                                 {
                                     conn.PurgeComms(PurgeFlags.TX);
                                 }
-                                catch
+                                catch (Exception pexc)
                                 {
-                                    // A failed purge leaves the retry loop, so the phase below is
-                                    // marked completed at 100% and reading goes on with the next
-                                    // phase.
-                                    break;
+                                    // A failed purge ends the read with Error; the phase stays
+                                    // unread.
+                                    Log(LogLevel.Error, pexc);
+                                    diagnostics = pexc.Message;
+                                    return ReaderResult.Error;
                                 }
                                 continue;
                             }
