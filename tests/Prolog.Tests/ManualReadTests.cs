@@ -142,6 +142,26 @@ namespace Prolog.Tests
 		}
 
 		[Fact]
+		public void NoRateChosenLastTimeLeavesTheRateOpen()
+		{
+			var settings = (System.Configuration.ApplicationSettingsBase)typeof(ManualReader).Assembly.GetType("Prolog.Properties.Settings").GetProperty("Default").GetValue(null);
+			settings["LastDirectReadBaudRate"] = 0;
+			BaudRate? rate = BaudRate.br300;
+			var timer = new Timer { Interval = 100 };
+			timer.Tick += (s, e) =>
+			{
+				var f = Application.OpenForms.OfType<ManualReadForm>().FirstOrDefault();
+				if (f == null) return;
+				timer.Stop();
+				rate = ((AnyReadParams)typeof(ManualReadForm).GetField("rp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).BaudRate;
+				f.Close();
+			};
+			timer.Start();
+			ManualReader.PollAny();
+			Assert.Null(rate);
+		}
+
+		[Fact]
 		public void ReadFailsAndSaysSoWhenNothingAnswers()
 		{
 			startMeter(Meter.SPT941_20);

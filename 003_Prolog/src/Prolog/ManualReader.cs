@@ -133,8 +133,11 @@ namespace Prolog
                 string description;
                 return afterPoll(reader.ReadAll(connection, out description), description);
             }
-            catch
+            catch (Exception exc)
             {
+                // A failed connect (ECommException) is already logged by the connection.
+                if (!(exc is ECommException))
+                    logger.Error(exc, exc.Message);
                 return new MeterPollResult { pollSuccess = false, nodeId = -1 };
             }
             finally
@@ -195,8 +198,11 @@ namespace Prolog
                 string description;
                 return afterPoll(reader.ReadAll(connection, out description), description);
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                // A failed connect (ECommException) is already logged by the connection.
+                if (!(exc is ECommException))
+                    logger.Error(exc, exc.Message);
                 return new MeterPollResult { pollSuccess = false, nodeId = -1 };
             }
             finally
@@ -427,7 +433,9 @@ namespace Prolog
                 if (Enum.TryParse<Galsanor.Meters.BusProtocolType>(Properties.Settings.Default.LastDirectReadBusType, out busProtocolType))
                     rp.ProtocolType = busProtocolType;
                 rp.PortName = Properties.Settings.Default.LastDirectReadPort;
-                rp.BaudRate = (Galsanor.Comms.Connections.BaudRate)Properties.Settings.Default.LastDirectReadBaudRate;
+                // A saved 0 means no rate was chosen.
+                if (Properties.Settings.Default.LastDirectReadBaudRate != 0)
+                    rp.BaudRate = (Galsanor.Comms.Connections.BaudRate)Properties.Settings.Default.LastDirectReadBaudRate;
                 string rss = Properties.Settings.Default.LastDirectReadDataset;
                 // An empty saved dataset means all archives are read.
                 if (String.IsNullOrEmpty(rss))
@@ -444,7 +452,7 @@ namespace Prolog
         public static void PollSingleNode(int nodeId)
         {
             cancelled = false;
-            PrologContext db = new PrologContext();
+            using (PrologContext db = new PrologContext())
             lock (useLock)
             {
                 var rp = new NodeReadParams();
