@@ -1,10 +1,15 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using DbServices;
+using Galsanor.Comms.Connections;
+using Galsanor.Comms.Win;
 using Galsanor.Meters;
 using MeterStandIn;
 using Prolog.Monitor;
@@ -107,6 +112,103 @@ namespace Prolog.Tests
             {
                 svc.Stop();
                 meter?.Stop();
+            }
+        }
+
+        static object call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+        }
+
+        static MonitorTask idleTask(string address)
+        {
+            var n = Node.Create(Meter.SPT941_20);
+            n.Bus = new Bus { address = address };
+            return new MonitorTask(svc, n);
+        }
+
+        [Fact]
+        public void ChannelIsTakenOnlyWhenFreeAndGivenBackAsHeld()
+        {
+            MonitorTask a = idleTask("127.0.0.1:1"), b = idleTask("127.0.0.1:2");
+            var list = new CommResourceList();
+            var com1 = new CommResource(list, ConnectionType.Serial, "COM1", null);
+            call(list, "Add", com1);
+            var args = new object[] { a, null, null };
+            Assert.Equal(CommResourceAcquireResult.OK, call(list, "AcquireAnyOf", args));
+            Assert.Same(com1, args[2]);
+            // the only channel is held for another address
+            args = new object[] { b, null, null };
+            Assert.Equal(CommResourceAcquireResult.Busy, call(list, "AcquireAnyOf", args));
+            Assert.Null(args[2]);
+
+            // the port is replaced while a holds it: b takes the new channel and keeps it when a lets go
+            var com1b = new CommResource(list, ConnectionType.Serial, "COM1", null);
+            call(list, "Add", com1b);
+            Assert.Equal(CommResourceAcquireResult.OK, call(list, "AcquireAnyOf", b, null, null));
+            call(com1, "Release");
+            Assert.Same(b, com1b.occupiedBy);
+            // and removed while b holds it
+            call(list, "Remove", "COM1");
+            call(com1b, "Release");
+            Assert.Null(com1b.occupiedBy);
+        }
+
+        [Fact]
+        public void ExcludedModemPluggedInIsNotUsed()
+        {
+            var settings = (ApplicationSettingsBase)typeof(MonitorService).Assembly.GetType("Prolog.Properties.Settings").GetProperty("Default").GetValue(null);
+            var was = settings["ExcludedModems"];
+            settings["ExcludedModems"] = "Modem X";
+            var modems = ((IDictionary)typeof(MonitorService).GetField("commsDict", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(svc))[ConnectionType.Modem];
+            try
+            {
+                foreach (var name in new[] { "Modem X", "Modem Y" })
+                    call(svc, "ModemPoolChanged", ModemsChangedEventType.ModemAdded,
+                        Activator.CreateInstance(typeof(Modem), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { "none", name, null }, null));
+                Assert.Equal(CommResourceAcquireResult.Unavailable, call(modems, "AcquireAnyOf", null, new[] { "Modem X" }, null));
+                Assert.Equal(CommResourceAcquireResult.OK, call(modems, "AcquireAnyOf", null, new[] { "Modem Y" }, null));
+            }
+            finally
+            {
+                settings["ExcludedModems"] = was;
+                call(modems, "Remove", "Modem X");
+                call(modems, "Remove", "Modem Y");
+            }
+        }
+
+        /// <summary>
+        /// A node's poll stopped from the monitor window while it is read (Disable, Cancel):
+        /// Cancel returns only once the scheduler has closed the attempt (held off here by its lock).
+        /// </summary>
+        [Fact]
+        public void CancelReturnsWhenTheRunningAttemptIsClosed()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);    // connects, never answers
+            silent.Start();
+            var task = addNode(Meter.SPT941_20, "4103", ((IPEndPoint)silent.LocalEndpoint).Port);
+            var schedLock = typeof(MonitorService).GetField("tasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(svc);
+            svc.Start();
+            try
+            {
+                waitFor(() => task.Reader.State == ReaderState.Reading ? "" : null);
+                var poll = task.node.ActivePoll;
+                task.Disable("по команде пользователя");
+                System.Threading.Tasks.Task cancel;
+                lock (schedLock)
+                {
+                    cancel = System.Threading.Tasks.Task.Run(() => task.Cancel());
+                    waitFor(() => task.Reader.State == ReaderState.Idle ? "" : null);
+                    Assert.False(cancel.Wait(1000));
+                }
+                Assert.True(cancel.Wait(10000));
+                Assert.Equal(MonitorTaskState.Idle, task.State);
+                Assert.Equal(1, pollRow(poll.id).tryCount);
+            }
+            finally
+            {
+                svc.Stop();
+                silent.Stop();
             }
         }
 
