@@ -280,7 +280,8 @@ namespace Prolog
         {
             if (this.tabControl.SelectedTabPage == this.tabPageReportTemplates)
             {
-                TemplateManager.Reload();
+                // A user template with an installed template's id is refused, as at start.
+                try { TemplateManager.Reload(); } catch (ArgumentException) { }
                 this.getTemplateBindings();
                 this.gridTemplateBindings.Cursor = null;
             }
