@@ -58,7 +58,7 @@ namespace DbServices
         public String FieldAddr
         {
             get { return string.Format("{0}{1}.{2}",
-                channelKind.ToString()[0],
+                channelKind == ChannelKind.Group ? 'C' : channelKind == ChannelKind.Channel ? 'P' : 'R',
                 channelKind == ChannelKind.Common ? "" : channelNumber.ToString(),
                 stdField); }
         }
@@ -450,10 +450,11 @@ namespace DbServices
         /// <summary>
         /// Конструктор карточки нового узла учета, ассоциированного с указанным абонентом
         /// </summary>
-        public Node(Client ct)
+        public Node(Client ct) : this()
         {
-            // This constructor does not run the parameterless one. pipes, Properties and readSet
-            // stay unset, and pollInterval stays off.
+            // The parameterless constructor sets the defaults and the blank pipes; a new node has
+            // no stored pipes yet.
+            pipeObjs = new HashSet<Pipe>();
             Client = ct;
             clientId = ct.id;
             id = -1;
