@@ -157,6 +157,39 @@ namespace Prolog.Tests
             Assert.Equal(day2.AddHours(1), Assert.Single(bds).Timestamp);
         }
 
+        // the retry after SQLite rejects a batch stores NULL for NaN and infinity
+        [Fact]
+        public void RetryClearsNaN()
+        {
+            var row = DbService.Instance.GetArchiveContainer(Meter.SPT961, MtrDataType.Day).NewRow();
+            row[4] = double.NaN;
+            typeof(DbService).GetMethod("ValidateRealsInRow", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(DbService.Instance, new object[] { row });
+            Assert.Equal(DBNull.Value, row[4]);
+        }
+
+        [Fact]
+        public void MonthTimelineReturns()
+        {
+            var t = new DataTable();
+            t.Columns.Add("tm", typeof(DateTime));
+            Assert.True(System.Threading.Tasks.Task.Run(() => DbService.Instance.IntervalDataSetTimeline(t, ArchiveType.Month, day1, day2)).Wait(5000));
+        }
+
+        [Fact]
+        public void DatabaseVersionIsRead()
+        {
+            Assert.Equal(new Version(DbService.app_DB_version, 0), DbService.Instance.GetDatabaseVersion());
+        }
+
+        [Theory]
+        [InlineData("C1.E")]
+        [InlineData("P2.t")]
+        [InlineData("R.E")]
+        public void EUdefKeepsItsAddress(string addr)
+        {
+            Assert.Equal(addr + "=ГДж", new EUdef(addr, "ГДж").ToString());
+        }
+
         /// <summary>
         /// A comm log line as MonitorTask.Log writes it, through the logging of PrologMain.configureLogging.
         /// </summary>
@@ -203,6 +236,19 @@ namespace Prolog.Tests
                 Assert.DoesNotContain(ef.Polls, x => x.nodeId == nodeId);
                 Assert.DoesNotContain(ef.Columns, x => x.nodeId == nodeId);
             }
+        }
+
+        [Fact]
+        public void CommLogLineWithoutPollOrMessageIsRead()
+        {
+            var nodeId = db.AddNode(Meter.SPT943, "6");
+            var cmd = new System.Data.SQLite.SQLiteCommand("INSERT INTO CommLog(nodeId, ts) VALUES(@n, @ts)", DbService.Instance.commLogDbConnection);
+            cmd.Parameters.AddWithValue("@n", nodeId);
+            cmd.Parameters.AddWithValue("@ts", day1);
+            cmd.ExecuteNonQuery();
+            var entry = Assert.Single(DbService.Instance.GetCommLog(nodeId));
+            Assert.Null(entry.pollId);
+            Assert.Null(entry.message);
         }
 
         [Fact]

@@ -37,7 +37,9 @@ namespace DbServices
             get
             {
                 if (instance == null)
-                    instance = new DbService();
+                    lock (instLock)
+                        if (instance == null)
+                            instance = new DbService();
                 return instance;
             }
         }
@@ -160,11 +162,14 @@ CREATE TABLE CommLog (
         /// <returns></returns>
         public Version GetDatabaseVersion()
         {
-            var verCmd = new SQLiteCommand("select top 1 from version order by major desc, minor desc", dbConnection);
-            var rd = verCmd.ExecuteReader();
-            if (!rd.NextResult())
-                throw new Exception("database version corrupt");
-            return new Version(Convert.ToInt32(rd[0]), Convert.ToInt32(rd[1]));
+            // The file keeps one whole version number, so the minor part is 0.
+            var verCmd = new SQLiteCommand("SELECT ver FROM _dbVersion ORDER BY ver DESC LIMIT 1", dbConnection);
+            using (var rd = verCmd.ExecuteReader())
+            {
+                if (!rd.Read())
+                    throw new Exception("database version corrupt");
+                return new Version(Convert.ToInt32(rd[0]), 0);
+            }
         }
 
         /// <summary>
@@ -484,7 +489,7 @@ CREATE TABLE CommLog (
 
                 cmd = new SQLiteCommand(dbConnection);
                 sc = new StringBuilder("DELETE FROM Polls ");
-                if (nodeId != null || toTime != null)
+                if (nodeId != null || toTime != null || excludePollIds != null && excludePollIds.Length > 0)
                     sc.Append("WHERE ");
                 if (nodeId != null)
                 {
@@ -558,11 +563,11 @@ CREATE TABLE CommLog (
                 {
                     id = (long)rd[0],
                     nodeId = (int)rd[1],
-                    pollId = (int?)rd[2],
+                    pollId = rd[2] as int?,
                     ts = (DateTime)rd[3],
-                    level = (string)rd[4],
-                    message = (string)rd[5],
-                    extInfo = (string)rd[6]
+                    level = rd[4] as string,
+                    message = rd[5] as string,
+                    extInfo = rd[6] as string
                 };
                 rt.Add(item);
             }
@@ -788,7 +793,7 @@ CREATE TABLE CommLog (
                 {
                     var d = (double)r[i];
                     if (Double.IsInfinity(d) || Double.IsNaN(d))
-                        r[i] = null;
+                        r[i] = DBNull.Value;
                     if (d != 0 && Math.Abs(d) < 2.23e-308)
                         r[i] = 0;
                 }
@@ -796,7 +801,7 @@ CREATE TABLE CommLog (
                 {
                     var d = (float)r[i];
                     if (Single.IsNaN(d) || Single.IsInfinity(d))
-                        r[i] = null;
+                        r[i] = DBNull.Value;
                     if (d != 0 && Math.Abs(d) < 1.18e-38f)
                         r[i] = 0;
                 }
@@ -1041,37 +1046,46 @@ CREATE TABLE CommLog (
             MtrDataType st, Tag[] tags, string[] captions, DateTime timestamp)
         {
             var cmd = new SQLiteCommand(string.Format("SELECT MAX(tm) FROM Columns WHERE nodeId={0} AND ar={1};", nodeId, st.Code), dbConnection);
+            // SQLite's MAX returns the stored text, not a DateTime.
             var o = cmd.ExecuteScalar();
-            if (o is DateTime && (DateTime) o >= timestamp)
+            if (o is string && DateTime.Parse((string) o, CultureInfo.InvariantCulture) >= timestamp)
                 return;
 
             cmd.CommandText = string.Format("DELETE FROM Columns WHERE nodeId={0} AND ar={1};", nodeId, st.Code);
             var tr = dbConnection.BeginTransaction();
-            cmd.Transaction = tr;
-            cmd.ExecuteNonQuery();
-            cmd.CommandText = string.Format(
-                "INSERT INTO Columns (nodeId,ar,fieldName,caption,eu,tm) VALUES ({0},{1},@fieldName,@caption,@eu,@tm)",
-                nodeId, st.Code);
-            // The indices 0..2 used in the loop follow the order of these Add calls.
-            cmd.Parameters.Add("@fieldName", DbType.String);
-            cmd.Parameters.Add("@caption", DbType.String);
-            cmd.Parameters.Add("@eu", DbType.String);
-            cmd.Parameters.AddWithValue("@tm", timestamp);
-            for (int tgNo = 0; tgNo < tags.Length; tgNo++)
+            try
             {
-                var tag = tags[tgNo];
-                cmd.Parameters[0].Value = tag.FieldName;
-                // A caption is stored only when it differs from the tag name; otherwise the stored
-                // value is null. captions needs at least tags.Length entries.
-                cmd.Parameters[1].Value = tag.Name.StringsLookEqual(captions[tgNo])
-                    ?
-                        (object) null
-                    :       captions[tgNo];
-                cmd.Parameters[2].Value = tag.EU.normalizeEu();
+                cmd.Transaction = tr;
                 cmd.ExecuteNonQuery();
-            }
+                cmd.CommandText = string.Format(
+                    "INSERT INTO Columns (nodeId,ar,fieldName,caption,eu,tm) VALUES ({0},{1},@fieldName,@caption,@eu,@tm)",
+                    nodeId, st.Code);
+                // The indices 0..2 used in the loop follow the order of these Add calls.
+                cmd.Parameters.Add("@fieldName", DbType.String);
+                cmd.Parameters.Add("@caption", DbType.String);
+                cmd.Parameters.Add("@eu", DbType.String);
+                cmd.Parameters.AddWithValue("@tm", timestamp);
+                for (int tgNo = 0; tgNo < tags.Length; tgNo++)
+                {
+                    var tag = tags[tgNo];
+                    cmd.Parameters[0].Value = tag.FieldName;
+                    // A caption is stored only when it differs from the tag name; otherwise the stored
+                    // value is null. captions needs at least tags.Length entries.
+                    cmd.Parameters[1].Value = tag.Name.StringsLookEqual(captions[tgNo])
+                        ?
+                            (object) null
+                        :       captions[tgNo];
+                    cmd.Parameters[2].Value = tag.EU.normalizeEu();
+                    cmd.ExecuteNonQuery();
+                }
 
-            tr.Commit();
+                tr.Commit();
+            }
+            catch (Exception)
+            {
+                tr.Rollback();
+                throw;
+            }
         }
 
         public void InsertTotals(int nodeId, 
@@ -1486,6 +1500,8 @@ CREATE TABLE CommLog (
                         data.LoadDataRow(new object[] { iter }, true).SetAdded();
                     iter = iter.AddHours(-1);
                 }
+                else
+                    break; // no slot step for other archive types
             }
 
             data.EndLoadData();
@@ -1846,8 +1862,10 @@ CREATE TABLE CommLog (
                     }
                     // Only the first match is considered. Whether or not it was moved, nothing new
                     // is inserted, including when the clone is at or after the new time.
+                    reader.Close();
                     return;
                 }
+                reader.Close();
             }
 
             var c = new SQLiteCommand("", dbConnection, trs);
@@ -2349,8 +2367,9 @@ CREATE TABLE CommLog (
             // Exactly one row is accepted.
             if (nodeInfo.Rows.Count != 1)
                 throw new Exception("UpdateNodeInfo: количество строк <> 1");
-            var nodeId = (int)nodeInfo.Rows[0]["id"];
-            UpsertRow("Node", "id", nodeInfo.Rows[0]);
+            var upserted = UpsertRow("Node", "id", nodeInfo.Rows[0]);
+            // A new row's id is the one the insert returned.
+            var nodeId = upserted is int ? (int)upserted : (int)nodeInfo.Rows[0]["id"];
             UpdateCustomProperties(nodeId, "node", userProps);
             
         }
@@ -2436,8 +2455,9 @@ CREATE TABLE CommLog (
                 }
                 catch (Exception)
                 {
-                    // Errors roll back and are not reported to the caller.
+                    // Errors roll back and are reported to the caller.
                     t.Rollback();
+                    throw;
                 }
 
             }
@@ -2449,8 +2469,8 @@ CREATE TABLE CommLog (
             {
                 if (clientInfo.Rows.Count == 1)
                 {
-                    var cltId = (int)clientInfo.Rows[0]["id"];
-                    UpsertRow("Client", "id", clientInfo.Rows[0]);
+                    var upserted = UpsertRow("Client", "id", clientInfo.Rows[0]);
+                    var cltId = upserted is int ? (int)upserted : (int)clientInfo.Rows[0]["id"];
                     UpdateCustomProperties(cltId, "client", userProps);
                 }
             }
@@ -2500,7 +2520,7 @@ CREATE TABLE CommLog (
         {
             var cmd =
                 new SQLiteCommand(
-                    "MERGE Template AS target USING (SELECT @n AS name, @d AS data) AS source ON target.name = source.name WHEN MATCHED THEN UPDATE SET data = @d WHEN NOT MATCHED THEN INSERT (name, data) VALUES (@n, @d);",
+                    "UPDATE Template SET data = @d WHERE name = @n; INSERT INTO Template (name, data) SELECT @n, @d WHERE NOT EXISTS (SELECT 1 FROM Template WHERE name = @n);",
                     dbConnection);
             cmd.Parameters.AddWithValue("@n", name);
             cmd.Parameters.AddWithValue("@d", Encoding.Unicode.GetBytes(data.ToCharArray()));
@@ -2536,7 +2556,7 @@ CREATE TABLE CommLog (
             {
                 var cmd =
                     new SQLiteCommand(
-                        "INSERT INTO Poll(nodeid, resource, opStart, opEnd, sent, rcvd, toutCnt, crcCnt, errCnt, result, diags) VALUES(@nodeid, @resource, @opStart, @opEnd, @sent, @rcvd, @toutCnt, @crcCnt, @errCnt, @result, @diags); SELECT ISNULL(pStat, '') FROM Node WHERE id=@nodeId",
+                        "INSERT INTO Poll(nodeid, resource, opStart, opEnd, sent, rcvd, toutCnt, crcCnt, errCnt, result, diags) VALUES(@nodeid, @resource, @opStart, @opEnd, @sent, @rcvd, @toutCnt, @crcCnt, @errCnt, @result, @diags); SELECT IFNULL(pStat, '') FROM Node WHERE id=@nodeId",
                         dbConnection);
                 cmd.Parameters.AddWithValue("@nodeId", nodeID);
                 cmd.Parameters.AddWithValue("@resource", commResource);
