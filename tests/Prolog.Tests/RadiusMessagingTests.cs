@@ -31,15 +31,24 @@ namespace Prolog.Tests
 			return ms.ToArray();
 		}
 
+		/// <summary>
+		/// Receives on ss, noting each bus id that arrives; arrived is set when last comes.
+		/// </summary>
+		static MessageExchanger receiver(Stream ss, string last, List<string> got, ManualResetEvent arrived)
+		{
+			var rx = new MessageExchanger(ss, 5000);
+			rx.OnCallback = (mx, cb) => { lock (got) got.Add(((DataReceived)cb).busId); if (((DataReceived)cb).busId == last) arrived.Set(); };
+			rx.Start();
+			return rx;
+		}
+
 		[Fact]
 		public void FrameWithDamagedHeaderIsSkipped()
 		{
 			SocketPair(out var cs, out var ss);
 			var got = new List<string>();
 			var arrived = new ManualResetEvent(false);
-			var rx = new MessageExchanger(ss, 5000);
-			rx.OnCallback = (mx, cb) => { lock (got) got.Add(((DataReceived)cb).busId); if (((DataReceived)cb).busId == "good") arrived.Set(); };
-			rx.Start();
+			var rx = receiver(ss, "good", got, arrived);
 
 			byte[] bad = Frame(new DataReceived { busId = "bad", data = new byte[] { 7 } });
 			bad[5] ^= 0x5A; // a header byte covered by the header CRC
@@ -62,9 +71,7 @@ namespace Prolog.Tests
 			SocketPair(out var cs, out var ss);
 			var got = new List<string>();
 			var arrived = new ManualResetEvent(false);
-			var rx = new MessageExchanger(ss, 5000);
-			rx.OnCallback = (mx, cb) => { lock (got) got.Add(((DataReceived)cb).busId); if (((DataReceived)cb).busId == "second") arrived.Set(); };
-			rx.Start();
+			var rx = receiver(ss, "second", got, arrived);
 
 			byte[] bad = Frame(new DataReceived { busId = "bad" });
 			bad[5] ^= 0x5A;
