@@ -103,7 +103,7 @@ namespace Galsanor.Comms.Win {
                 return null;
             }
             // The server result is turned into its integer code alongside its message.
-            return new CallResult((int)cr.result, cr.message);
+            return new CallResult(cr.result, cr.message);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace Galsanor.Comms.Win {
             if(cr == null) {
                 return null;
             }
-            return new CallResult((int)cr.result, cr.message);
+            return new CallResult(cr.result, cr.message);
         }
 
         /// <summary>
@@ -127,7 +127,7 @@ namespace Galsanor.Comms.Win {
             if(cr == null) {
                 return null;
             }
-            return new CallResult((int)cr.result, cr.message);
+            return new CallResult(cr.result, cr.message);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace Galsanor.Comms.Win {
             if(cr == null) {
                 return null;
             }
-            return new CallResult((int)cr.result, cr.message);
+            return new CallResult(cr.result, cr.message);
         }
     }
 }
