@@ -85,10 +85,10 @@ namespace Prolog.WPD
 			devCaps.GetFunctionalCategories(out funcObjCategories);
 
 			// Сравним каждую со списком функциональных категорий устройства
-			uint numFucntionalCategories = 0;
-			funcObjCategories.GetCount(ref numFucntionalCategories);
+			uint numFunctionalCategories = 0;
+			funcObjCategories.GetCount(ref numFunctionalCategories);
 			tag_inner_PROPVARIANT nextObj = new tag_inner_PROPVARIANT();
-			for (uint i = 0; i < numFucntionalCategories; i++)
+			for (uint i = 0; i < numFunctionalCategories; i++)
 			{
 				funcObjCategories.GetAt(i, ref nextObj);
 				if (nextObj.vt == VT_CLSID)
@@ -148,13 +148,13 @@ namespace Prolog.WPD
 				if (SupportsFunctionalCategory(dev, WPD_FUNCTIONAL_CATEGORY_STORAGE))
 				{
 					// Get the name for this device
-					string tmp = new string(' ', NUM_OBJECTS_TO_REQUEST);
+					string nameBuffer = new string(' ', NUM_OBJECTS_TO_REQUEST);
 					// size is in and out: buffer length going in, characters written coming back.
 					// Zero or an exception falls back to the description, then to a fixed name.
 					uint size = NUM_OBJECTS_TO_REQUEST;
 					try
 					{
-						devMgr.GetDeviceFriendlyName(deviceId, tmp, ref size);
+						devMgr.GetDeviceFriendlyName(deviceId, nameBuffer, ref size);
 					}
 					catch (Exception)
 					{
@@ -163,11 +163,11 @@ namespace Prolog.WPD
 
 					if (size == 0)
 					{
-						tmp = new string(' ', NUM_OBJECTS_TO_REQUEST);
+						nameBuffer = new string(' ', NUM_OBJECTS_TO_REQUEST);
 						size = NUM_OBJECTS_TO_REQUEST;
 						try
 						{
-							devMgr.GetDeviceDescription(deviceId, tmp, ref size);
+							devMgr.GetDeviceDescription(deviceId, nameBuffer, ref size);
 						}
 						catch (Exception)
 						{
@@ -179,7 +179,7 @@ namespace Prolog.WPD
 					if (size > 0)
 					{
 						// Remove trailing nulls
-						name = tmp.Substring(0, (int)size).Replace('\0', ' ').Trim();
+						name = nameBuffer.Substring(0, (int)size).Replace('\0', ' ').Trim();
 					}
 					if (String.IsNullOrEmpty(name))
 						name = "Устройство WPD";
