@@ -21,10 +21,10 @@ namespace Galsanor.WinUtils
 
 		public static void PreventSleep(bool keepDisplay)
 		{
-			var f = ExecutionState.Continuous | ExecutionState.SystemRequired;
+			var flags = ExecutionState.Continuous | ExecutionState.SystemRequired;
 			if (keepDisplay)
-				f |= ExecutionState.DisplayRequired;
-			set(f);
+				flags |= ExecutionState.DisplayRequired;
+			set(flags);
 		}
 
 		public static void AllowSleep()
@@ -32,11 +32,11 @@ namespace Galsanor.WinUtils
 			set(ExecutionState.Continuous);
 		}
 
-		private static void set(ExecutionState f)
+		private static void set(ExecutionState flags)
 		{
 			// there is no such call outside Windows: nothing to keep awake there
 			if (Environment.OSVersion.Platform != PlatformID.Unix)
-				SetThreadExecutionState(f);
+				SetThreadExecutionState(flags);
 		}
 	}
 }
