@@ -281,7 +281,7 @@ namespace Prolog
                 // With no baud rate chosen, (BaudRate)0 is passed and the rate actually found
                 // comes back in foundBaudrate. That rate only appears in the log message for port
                 // connections.
-                meter = Protocol.AutodetectSPT(connection, (BaudRate)(rp.BaudRate.HasValue ? rp.BaudRate.Value : 0),
+                meter = Protocol.AutodetectSPT(connection, rp.BaudRate.HasValue ? rp.BaudRate.Value : 0,
                     timeout, rs, sp, sp, null,
                     rp.NT, out idBytes, out foundBaudrate, out diagString);
 

@@ -97,7 +97,7 @@ namespace Prolog
             switch (meter.BusType)
             {
                 // A missing baud rate falls back to default(BaudRate).
-                case BusProtocolType.RSbus: proto = new M4Protocol(targetBaudRate.HasValue ? (BaudRate)targetBaudRate.Value : default(BaudRate)); break;
+                case BusProtocolType.RSbus: proto = new M4Protocol(targetBaudRate.HasValue ? targetBaudRate.Value : default(BaudRate)); break;
                 // The SPBus protocol gets true when no destination address was given.
                 case BusProtocolType.SPbus: proto = new Galsanor.Comms.Protocols.SPBus.SPBusProtocol(!dstNT.HasValue); break;
                 default: throw new Exception("unsupported protocol");
