@@ -647,8 +647,7 @@ namespace Prolog.Monitor
                                 if (task.bus.ConnectionType == ConnectionType.Radius)
                                 {
                                     // The slots are named "radius_N", not by bus address: any free one serves.
-                                    string[] radiusId = null;
-                                    found = cl.AcquireAnyOf(task, radiusId, out task.commResource);
+                                    found = cl.AcquireAnyOf(task, null, out task.commResource);
                                 }
                                 else
                                 {
