@@ -197,10 +197,10 @@ namespace Prolog.Monitor
                     // This predicts what the next paint would show and repaints the cell only when
                     // a light would flip. The paint handler, not the timer, advances the prev
                     // counters.
-                    bool b0 = t.RxCount > ps.prevRxCnt;
-                    bool b1 = t.TxCount > ps.prevTxCnt;
+                    bool rxOn = t.RxCount > ps.prevRxCnt;
+                    bool txOn = t.TxCount > ps.prevTxCnt;
                     int rowId = tasksView.FindRow(t);
-                    if (b0 != ps.RxOn || b1 != ps.TxOn)
+                    if (rxOn != ps.RxOn || txOn != ps.TxOn)
                         tasksView.RefreshRowCell(rowId, colRxTx);
 
                     // Non-short-circuit | evaluates all three tests. Progress is compared as a
