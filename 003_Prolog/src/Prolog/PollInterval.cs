@@ -44,18 +44,18 @@ namespace Prolog {
         /// </summary>
         public static readonly PollInterval i1mon = new PollInterval("1mon", TimeSpan.FromDays(30) + TimeSpan.FromHours(12), "1 месяц");
 
-        static Dictionary<string, PollInterval> sd;
+        static Dictionary<string, PollInterval> byId;
 
         /// <summary>
         /// Static field initializers run before this body, so every interval already exists here.
         /// An id repeated by a new field would make Add throw and fail type initialization.
         /// </summary>
         static PollInterval() {
-            sd = new Dictionary<string, PollInterval>();
+            byId = new Dictionary<string, PollInterval>();
             foreach (var fi in typeof(PollInterval).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public)) {
                 if (fi.IsInitOnly && typeof(PollInterval).IsAssignableFrom(fi.FieldType)) {
                     var pi = (PollInterval) fi.GetValue(null);
-                    sd.Add(pi.id, pi);
+                    byId.Add(pi.id, pi);
                 }
             }
         }
@@ -66,14 +66,14 @@ namespace Prolog {
             // Null or empty gives null, while an unknown id falls back to off.
             if (String.IsNullOrEmpty(value)) return null;
             PollInterval result;
-            if (!sd.TryGetValue(value, out result)) {
+            if (!byId.TryGetValue(value, out result)) {
                 result = PollInterval.off;
             }
             return result;
         }
 
         public static IEnumerable<PollInterval> All {
-            get { return sd.Values; }
+            get { return byId.Values; }
         }
     }
 }
