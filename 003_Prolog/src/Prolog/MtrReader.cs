@@ -84,7 +84,7 @@ namespace Prolog
         int sequentialFailsCount;
 
         public MtrReader(Meter mtrType, byte? srcNt, byte? dstNT, BaudRate? targetBaudRate, string devId, MtrReadSet readSet,
-            DateTime? start, DateTime? end, ArchiveEndingGetterDelegate ArchiveEndGetter, MeterParamsFinderDelegate paramHashesGetter)
+            DateTime? start, DateTime? end, ArchiveEndingGetterDelegate ArchiveEndGetter, MeterParamsFinderDelegate paramsFinder)
         {
             meter = mtrType;
             this.srcNT = srcNt;
@@ -106,7 +106,7 @@ namespace Prolog
             proto.OnEvent += Proto_OnEvent;
 
             archiveEndingGetterFunc = ArchiveEndGetter;
-            paramsFinderFunc = paramHashesGetter;
+            paramsFinderFunc = paramsFinder;
             // Weights set each phase's share of GetProgress; the hourly archive, at 1000,
             // dominates the total.
             handshakePhase = new HandshakePhase("идентификация прибора", 15, handshakePhaseProc);
