@@ -84,7 +84,7 @@ namespace Prolog
         int sequentialFailsCount;
 
         public MtrReader(Meter mtrType, byte? srcNt, byte? dstNT, BaudRate? targetBaudRate, string devId, MtrReadSet readSet,
-            DateTime? start, DateTime? end, ArchiveEndingGetterDelegate ArchiveEndGetter, MeterParamsFinderDelegate paramHashesGetter)
+            DateTime? start, DateTime? end, ArchiveEndingGetterDelegate ArchiveEndGetter, MeterParamsFinderDelegate paramsFinder)
         {
             meter = mtrType;
             this.srcNT = srcNt;
@@ -97,7 +97,7 @@ namespace Prolog
             switch (meter.BusType)
             {
                 // A missing baud rate falls back to default(BaudRate).
-                case BusProtocolType.RSbus: proto = new M4Protocol(targetBaudRate.HasValue ? (BaudRate)targetBaudRate.Value : default(BaudRate)); break;
+                case BusProtocolType.RSbus: proto = new M4Protocol(targetBaudRate.HasValue ? targetBaudRate.Value : default(BaudRate)); break;
                 // The SPBus protocol gets true when no destination address was given.
                 case BusProtocolType.SPbus: proto = new Galsanor.Comms.Protocols.SPBus.SPBusProtocol(!dstNT.HasValue); break;
                 default: throw new Exception("unsupported protocol");
@@ -106,7 +106,7 @@ namespace Prolog
             proto.OnEvent += Proto_OnEvent;
 
             archiveEndingGetterFunc = ArchiveEndGetter;
-            paramsFinderFunc = paramHashesGetter;
+            paramsFinderFunc = paramsFinder;
             // Weights set each phase's share of GetProgress; the hourly archive, at 1000,
             // dominates the total.
             handshakePhase = new HandshakePhase("идентификация прибора", 15, handshakePhaseProc);
