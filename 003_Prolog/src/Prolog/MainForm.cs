@@ -74,7 +74,7 @@ namespace Prolog
         //Последний выбранный узел --- ставится в обработчике FocusedRowChanged
         DbServices.Node selectedNode = null;
 
-        const int LIGHT_TIMEOUT_MS = 50;
+        const int BEST_FIT_MAX_ROWS = 50;
 
         const string NO_BOUND_TEMPLATES = "[none]";
 
@@ -1162,7 +1162,7 @@ namespace Prolog
             // Best fit for the full layout is measured on at most 50 rows, which keeps it fast
             // with many nodes.
             if (stdLayoutName == MainForm.stdLayoutFull)
-                nodesView.OptionsView.BestFitMaxRowCount = LIGHT_TIMEOUT_MS;
+                nodesView.OptionsView.BestFitMaxRowCount = BEST_FIT_MAX_ROWS;
 
             else
             
