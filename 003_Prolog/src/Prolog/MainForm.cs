@@ -418,10 +418,10 @@ namespace Prolog
 
         void focusAtNode(int nodeId)
         {
-            var frm = nodesView.LocateByValue("id", nodeId);
-            nodesView.MakeRowVisible(frm);
-            nodesView.FocusedRowHandle = frm;
-            nodesView.SelectRow(frm);
+            var rowHandle = nodesView.LocateByValue("id", nodeId);
+            nodesView.MakeRowVisible(rowHandle);
+            nodesView.FocusedRowHandle = rowHandle;
+            nodesView.SelectRow(rowHandle);
 
         }
 
