@@ -46,7 +46,7 @@ namespace Prolog
         /// <summary>
         /// Open data windows, keyed by node id.
         /// </summary>
-        private Dictionary<int, DataViewForm> openDFVs = new Dictionary<int, DataViewForm>();
+        private Dictionary<int, DataViewForm> openDataViewForms = new Dictionary<int, DataViewForm>();
 
         public static double dpiScalingFactor;
 
@@ -445,10 +445,10 @@ namespace Prolog
         {
             if (nodesView.SelectedRowsCount > 0)
             {
-                var rowz = nodesView.GetSelectedRows();
+                var selectedRows = nodesView.GetSelectedRows();
                 var sel = new List<DbServices.Node>();
                 var sb = new StringBuilder();
-                foreach (var r in rowz)
+                foreach (var r in selectedRows)
                 {
                     var n = nodesView.GetRow(r) as DbServices.Node;
                     sel.Add(n);
@@ -692,10 +692,10 @@ namespace Prolog
 
         public void barButtonCustomPropsDict_ItemClick(object sender, ItemClickEventArgs e)
         {
-            using (var crd = new CollectionEditForm("Атрибуты узлов, определяемые пользователем", typeof(DbServices.Property), new string[] { "name", "description" }, new string[] { "name" }))
+            using (var editForm = new CollectionEditForm("Атрибуты узлов, определяемые пользователем", typeof(DbServices.Property), new string[] { "name", "description" }, new string[] { "name" }))
             {
-                crd.ShowDialog();
-                if (crd.DialogResult == DialogResult.OK)
+                editForm.ShowDialog();
+                if (editForm.DialogResult == DialogResult.OK)
                     ReloadNodes();
             }
         }
@@ -733,13 +733,13 @@ namespace Prolog
                 using (new WaitCursor())
                 {
                     //если уже открыто окно для выбранного прибора - подсвечиваем его, иначе - создаем новое
-                    if (openDFVs.ContainsKey(n.id))                        
-                        openDFVs[n.id].ShowEx();                        
+                    if (openDataViewForms.ContainsKey(n.id))                        
+                        openDataViewForms[n.id].ShowEx();                        
                     else                    
                     {
                         var frm = new DataViewForm(n.id);
                         frm.FormClosed += DataViewForm_Closed;
-                        openDFVs.Add(n.id, frm);
+                        openDataViewForms.Add(n.id, frm);
                         frm.Show();
                     }
                 }
@@ -749,8 +749,8 @@ namespace Prolog
         private void DataViewForm_Closed(object sender, FormClosedEventArgs e)
         {
             int nid = ((DataViewForm)sender).node.id;
-            if (openDFVs.ContainsKey(nid))
-                openDFVs.Remove(nid);
+            if (openDataViewForms.ContainsKey(nid))
+                openDataViewForms.Remove(nid);
         }
 
         internal void AfterNodeEdit(int nodeId)
@@ -1056,15 +1056,15 @@ namespace Prolog
 
         const string viewsLayoutsFolder = "Views";
 
-        static string vlDir = Path.Combine(Globals.appDataDir, viewsLayoutsFolder);
+        static string viewsLayoutsDir = Path.Combine(Globals.appDataDir, viewsLayoutsFolder);
 
         public void refreshUserLayoutsList()
         {
             userLayouts = new List<string>();
 
-            Directory.CreateDirectory(vlDir);
+            Directory.CreateDirectory(viewsLayoutsDir);
 
-            var di = new DirectoryInfo(vlDir);
+            var di = new DirectoryInfo(viewsLayoutsDir);
             foreach (var x in di.GetFiles("*.xml"))
                 userLayouts.Add(Path.GetFileNameWithoutExtension(x.Name));
             // The current layout is stored as a file in the same folder but is not offered as a
@@ -1201,7 +1201,7 @@ namespace Prolog
 
         internal void saveLayout(string layoutName)
         {
-            Directory.CreateDirectory(vlDir);
+            Directory.CreateDirectory(viewsLayoutsDir);
 
             var fpath = getLayoutFilePath(layoutName);
             nodesView.SaveLayoutToXml(fpath);
@@ -1359,15 +1359,15 @@ namespace Prolog
                 return;
 
             List<Template> tlist = new List<Template>();            
-            using (var dbc2 = new DbServices.PrologContext())
+            using (var dbc = new DbServices.PrologContext())
             {
                 // The node came from another context, so it is attached to this one only to load
                 // its template bindings.
                 // Bindings loaded before are dropped: attached again they would keep their old
                 // template names over the database's (a template renamed since).
                 selectedNode.TemplateBindings?.Clear();
-                dbc2.Nodes.Attach(this.selectedNode);
-                dbc2.Entry(selectedNode).Collection(x => x.TemplateBindings).Load();
+                dbc.Nodes.Attach(this.selectedNode);
+                dbc.Entry(selectedNode).Collection(x => x.TemplateBindings).Load();
             }
 
             foreach (var tb in selectedNode.TemplateBindings)
