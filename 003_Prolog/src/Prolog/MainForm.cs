@@ -1495,7 +1495,7 @@ namespace Prolog
             string dbPath = null;
             using (var ofd = new OpenFileDialog())
             {
-                ofd.FileName = "prolog.db3";
+                ofd.FileName = Globals.MainDbFilename;
                 ofd.Filter = "База данных ПРОЛОГ.NET|*.db3";
                 if (ofd.ShowDialog() == DialogResult.OK)
                     dbPath = Path.GetFullPath(ofd.FileName);

@@ -172,7 +172,7 @@ namespace Prolog
                     }
                     // The folder is accepted only if it already holds prolog.db3. Otherwise the
                     // data folder is not overridden and the program stops.
-                    if (File.Exists(Path.Combine(path, "prolog.db3")))
+                    if (File.Exists(Path.Combine(path, Globals.MainDbFilename)))
                     {
                         Globals.appDataDir = path;
                         dataDirOverride = true;
