@@ -920,8 +920,7 @@ namespace Prolog
                     MtrReadSet rs = view.GetRowCellValue(info.RowHandle, info.Column) as MtrReadSet;
                     if (rs != null)
                     {
-                        string s = rs.ContentsDescription();
-                        e.Info = new ToolTipControlInfo(text, s);
+                        e.Info = new ToolTipControlInfo(text, rs.ContentsDescription());
                     }
                 }
             }
@@ -1457,8 +1456,7 @@ namespace Prolog
             // the button disabled.
             if (this.barLargeButtonReports.Tag is string && !string.IsNullOrEmpty((string)this.barLargeButtonReports.Tag))
             {
-                var tplName = barLargeButtonReports.Tag as string;
-                this.doReport(tplName);
+                this.doReport(barLargeButtonReports.Tag as string);
             }
             else
                 ((BarButtonItemLink)e.Link).ShowPopup();            
