@@ -92,10 +92,10 @@ namespace Galsanor.Comms.Radius
 				ClientDescription = this.clientDescription
 			};
 
-			RSC.Response _rr;
-			mx.Request(hello, out _rr);
+			RSC.Response helloResponse;
+			mx.Request(hello, out helloResponse);
 			// A reply of another type makes this cast throw.
-			ServerHello sHello = (ServerHello)_rr;
+			ServerHello sHello = (ServerHello)helloResponse;
 
 			if (sHello == null)
 				throw new TimeoutException("ошибка аутентификации");
@@ -108,8 +108,8 @@ namespace Galsanor.Comms.Radius
 				ResponseData = respData
 			};
 
-			RSC.Response _rr2;
-			RSC.CallResult result = mx.Request(authenticate, out _rr2);
+			RSC.Response authResponse;
+			RSC.CallResult result = mx.Request(authenticate, out authResponse);
 			return result.Result == 0;
 		}
 
@@ -166,9 +166,9 @@ namespace Galsanor.Comms.Radius
 			AcquireBus ab = new AcquireBus()
 			{ busId = busIdToAcquire };
 
-			RSC.Response _rr;
-			CallResult r = this.mx.Request(ab, out _rr);
-			AcquireBusResult abr = _rr as AcquireBusResult;
+			RSC.Response response;
+			CallResult r = this.mx.Request(ab, out response);
+			AcquireBusResult abr = response as AcquireBusResult;
 
 			queuePosition = (abr != null) ? abr.queuePosition : -1;
 
@@ -180,8 +180,8 @@ namespace Galsanor.Comms.Radius
 			ReleaseBus rb = new ReleaseBus()
 			{ busId = _busId };
 
-			RSC.Response _rr;
-			return this.mx.Request(rb, out _rr);
+			RSC.Response response;
+			return this.mx.Request(rb, out response);
 		}
 
 		public override CallResult Send(string _busId, byte[] _data)
@@ -192,8 +192,8 @@ namespace Galsanor.Comms.Radius
 				data = _data
 			};
 
-			RSC.Response _rr;
-			return this.mx.Request(sd, out _rr);
+			RSC.Response response;
+			return this.mx.Request(sd, out response);
 		}
 
 		public override CallResult IsBusConnected(string _busId, out bool isConnected)
@@ -201,9 +201,9 @@ namespace Galsanor.Comms.Radius
 			IsBusConnected p = new IsBusConnected()
 			{ busId = _busId };
 
-			RSC.Response _rr;
-			CallResult r = this.mx.Request(p, out _rr);
-			isConnected = (_rr as IsBusConnectedAnswer)?.connected ?? false;
+			RSC.Response response;
+			CallResult r = this.mx.Request(p, out response);
+			isConnected = (response as IsBusConnectedAnswer)?.connected ?? false;
 
 			return r;
 		}
