@@ -40,7 +40,7 @@ namespace Galsanor.Comms.Radius
 					try
 					{
 						tc = new TcpClient();
-						tc.Connect(this.srvHost, (int)this.srvTcpPort);
+						tc.Connect(this.srvHost, this.srvTcpPort);
 
 						// The server certificate is accepted only when validation reports no
 						// policy errors.
