@@ -150,7 +150,6 @@ namespace Galsanor.Comms.Radius
 		{
 			System.Reflection.AssemblyName assemblyName = (System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).GetName();
 			// Version is in assemblyName.Version
-			System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
 			RadiusManager.exeDesc = String.Format("{0} v{1}",
 					System.IO.Path.GetFileName(assemblyName.Name),
 					assemblyName.Version);

@@ -64,7 +64,7 @@ namespace Galsanor.Comms.Radius.Messaging
 		{
 			this.runAllowed = true;
 
-			var receiveTask = System.Threading.Tasks.Task.Factory.StartNew(
+			System.Threading.Tasks.Task.Factory.StartNew(
 				() =>
 				{
 					this.messageReceiver();
