@@ -337,7 +337,7 @@ namespace Galsanor.Meters
 		/// <summary>
 		/// Hardware revision from the file data (its first range starts at flash address 0).
 		/// </summary>
-		public string getModelFromImage(byte[] data)
+		public string getHwRevFromImage(byte[] data)
 		{
 			return ((char)data[HWREV_ADDR]).ToString();
 		}

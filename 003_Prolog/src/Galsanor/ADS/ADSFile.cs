@@ -161,7 +161,7 @@ namespace Galsanor.ADS
             if (!galsanor4L.SupportedByProlog4)
                 throw new Exception($"прибор {galsanor4L.Caption} не поддерживается");
 
-            r.info.hwRev = galsanor4L.getModelFromImage(Data);
+            r.info.hwRev = galsanor4L.getHwRevFromImage(Data);
 
             var flashRanges = galsanor4L.getAdsFileLayout(isAL, r.info.hwRev);
             var flashData = new byte[flashRanges.Max(x => x.Start + x.Length)];
