@@ -886,7 +886,7 @@ namespace Galsanor.ADS
                 {
                     tm = rc.time,
                     @event = rc.value,
-                    description = rc.eu
+                    description = rc.description
                 };
                 sA.Records.Add(sR);
             }

@@ -177,6 +177,6 @@ namespace Galsanor.Comms.Protocols.SPBus
 	{
 		public DateTime time;
 		public string value;
-		public string eu;
+		public string description;
 	}
 }

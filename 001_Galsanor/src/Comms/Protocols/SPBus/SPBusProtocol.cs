@@ -155,7 +155,7 @@ namespace Galsanor.Comms.Protocols.SPBus
 			archiveNo = int.Parse(pkt.Records[0][0]);
 			erase = pkt.Records[0].FieldCount > 1 ? pkt.Records[0][1] : null;
 			return pkt.Records.Skip(1).Select(r => new ArchiveRecord {
-				time = parseTime(r[0]), value = r.FieldCount > 1 ? r[1] : null, eu = r.FieldCount > 2 ? r[2] : null }).ToList();
+				time = parseTime(r[0]), value = r.FieldCount > 1 ? r[1] : null, description = r.FieldCount > 2 ? r[2] : null }).ToList();
 		}
 
 		static string archiveNo(Meter meter, ArchiveType at)
@@ -236,7 +236,7 @@ namespace Galsanor.Comms.Protocols.SPBus
 			string erase;
 			var recs = ParseArchivePacket(a, out no, out erase).ToList();
 			foreach (var r in recs.Where(x => x.time <= end))
-				ar.Records.Add(new ServiceRecord { tm = r.time, @event = r.value, description = r.eu });
+				ar.Records.Add(new ServiceRecord { tm = r.time, @event = r.value, description = r.description });
 			if (recs.Count < LOG_RECORDS || recs.Last().time >= end)
 				return false;
 			readState = recs.Last().time.AddSeconds(1);
