@@ -208,9 +208,9 @@ namespace Galsanor.Meters
 				addr = place(a, addr, SizeOf(a.ArchiveType == ArchiveType.ErrorsLog ? BinaryType.NSRecord : BinaryType.ParamsLogRecord));
 			foreach (var poor in new[] { false, true })
 			{
-				var a2 = addr;
+				var intervalAddr = addr;
 				foreach (var a in defs.Where(x => x.ArchiveType.IsIntervalArchive && x.poorMans942 == poor))
-					a2 = place(a, a2, ArchiveFields.Count(x => x.ArchiveType == a.ArchiveType) * SizeOf(BinaryType.Float));
+					intervalAddr = place(a, intervalAddr, ArchiveFields.Count(x => x.ArchiveType == a.ArchiveType) * SizeOf(BinaryType.Float));
 			}
 		}
 

@@ -112,12 +112,12 @@ namespace Galsanor.Meters
 		/// Splits a legacy column caption "Vр_т1" into name "Vр", channel letter "т" and channel 1;
 		/// a caption without '_' is a common field (channel 0).
 		/// </summary>
-		public static void SplitVarCaption(string caption, out string name, out string parm, out int channel)
+		public static void SplitVarCaption(string caption, out string name, out string channelLetter, out int channel)
 		{
 			var i = caption.LastIndexOf('_');
 			name = i < 0 ? caption : caption.Substring(0, i);
 			var ch = i < 0 ? "" : caption.Substring(i + 1);
-			parm = ch.Length > 0 ? ch.Substring(0, 1) : "";
+			channelLetter = ch.Length > 0 ? ch.Substring(0, 1) : "";
 			channel = ch.Length > 1 ? int.Parse(ch.Substring(1)) : 0;
 		}
 
