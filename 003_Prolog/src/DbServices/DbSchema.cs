@@ -48,10 +48,10 @@ namespace DbServices
 
                 // Example: 'C1.E' gives channel 1 and field "E", and 'R.E' gives channel 0. An
                 // address without '.' or with a non-numeric number throws.
-                string[] a = fldAddr.Substring(1).Split('.');
+                string[] parts = fldAddr.Substring(1).Split('.');
 
-            channelNumber = string.IsNullOrWhiteSpace(a[0]) ? 0 : Convert.ToInt32(a[0]);
-            stdField = a[1];
+            channelNumber = string.IsNullOrWhiteSpace(parts[0]) ? 0 : Convert.ToInt32(parts[0]);
+            stdField = parts[1];
             value = euValue;
         }
 
@@ -427,12 +427,12 @@ namespace DbServices
             ef.Entry(this).Collection(x => x.pipeObjs).Load();
             if (pipeObjs != null)
             {
-                List<Pipe> pos = pipeObjs.ToList();
+                List<Pipe> storedPipes = pipeObjs.ToList();
                 // Pipes are placed by ascending ord. Stored pipes beyond MAX_PIPES are ignored,
                 // and slots without a stored pipe keep the blank ones made in the constructor.
-                pos.Sort((x, y) => x.ord - y.ord);
-                for (int i = 0; i < Math.Min(pos.Count, pipes.Length); i++)
-                    pipes[i] = pos[i];
+                storedPipes.Sort((x, y) => x.ord - y.ord);
+                for (int i = 0; i < Math.Min(storedPipes.Count, pipes.Length); i++)
+                    pipes[i] = storedPipes[i];
             }
         }
 
@@ -450,13 +450,13 @@ namespace DbServices
         /// <summary>
         /// Конструктор карточки нового узла учета, ассоциированного с указанным абонентом
         /// </summary>
-        public Node(Client ct) : this()
+        public Node(Client client) : this()
         {
             // The parameterless constructor sets the defaults and the blank pipes; a new node has
             // no stored pipes yet.
             pipeObjs = new HashSet<Pipe>();
-            Client = ct;
-            clientId = ct.id;
+            Client = client;
+            clientId = client.id;
             id = -1;
         }
 
@@ -474,7 +474,7 @@ namespace DbServices
 
             pipes = new Pipe[MAX_PIPES];
             for (int i = 0; i < pipes.Length; i++)
-                pipes[i] = new Pipe(this, (byte)(i + 1));
+                pipes[i] = new Pipe(this, i + 1);
         }
 
         /// <summary>
@@ -524,12 +524,12 @@ namespace DbServices
             {
                 // The meter is resolved once and cached, so a later change to mtrType is not
                 // reflected here.
-                if (m == null)
-                    m = Meter.FromTypeString(mtrType);
-                return m;
+                if (meter == null)
+                    meter = Meter.FromTypeString(mtrType);
+                return meter;
             }
         }
-        private Meter m;
+        private Meter meter;
 
         [StringLength(32), Description("Модель прибора")]
         [NameInReport("Прибор.Модель")]
@@ -718,28 +718,28 @@ namespace DbServices
             DateTime res;
             if (lastPollTime == null)
                 return DateTime.MinValue;
-            TimeSpan df = ClockDiff ?? new TimeSpan(0);
+            TimeSpan clockDiff = ClockDiff ?? new TimeSpan(0);
             // Without meter settings, the reporting hour defaults to 0 and the reporting day to 1.
             int rh = mtrRH ?? 0;
             int rd = mtrRD ?? 1;
 
-            DateTime nextPollTime = lastPollTime.Value + df;
+            DateTime lastPollMeterTime = lastPollTime.Value + clockDiff;
             if (pollInterval == PollInterval.i1hr)
             {
-                res = new DateTime(nextPollTime.Year, nextPollTime.Month, nextPollTime.Day,
-                                           nextPollTime.Hour, 0, 0)
+                res = new DateTime(lastPollMeterTime.Year, lastPollMeterTime.Month, lastPollMeterTime.Day,
+                                           lastPollMeterTime.Hour, 0, 0)
                                            .AddHours(1);
             }
             else if (pollInterval == PollInterval.i6hr || pollInterval == PollInterval.i12hr || pollInterval == PollInterval.i1d)
             {
                 //-Вычисляем смещение от последнего суточного расчетного часа
-                res = new DateTime(nextPollTime.Year, nextPollTime.Month, nextPollTime.Day, rh, 0, 0);
+                res = new DateTime(lastPollMeterTime.Year, lastPollMeterTime.Month, lastPollMeterTime.Day, rh, 0, 0);
                 // If the reporting hour today is still ahead of the meter time, this steps back a
                 // day so the loop always starts at or before it. The loop then stops at the first
                 // boundary strictly after it. Example: rh 8, 6-hour interval, meter time 13:10:
                 // the loop starts at 08:00 and stops at 14:00.
-                if (res > nextPollTime) res = res.AddDays(-1);
-                while (res <= nextPollTime)
+                if (res > lastPollMeterTime) res = res.AddDays(-1);
+                while (res <= lastPollMeterTime)
                 {
                     res += pollInterval.TimeSpan;
                 }
@@ -747,11 +747,11 @@ namespace DbServices
             else if (pollInterval == PollInterval.i1w || pollInterval == PollInterval.i2w || pollInterval == PollInterval.i1mon)
             {
                 //-- Округляем до расчетного дня/часа
-                res = new DateTime(nextPollTime.Year, nextPollTime.Month, rd, rh, 0, 0);
+                res = new DateTime(lastPollMeterTime.Year, lastPollMeterTime.Month, rd, rh, 0, 0);
                 // Same scheme for weekly and monthly intervals, anchored to day rd of the month at
                 // hour rh. It starts one month back when that moment is still ahead.
-                if (res > nextPollTime) res = res.AddMonths(-1);
-                while (res <= nextPollTime)
+                if (res > lastPollMeterTime) res = res.AddMonths(-1);
+                while (res <= lastPollMeterTime)
                 {
                     res += pollInterval.TimeSpan;
                 }
@@ -770,7 +770,7 @@ namespace DbServices
             // the poll lands just after the boundary, never exactly on it. Example: hourly
             // interval, clock difference +2 min, last poll 10:25 computer time: meter time 10:27,
             // boundary 11:00, result 10:58 + 1 min = 10:59.
-            return (res - df).AddMinutes(1);
+            return (res - clockDiff).AddMinutes(1);
         }
 
         [NotMapped]
@@ -780,15 +780,15 @@ namespace DbServices
             {
                 if (pollInterval == PollInterval.off || lastPollTime == null)
                     return null;
-                // npt starts as DateTime.MinValue, so the first read always computes it. After
+                // cachedNextPollTime starts as DateTime.MinValue, so the first read always computes it. After
                 // that it is recomputed only once a newer poll has ended after the cached time.
-                if (npt <= lastPollTime.Value)
-                    npt = calcNextPoll();
-                return npt;
+                if (cachedNextPollTime <= lastPollTime.Value)
+                    cachedNextPollTime = calcNextPoll();
+                return cachedNextPollTime;
             }
         }
         [NotMapped]	//Вычисляется при каждом опросе.
-        private DateTime npt;
+        private DateTime cachedNextPollTime;
 
         [NotMapped]
         public bool Pollable
