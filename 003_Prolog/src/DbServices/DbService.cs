@@ -234,12 +234,12 @@ CREATE TABLE CommLog (
             {
                 using (var ef = new PrologContext())
                 {
-                    string sct = connType.ToString();
+                    string connTypeStr = connType.ToString();
                     // Case-insensitive match on connection type and address.
                     return ef.Buses
                         .AsNoTracking()
                         .Any(x =>
-                            x.connType.Equals(sct, StringComparison.OrdinalIgnoreCase) &&
+                            x.connType.Equals(connTypeStr, StringComparison.OrdinalIgnoreCase) &&
                             x.address.Equals(destAddr, StringComparison.OrdinalIgnoreCase));
 
                 }
@@ -389,8 +389,8 @@ CREATE TABLE CommLog (
             var tableName = makeTableName(m, ar);
             var colInfo = new List<ColumnInfo>();
             colInfo.AddRange(getArchiveKeyColumns());
-            DbField[] ctr = m.GetStorageColumns(ar);
-            foreach (DbField dbField in ctr)
+            DbField[] storageColumns = m.GetStorageColumns(ar);
+            foreach (DbField dbField in storageColumns)
             {
                 colInfo.Add(new ColumnInfo() { name = dbField.FieldName, dataType = dbField.DbType, nullable = true });
             }
@@ -587,12 +587,12 @@ CREATE TABLE CommLog (
                 foreach (var mt in supportedMeterTypes)
                     foreach (MtrDataType dt in metersDataTypes)
                     {
-                        var TableName = makeTableName(mt, dt);
+                        var tableName = makeTableName(mt, dt);
                         var existsCmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' AND name = @name;", dbConnection);
-                        existsCmd.Parameters.AddWithValue("@name", TableName);
+                        existsCmd.Parameters.AddWithValue("@name", tableName);
                         object res = existsCmd.ExecuteScalar();
                         if (res != null && res != DBNull.Value)
-                            new SQLiteCommand("DROP TABLE " + TableName, dbConnection)
+                            new SQLiteCommand("DROP TABLE " + tableName, dbConnection)
                             .ExecuteNonQuery();
                     }
                 // CommandTimeout 0 means no time limit.
@@ -602,11 +602,11 @@ CREATE TABLE CommLog (
             }
         }
 
-        private void setParamsSize(SQLiteCommand SQLiteCommand, DataTable dataTable)
+        private void setParamsSize(SQLiteCommand command, DataTable dataTable)
         {
-            for (int i = 0; i < SQLiteCommand.Parameters.Count; i++)
+            for (int i = 0; i < command.Parameters.Count; i++)
             {
-                var p = SQLiteCommand.Parameters[i];
+                var p = command.Parameters[i];
                 if (p.DbType == DbType.AnsiStringFixedLength || p.DbType == DbType.AnsiString)
                     p.Size = 256;
                 else if (p.DbType == DbType.Binary)
@@ -736,7 +736,7 @@ CREATE TABLE CommLog (
             setCmd.ExecuteNonQuery();
         }
 
-        public void UpdateRecordByID(string TableName, object id, Dictionary<string, object> changes, SQLiteTransaction transaction)
+        public void UpdateRecordByID(string tableName, object id, Dictionary<string, object> changes, SQLiteTransaction transaction)
         {
             lock (dbsLock)
             {
@@ -757,7 +757,7 @@ CREATE TABLE CommLog (
 
                 // changes must not be empty, or this Remove throws.
                 sql.Remove(sql.Length - 1, 1);
-                cmd.CommandText = String.Format("UPDATE " + TableName + " SET {0} WHERE id=@IdParam", sql.ToString());
+                cmd.CommandText = String.Format("UPDATE " + tableName + " SET {0} WHERE id=@IdParam", sql.ToString());
                 cmd.Parameters.AddWithValue("@IdParam", id);
                 cmd.ExecuteNonQuery();
             }
@@ -860,12 +860,12 @@ CREATE TABLE CommLog (
         /// <summary>
         /// Maps a channel into one cluster: "G17" with 16 gives "G01", and "G32" gives "G16".
         /// </summary>
-        private string colNumMod(string colName, int MaxCh)
+        private string colNumMod(string colName, int maxCh)
         {
             string head;
             int chNo;
             splitX6ColumnName(colName, out head, out chNo);
-            return head + (((chNo - 1) % MaxCh) + 1).ToString("00");
+            return head + (((chNo - 1) % maxCh) + 1).ToString("00");
         }
 
         private static object meterValueToDbType(object value, Type destType, int binLength)
@@ -1153,26 +1153,26 @@ CREATE TABLE CommLog (
         /// <summary>
         /// Searches for a snapshot in the DB records having same hash (HASH and MHASH fields)
         /// </summary>
-        /// <param name="mtrType"></param>
+        /// <param name="meter"></param>
         /// <param name="mtrId"></param>
         /// <param name="mtrDbHash"></param>
         /// <param name="nodeId">is -1 if node does not exist in the DB</param>
         /// <param name="foundDbTimestamp">null if node or snapshot is not found</param>
-        public void FindParamsByMHash(Meter mtrType, string mtrId, string mtrDbHash, 
+        public void FindParamsByMHash(Meter meter, string mtrId, string mtrDbHash, 
             out int nodeId, 
             out DateTime? foundDbTimestamp)
         {
            
             nodeId = -1;
             foundDbTimestamp = null;
-            string tmtr;
+            string mtrTypeName;
             using (var ef = new PrologContext())
             {
-                tmtr = mtrType.GetType().Name;
+                mtrTypeName = meter.GetType().Name;
                 // SingleOrDefault throws if more than one node has this meter type and id.
                 var n = ef.Nodes
                     .AsNoTracking()
-                    .SingleOrDefault(x => x.mtrType == tmtr && x.mtrId == mtrId);
+                    .SingleOrDefault(x => x.mtrType == mtrTypeName && x.mtrId == mtrId);
                 if (n != null)
                 {
                     nodeId = n.id;
@@ -1181,7 +1181,7 @@ CREATE TABLE CommLog (
             
             if (nodeId >= 0)
             {
-                var tableName = makeTableName(mtrType, MtrDataType.Params);
+                var tableName = makeTableName(meter, MtrDataType.Params);
                 var hashCmd =
                     new SQLiteCommand(
                         "SELECT DISTINCT tm FROM " + tableName + " WHERE nodeId=@nid AND [mHash]=@mhash LIMIT 1",
@@ -1212,12 +1212,12 @@ CREATE TABLE CommLog (
                 // Holds the latest timestamp in the archive. Max over objects returns null for an
                 // empty table, so column descriptions are updated only when at least one record
                 // exists.
-                var minColTm = iar.Table.AsEnumerable().Max(x => x[0]);
-                if (minColTm != null)
+                var lastRecordTm = iar.Table.AsEnumerable().Max(x => x[0]);
+                if (lastRecordTm != null)
                 {
                     var tags = iar.Fields.Where(x => x != null).ToArray();
                     var colDescriptions = tags.Select(x => x.Caption).ToArray();
-                    var timestamp = (DateTime)minColTm;
+                    var timestamp = (DateTime)lastRecordTm;
                     UpdateColumnDescriptions(nodeId, MtrDataType.FromMeterArchiveType(iar.ArchiveType), tags.ToArray(), colDescriptions, timestamp);
                 }
                 if (dt.Rows.Count == 0)
@@ -1437,10 +1437,10 @@ CREATE TABLE CommLog (
 
         #region select data
 
-        private HashSet<string> getFields(string TableName)
+        private HashSet<string> getFields(string tableName)
         {
             var cmd = new SQLiteCommand(
-                String.Format("SELECT name FROM sys.columns WHERE object_id=OBJECT_ID('{0}')", TableName), dbConnection);
+                String.Format("SELECT name FROM sys.columns WHERE object_id=OBJECT_ID('{0}')", tableName), dbConnection);
             var rd = cmd.ExecuteReader();
             var hs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             while (rd.Read())
@@ -1619,15 +1619,15 @@ CREATE TABLE CommLog (
             var calculatedFields = mtr4L.GetCalculatedFields();
             foreach (var calcField in calculatedFields)
             {
-                var InsertAfterIndex = table.Columns.IndexOf(calcField.insertAfter);
-                if (InsertAfterIndex < 0)
+                var insertAfterIndex = table.Columns.IndexOf(calcField.insertAfter);
+                if (insertAfterIndex < 0)
                     throw new Exception("cant insert calculated field");
                 var calculatedDbField = new CalculatedDbField(calcField);
                 var newCol = table.Columns.Add(calculatedDbField.FieldName, calcField.ElementType, calcField.expression);
                 newCol.ExtendedProperties.Add(EXP_DBFIELD, calculatedDbField);
                 newCol.ExtendedProperties.Add(EXP_EU, calculatedDbField.EU);
                 // Each calculated column is placed right after its anchor column.
-                newCol.SetOrdinal(InsertAfterIndex + 1);
+                newCol.SetOrdinal(insertAfterIndex + 1);
             }
         }
 
@@ -1882,9 +1882,9 @@ CREATE TABLE CommLog (
             {
                 var pname = "@p" + i;
                 sb.AppendFormat(pname + ",");
-                var valeu = MtrParamsSnapshot.CombineValEU(allBdFields[i]);
+                var valEu = MtrParamsSnapshot.CombineValEU(allBdFields[i]);
                 // An empty combined value-with-unit is stored as NULL.
-                c.Parameters.AddWithValue(pname, !String.IsNullOrEmpty(valeu) ? valeu : (object)DBNull.Value);
+                c.Parameters.AddWithValue(pname, !String.IsNullOrEmpty(valEu) ? valEu : (object)DBNull.Value);
             }
 
             sb.Remove(sb.Length -1, 1);
@@ -2055,7 +2055,7 @@ CREATE TABLE CommLog (
                 // Ordered by objId so each node is looked up once.
                 cmd = new SQLiteCommand("SELECT * FROM NodeProperty ORDER BY objId", dbConnection);
                 rd = cmd.ExecuteReader();
-                DataRow m = null;
+                DataRow nodeRow = null;
                 int lastId = -1;
                 while (rd.Read())
                 {
@@ -2065,14 +2065,14 @@ CREATE TABLE CommLog (
 
                     if (objId != lastId)
                     {
-                        m = dt.Rows.Find(objId);
+                        nodeRow = dt.Rows.Find(objId);
                     }
 
                     // Values for nodes not in the table are ignored.
-                    if (m != null)
+                    if (nodeRow != null)
                     {
                         lastId = objId;
-                        m[colName] = val;
+                        nodeRow[colName] = val;
                     }
                 }
 
@@ -2090,10 +2090,10 @@ CREATE TABLE CommLog (
         public DataTable SelectClientsA()
         {
             var cpd = new HashSet<string>();
-            var SQLiteCommand = new SQLiteCommand("SELECT * FROM Properties WHERE objType='client'", dbConnection);
+            var cmd = new SQLiteCommand("SELECT * FROM Properties WHERE objType='client'", dbConnection);
             lock (dbsLock)
             {
-                var rd = SQLiteCommand.ExecuteReader();
+                var rd = cmd.ExecuteReader();
                 while (rd.Read())
                 {
                     cpd.Add(rd["name"].ToString());
@@ -2590,25 +2590,25 @@ CREATE TABLE CommLog (
                 if (versions.Count != 1)
                     throw new Exception("некорректное количество записей версии БД");
                 
-                var cdbv = versions[0].ver;
-                logger.Info($"текущая версия файла БД: {cdbv}, требуемая: {app_DB_version}");
+                var currentDbVer = versions[0].ver;
+                logger.Info($"текущая версия файла БД: {currentDbVer}, требуемая: {app_DB_version}");
 
                 // A file from a newer program version is rejected rather than opened.
-                if (cdbv > app_DB_version)
+                if (currentDbVer > app_DB_version)
                     throw new Exception("Файл базы данных предназначен для более новой версии программы");
 
-                if (cdbv < app_DB_version)
+                if (currentDbVer < app_DB_version)
                 {
                     // Each key is the version that its step reaches, and steps run in ascending
                     // order. A file at version 0 runs step 1, then step 2.
-                    foreach (var updateStep in upgradeScripts.Where(x => x.Key > cdbv).OrderBy(x => x.Key).ToList())
+                    foreach (var updateStep in upgradeScripts.Where(x => x.Key > currentDbVer).OrderBy(x => x.Key).ToList())
                     {
                         var upgrading = updateStep.Value;
                         var trans = dbConnection.BeginTransaction();
                         var reachingVer = updateStep.Key;
                         try
                         {
-                            logger.Trace($"обновление структуры БД: v{cdbv} -> {reachingVer}");
+                            logger.Trace($"обновление структуры БД: v{currentDbVer} -> {reachingVer}");
                             upgrading(trans);
                             // The version is written inside the step's transaction, so a failed
                             // step leaves the file at the last completed version.
@@ -2620,7 +2620,7 @@ CREATE TABLE CommLog (
                         catch (Exception ex)
                         {
                             trans.Rollback();
-                            throw new Exception($"ошибка обновления структуры БД с версии {cdbv} до {reachingVer}", ex);
+                            throw new Exception($"ошибка обновления структуры БД с версии {currentDbVer} до {reachingVer}", ex);
                         }
                     }
                 }
