@@ -536,7 +536,7 @@ CREATE TABLE CommLog (
                         .Select(x => x.id).ToList();
 
                     var sc = "DELETE FROM CommLog WHERE nodeId NOT IN (" + Conversions.ArrayToString(storedNodeIds, ",") + ");";
-                    new SQLiteCommand(sc.ToString(), commLogDbConnection).ExecuteNonQuery();
+                    new SQLiteCommand(sc, commLogDbConnection).ExecuteNonQuery();
                 }
             }
             catch(Exception ex)
@@ -1218,7 +1218,7 @@ CREATE TABLE CommLog (
                     var tags = iar.Fields.Where(x => x != null).ToArray();
                     var colDescriptions = tags.Select(x => x.Caption).ToArray();
                     var timestamp = (DateTime)lastRecordTm;
-                    UpdateColumnDescriptions(nodeId, MtrDataType.FromMeterArchiveType(iar.ArchiveType), tags.ToArray(), colDescriptions, timestamp);
+                    UpdateColumnDescriptions(nodeId, MtrDataType.FromMeterArchiveType(iar.ArchiveType), tags, colDescriptions, timestamp);
                 }
                 if (dt.Rows.Count == 0)
                     return;
@@ -1391,9 +1391,9 @@ CREATE TABLE CommLog (
                 dr.Row[idxCol] = i;
                 string eventMessage = Convert.ToString(dr.Row[eventCol]);
                 // Event text is cut to 256 characters.
-                if (eventMessage.Length > 256)
+                if (eventMessage.Length > Event.MAX_LENGTH)
                 {
-                    dr.Row[eventCol] = eventMessage.Substring(0, 256);
+                    dr.Row[eventCol] = eventMessage.Substring(0, Event.MAX_LENGTH);
                 }
             }
 
@@ -1877,7 +1877,7 @@ CREATE TABLE CommLog (
             c.Parameters.AddWithValue("@tm", bd.Timestamp);
             c.Parameters.AddWithValue("@hash", bd.CalcHash());
             c.Parameters.AddWithValue("@mHash", bd.MHash);
-            var allBdFields = ((IEnumerable<DataTag>) bd).ToArray();
+            var allBdFields = bd.ToArray();
             for (int i = 0; i < allBdFields.Length; i++)
             {
                 var pname = "@p" + i;
@@ -1966,7 +1966,7 @@ CREATE TABLE CommLog (
         {
             lock (dbsLock)
             {
-                var cmd = new SQLiteCommand(String.Format("INSERT INTO Client (cName) VALUES (@cltName)"), dbConnection);
+                var cmd = new SQLiteCommand("INSERT INTO Client (cName) VALUES (@cltName)", dbConnection);
                 // Names are stored trimmed.
                 cmd.Parameters.AddWithValue("@cltName", clientName.Trim());
                 cmd.ExecuteScalar();
