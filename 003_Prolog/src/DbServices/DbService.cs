@@ -972,9 +972,9 @@ CREATE TABLE CommLog (
                         colName = colNumMod(colName, 4);
                     }
                 }
-                var sn = colName.RusStringToStableAlphabet();
+                var stableName = colName.RusStringToStableAlphabet();
                 // Any source field without a storage column aborts the whole archive.
-                if (!dstCols.TryGetValue(sn, out srcColToDstColIdx[i]))
+                if (!dstCols.TryGetValue(stableName, out srcColToDstColIdx[i]))
                     throw new Exception("column " + colName + " not found");
                 sqlData.Columns[srcColToDstColIdx[i]].ExtendedProperties[EXP_DBFIELD] =
                     srcCol.ExtendedProperties[EXP_DBFIELD];
@@ -988,7 +988,7 @@ CREATE TABLE CommLog (
             // expand channels for х6
             var maxOffset = destRowIdx.Max();
             var chIdx = sqlData.Columns.IndexOf("ci");
-            var ard = MtrDataType.FromMeterArchiveType(ar.ArchiveType).Code;
+            var arCode = MtrDataType.FromMeterArchiveType(ar.ArchiveType).Code;
             // Each source row becomes maxOffset+1 storage rows. destRowIdx[0] is never set, so it
             // stays 0, and meters that are not clustered get exactly one storage row per source
             // row.
@@ -996,17 +996,17 @@ CREATE TABLE CommLog (
             {
                 var row = ar.Table.Rows[i];
                 var archiveRows = new List<DataRow>(maxOffset + 1);
-                for (int orf = 0; orf <= maxOffset; orf++)
+                for (int rowOffset = 0; rowOffset <= maxOffset; rowOffset++)
                 {
                     var aRow = sqlData.NewRow();
                     aRow.BeginEdit();
                     // Positions 0..2 assume the table starts with nodeId, ar, tm in the order
                     // given by getArchiveKeyColumns.
                     aRow[0] = meterId;
-                    aRow[1] = ard;
+                    aRow[1] = arCode;
                     aRow[2] = (DateTime)row[0];
                     if (chIdx >= 0)
-                        aRow[chIdx] = orf;
+                        aRow[chIdx] = rowOffset;
                     archiveRows.Add(aRow);
                 }
                 for (int srcCol = 1; srcCol < ar.Table.Columns.Count; srcCol++)
@@ -1305,12 +1305,12 @@ CREATE TABLE CommLog (
             svcTable.Columns.Add("event", typeof (string));
             svcTable.Columns.Add("info", typeof(string));
             svcTable.BeginLoadData();
-            var art = MtrDataType.FromMeterArchiveType(svcArchive.ArchiveType).Code;
+            var arCode = MtrDataType.FromMeterArchiveType(svcArchive.ArchiveType).Code;
             // One array is reused for every record; DataRowCollection.Add copies its values into a
             // new row.
             var row = new object[6];
             row[0] = nodeId;
-            row[1] = art;
+            row[1] = arCode;
             foreach (ServiceRecord r in svcArchive.Records)
             {
                 row[2] = r.tm;
@@ -1332,7 +1332,7 @@ CREATE TABLE CommLog (
 
             var bcpCmd = new SQLiteCommand("INSERT INTO Events VALUES (@nid,@ar,@tm,@idx,@evt,@info);", dbConnection, tr);
             bcpCmd.Parameters.AddWithValue("@nid", nodeId);
-            bcpCmd.Parameters.AddWithValue("@ar", art);
+            bcpCmd.Parameters.AddWithValue("@ar", arCode);
             bcpCmd.Parameters.Add("@tm", DbType.DateTime);
             bcpCmd.Parameters.Add("@idx", DbType.Int16);
             bcpCmd.Parameters.Add("@evt", DbType.String);
@@ -1540,13 +1540,13 @@ CREATE TABLE CommLog (
             using (var ef = new PrologContext())
             {
 
-                var capd =
+                var storedColumns =
                     ef.Columns
                     .AsNoTracking()
                     .Where(x => x.nodeId == nodeId && x.ar == archiveType.Code).ToList();
                 foreach (DataColumn dc in data.Columns)
                 {
-                    Column sqlCol = capd.FirstOrDefault(x => x.fieldName == dc.ColumnName);
+                    Column sqlCol = storedColumns.FirstOrDefault(x => x.fieldName == dc.ColumnName);
                     if (sqlCol != null)
                     {
                         dc.ExtendedProperties[EXP_CAPTION] = sqlCol.caption;
@@ -1635,17 +1635,17 @@ CREATE TABLE CommLog (
         /// Turns clustered SPE rows (one per tm and ci) back into one row per tm holding every
         /// channel and group.
         /// </summary>
-        private DataTable expandClusteredData(Meter m, MtrDataType ddt, DataTable data)
+        private DataTable expandClusteredData(Meter m, MtrDataType archiveType, DataTable data)
         {
             var newDt = new DataTable(data.TableName);
             var tmCol = newDt.Columns.Add("tm", typeof(DateTime));
             newDt.BeginLoadData();
             var intvFieldDefs = m.ArchiveFields
-                .Where(x => x.ArchiveType == ddt.MtrArchiveType &&
+                .Where(x => x.ArchiveType == archiveType.MtrArchiveType &&
                     x.ChannelDef.Kind == ChannelKind.Channel)
                 .ToArray();
             var x6IntvFieldDefs = m.ArchiveFields
-                .Where(x => x.ArchiveType == ddt.MtrArchiveType &&
+                .Where(x => x.ArchiveType == archiveType.MtrArchiveType &&
                     x.ChannelDef.Kind == ChannelKind.Group)
                 .ToArray();
             var maxGroupIdx = (m.MaxChannels / 16);
@@ -1976,34 +1976,34 @@ CREATE TABLE CommLog (
         public DataTable GetClientInfo(int clientId, out Dictionary<string, string> userProps)
         {
             userProps = null;
-            var truDT = 
+            var clientTable = 
             selectUniqueRow("SELECT * from Client WHERE id=@clid",
             new[] {  new SQLiteParameter("@clid", clientId) }
             );
-            truDT.TableName = "ClientInfo";
+            clientTable.TableName = "ClientInfo";
             // userProps stays null when no client matched.
-            if (truDT.Rows.Count == 1)
+            if (clientTable.Rows.Count == 1)
             {
-                userProps = GetCustomProps("client", (int)truDT.Rows[0]["id"]);
+                userProps = GetCustomProps("client", (int)clientTable.Rows[0]["id"]);
             }
 
-            return truDT;
+            return clientTable;
         }
         
         public DataTable GetClientInfoByName(string clientName, out Dictionary<string, string> userProps)
         {
             userProps = null;
-            var truDT =
+            var clientTable =
                     selectUniqueRow("SELECT * from Client WHERE name=@name",
                     new[] {  new SQLiteParameter("@name", clientName) }
                     );
-            truDT.TableName = "ClientInfo";
-            if (truDT.Rows.Count == 1)
+            clientTable.TableName = "ClientInfo";
+            if (clientTable.Rows.Count == 1)
             {
-                userProps = GetCustomProps("client", (int)truDT.Rows[0]["id"]);
+                userProps = GetCustomProps("client", (int)clientTable.Rows[0]["id"]);
             }
 
-            return truDT;
+            return clientTable;
         }
 
         
