@@ -287,12 +287,12 @@ namespace Prolog.MdbImport
             while (mdbRdr.Read())
             {
                 DateTime t = (DateTime)mdbRdr[0];
-                byte _rd = Convert.ToByte(mdbRdr[1]);
-                byte _rh = Convert.ToByte(mdbRdr[2]);
+                byte snapshotRd = Convert.ToByte(mdbRdr[1]);
+                byte snapshotRh = Convert.ToByte(mdbRdr[2]);
                 // A snapshot RD outside 1..28 or RH above 23 is dropped rather than clamped. RH is
                 // a byte, so it needs no lower bound.
-                if (_rd >= 1 && _rd <= 28) {  rd[t] = _rd; } 
-                if (_rh <= 23) { rh[t] = _rh; } 
+                if (snapshotRd >= 1 && snapshotRd <= 28) {  rd[t] = snapshotRd; } 
+                if (snapshotRh <= 23) { rh[t] = snapshotRh; } 
             }
             mdbRdr.Close();
 
@@ -477,11 +477,11 @@ namespace Prolog.MdbImport
                     }
                     // чтобы допреобразовать номер канала поставленный не так как определено в настройках 942-го
                     string chMtr = dtEu.Columns[col].ColumnName;
-                    string[] z = chMtr.Split(new char[] { 'т', 'п' });
-                    if (z.Length == 2) {
-                        int ord = Convert.ToInt32(z[0]);
-                        char t = chMtr[z[0].Length];
-                        int no = Convert.ToInt32(z[1]);
+                    string[] parts = chMtr.Split(new char[] { 'т', 'п' });
+                    if (parts.Length == 2) {
+                        int ord = Convert.ToInt32(parts[0]);
+                        char t = chMtr[parts[0].Length];
+                        int no = Convert.ToInt32(parts[1]);
                         var ctr = totals.SingleOrDefault(x => x.Ordinal == ord);
                         if (ctr != null)
                         {
@@ -614,13 +614,13 @@ namespace Prolog.MdbImport
 
             // All three archives are built from the same source table; each receives only rows of
             // its own TYPE in the loop below.
-            IntervalArchive rDay = new IntervalArchive(mtr, ArchiveType.Hour, dtData);
-            IntervalArchive sDay = new IntervalArchive(mtr, ArchiveType.Day, dtData);
-            IntervalArchive mDay = new IntervalArchive(mtr, ArchiveType.Month, dtData);
+            IntervalArchive hourArchive = new IntervalArchive(mtr, ArchiveType.Hour, dtData);
+            IntervalArchive dayArchive = new IntervalArchive(mtr, ArchiveType.Day, dtData);
+            IntervalArchive monthArchive = new IntervalArchive(mtr, ArchiveType.Month, dtData);
 
             // Indexed by the legacy TYPE byte as in LegacyArchiveTypes: 0 hour, 1 day, 3 month.
             // Slot 2 stays null because TYPE 2 rows are skipped.
-            IntervalArchive[] archs = { rDay, sDay, null, mDay };
+            IntervalArchive[] archs = { hourArchive, dayArchive, null, monthArchive };
             foreach (var arc in archs)
             {
                 if (arc != null)
@@ -631,9 +631,9 @@ namespace Prolog.MdbImport
             }
 
 
-            rDay.Table.BeginLoadData();
-            sDay.Table.BeginLoadData();
-            mDay.Table.BeginLoadData();
+            hourArchive.Table.BeginLoadData();
+            dayArchive.Table.BeginLoadData();
+            monthArchive.Table.BeginLoadData();
 
             for (int i = 0; i < dtData.Rows.Count; i++)
             {
@@ -862,10 +862,10 @@ namespace Prolog.MdbImport
         private void ImportControlArchive(int mdbNodeID, int legacyDevType,
             int mtrId, Meter mtr, ref int recsProcessed)
         {
-            string achiveTable, unitsTable;
-            GetMDBIntervalArchiveName(legacyDevType, 11, out achiveTable, out unitsTable);
+            string archiveTable, unitsTable;
+            GetMDBIntervalArchiveName(legacyDevType, 11, out archiveTable, out unitsTable);
             DataTable dt = new DataTable();
-            OleDbDataAdapter oda = new OleDbDataAdapter("SELECT * from " + achiveTable + " WHERE parent_id=" + mdbNodeID.ToString(), mdbConnection);
+            OleDbDataAdapter oda = new OleDbDataAdapter("SELECT * from " + archiveTable + " WHERE parent_id=" + mdbNodeID.ToString(), mdbConnection);
             oda.Fill(dt);
             //---- исключаем parent_id из таблицы записей ----
             dt.Columns.Remove("PARENT_ID");
@@ -1096,14 +1096,14 @@ namespace Prolog.MdbImport
             }
 
             //--- заполняем ассоциативны словарь соответствия имен каналов/накопителей между старой и новой схемами
-            DbField[] tl = mtr.GetStorageColumns(MtrDataType.Totals);
+            DbField[] storageColumns = mtr.GetStorageColumns(MtrDataType.Totals);
             DbField[] fldMap = new DbField[dt.Columns.Count];
 
             // Column 0 is the time. Every other column must map to a storage field, or the totals
             // import throws. fldMap[0] stays null and is never read.
             for (int col = 1; col < dt.Columns.Count; col++)
             {
-                int tag, ch = -1;
+                int ord, ch = -1;
                 DataColumn c = dt.Columns[col];
                 if (mtr is Galsanor6)
                 {
@@ -1113,15 +1113,15 @@ namespace Prolog.MdbImport
                     string[] parts = c.ColumnName.Split(new char[] { 'т', 'п' });
                     if (parts.Length > 1)
                     {
-                        tag = Convert.ToInt32(parts[0]);
+                        ord = Convert.ToInt32(parts[0]);
                         ch = Convert.ToInt32(parts[1]);
-                        fldMap[col] = tl.FirstOrDefault(x => (x.Channel.No == ch) && (x.Ordinal == tag));
+                        fldMap[col] = storageColumns.FirstOrDefault(x => (x.Channel.No == ch) && (x.Ordinal == ord));
                     }
                 }
                 else if (mtr is Galsanor4)
                 {
                     string latName = Conversions.RusStringToStableAlphabet(c.ColumnName);
-                    fldMap[col] = tl.FirstOrDefault(x => (Conversions.RusStringToStableAlphabet(x.FieldName) == latName));
+                    fldMap[col] = storageColumns.FirstOrDefault(x => (Conversions.RusStringToStableAlphabet(x.FieldName) == latName));
                 }
                 if (fldMap[col] == null)
                 {
@@ -1198,11 +1198,11 @@ namespace Prolog.MdbImport
         /// </summary>
         private void UpdateMeterFromParameters(PrologContext ef, int mdbNodeID, int legacyDevType, DbServices.Node nr, Meter mtr)
         {
-            string nodesTable, unitsTable;
+            string paramTable, unitsTable;
             DateTime t;
-            GetMDBIntervalArchiveName(legacyDevType, 7, out nodesTable, out unitsTable);
+            GetMDBIntervalArchiveName(legacyDevType, 7, out paramTable, out unitsTable);
 
-            OleDbCommand cmd = new OleDbCommand(string.Format("SELECT TOP 1 * FROM {0} WHERE parent_id={1} ORDER BY Время DESC", nodesTable, mdbNodeID.ToString()), mdbConnection);
+            OleDbCommand cmd = new OleDbCommand(string.Format("SELECT TOP 1 * FROM {0} WHERE parent_id={1} ORDER BY Время DESC", paramTable, mdbNodeID.ToString()), mdbConnection);
             OleDbDataReader rdrParams = cmd.ExecuteReader();
 
             if (rdrParams.Read())
@@ -1778,22 +1778,22 @@ namespace Prolog.MdbImport
         /// Tries the name, then name_1, name_2 and so on, comparing without case, with one query
         /// per try. If "Boiler" and "Boiler_1" exist, "Boiler_2" is returned.
         /// </summary>
-        private string CheckGenerateUniqueNodeName(PrologContext ef, string NodeName)
+        private string CheckGenerateUniqueNodeName(PrologContext ef, string nodeName)
         {
             bool exists;
             var j = 0;
-            string unm;
+            string uniqueName;
             do
             {
-                unm = NodeName;
+                uniqueName = nodeName;
                 if (j > 0)
                 {
-                    unm += "_" + j.ToString();
+                    uniqueName += "_" + j.ToString();
                 }
-                exists = ef.Nodes.SingleOrDefault(x => x.name.Equals(unm, StringComparison.OrdinalIgnoreCase)) != null;
+                exists = ef.Nodes.SingleOrDefault(x => x.name.Equals(uniqueName, StringComparison.OrdinalIgnoreCase)) != null;
                 j++;
             } while (exists);
-            return unm;
+            return uniqueName;
         }
 
 
@@ -1814,18 +1814,18 @@ namespace Prolog.MdbImport
         /// with its archives, totals and parameters. The connection and the context are released on
         /// every path, including the early return for an old version.
         /// </summary>
-        public void Import(string LegacyMdbPath, DbService dbs, CancellationToken cnct)
+        public void Import(string legacyMdbPath, DbService dbs, CancellationToken cancellationToken)
         {
             this.dbs = dbs;
             
             PrologContext ef = new DbServices.PrologContext();
 
-            legacyMdbFile = LegacyMdbPath;
+            legacyMdbFile = legacyMdbPath;
             mdbConnection = new OleDbConnection("Provider = Microsoft.Jet.OLEDB.4.0; Data Source = \"" + legacyMdbFile + "\";");
             try
             {
                 mdbConnection.Open();
-                cancellationToken = cnct;
+                this.cancellationToken = cancellationToken;
 
                 logger.Info("импорт базы данных " + legacyMdbFile);
 
@@ -1916,35 +1916,35 @@ namespace Prolog.MdbImport
 
                         if (n == null)
                         {
-                            var un = CheckGenerateUniqueNodeName(ef, name);
+                            var uniqueName = CheckGenerateUniqueNodeName(ef, name);
                             n = DbServices.Node.Create(mtr);
                             n.mtrId = devID;
-                            n.name = un;
+                            n.name = uniqueName;
 
                             int nz = n.id;
 
-                            object xx = rdrN["ТипСвязи"];
-                            if ((xx != null) && (xx != DBNull.Value))
+                            object legacyConnType = rdrN["ТипСвязи"];
+                            if ((legacyConnType != null) && (legacyConnType != DBNull.Value))
                             {
-                                ConnectionType ct = CodeToConnectionType((byte)xx);
+                                ConnectionType connType = CodeToConnectionType((byte)legacyConnType);
                                 string sAddr = Convert.ToString(rdrN["АдресСоединения"]);
-                                if ((ct != ConnectionType.Offline) && (!string.IsNullOrEmpty(sAddr)))
+                                if ((connType != ConnectionType.Offline) && (!string.IsNullOrEmpty(sAddr)))
                                 {
                                     // The radius address is rewritten the same way as in
                                     // ImportConnections, so the bus search compares strings of the
                                     // same form.
-                                    if (ct == ConnectionType.Radius)
+                                    if (connType == ConnectionType.Radius)
                                     {
                                         UInt16 port;
-                                        string sPort;
+                                        string host;
                                         string user;
                                         string pass;
                                         string ado;
                                         int channel;
-                                        SplitRadiusAddrOld(sAddr, out sPort, out port, out user, out pass, out ado, out channel);
-                                        sAddr = RadiusConnection.CombineAddr(sPort, port, user, ado, channel);
+                                        SplitRadiusAddrOld(sAddr, out host, out port, out user, out pass, out ado, out channel);
+                                        sAddr = RadiusConnection.CombineAddr(host, port, user, ado, channel);
                                     }
-                                    string connTypeStr = ct.ToString();
+                                    string connTypeStr = connType.ToString();
                                     Bus bus = ef.Buses.SingleOrDefault(x => (x.proto == mtr.BusType && x.connType == connTypeStr && x.address == sAddr));
                                     // If no bus is found, the node stays unconnected and gets no
                                     // daily poll interval below.
@@ -1956,8 +1956,8 @@ namespace Prolog.MdbImport
                             }
 
 
-                            string abr = nullStr(rdrN["Abonents.Название"]);
-                            if (string.IsNullOrEmpty(abr))
+                            string abonentName = nullStr(rdrN["Abonents.Название"]);
+                            if (string.IsNullOrEmpty(abonentName))
                             {
                                 logger.Warn("отсутствует название абонента");
                                 // A node without a client name goes to the default new-nodes
@@ -1968,7 +1968,7 @@ namespace Prolog.MdbImport
                             }
                             else
                             {
-                                n.clientId = abonents[abr].id;
+                                n.clientId = abonents[abonentName].id;
                                 n.Client = ef.Clients.Find(n.clientId);
                             }
 
@@ -2033,7 +2033,7 @@ namespace Prolog.MdbImport
                             {
                                 var r = e.EntityValidationErrors.First();
                                 // The node is not saved, so nothing can be imported into it.
-                                logger.Error("узел '{0}' не сохранён: {1}", un, string.Join("; ", r.ValidationErrors.Select(x => x.ErrorMessage)));
+                                logger.Error("узел '{0}' не сохранён: {1}", uniqueName, string.Join("; ", r.ValidationErrors.Select(x => x.ErrorMessage)));
                                 ef.Entry(n).State = System.Data.Entity.EntityState.Detached;
                                 continue;
                             }
