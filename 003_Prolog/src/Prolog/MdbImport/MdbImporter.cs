@@ -1921,8 +1921,6 @@ namespace Prolog.MdbImport
                             n.mtrId = devID;
                             n.name = uniqueName;
 
-                            int nz = n.id;
-
                             object legacyConnType = rdrN["ТипСвязи"];
                             if ((legacyConnType != null) && (legacyConnType != DBNull.Value))
                             {
@@ -2017,7 +2015,7 @@ namespace Prolog.MdbImport
                             // The comment is cut to 4095 characters.
                             if ((n.comment != null) && (n.comment.Length > 4095))
                             {
-                                n.comment = n.comment.ToString().Substring(0, 4095);
+                                n.comment = n.comment.Substring(0, 4095);
                             }
                             if (n.busId != null)
                             {
