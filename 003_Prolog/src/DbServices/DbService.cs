@@ -948,7 +948,7 @@ CREATE TABLE CommLog (
             for (int i = 1; i < ar.Table.Columns.Count; i++)
             {
                 var srcCol = ar.Table.Columns[i];
-                var manDataTag = (DbField)(dbFields[i] = new DbField((Tag)ar.Fields[i]));
+                var manDataTag = dbFields[i] = new DbField(ar.Fields[i]);
                 var colName = srcCol.ColumnName;
                 if (meter is Galsanor6)
                 {
