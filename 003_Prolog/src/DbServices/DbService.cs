@@ -948,11 +948,11 @@ CREATE TABLE CommLog (
             for (int i = 1; i < ar.Table.Columns.Count; i++)
             {
                 var srcCol = ar.Table.Columns[i];
-                var manDataTag = dbFields[i] = new DbField(ar.Fields[i]);
+                var dbField = dbFields[i] = new DbField(ar.Fields[i]);
                 var colName = srcCol.ColumnName;
                 if (meter is Galsanor6)
                 {
-                    colName = manDataTag.FieldName;
+                    colName = dbField.FieldName;
                 }
                 if (ar.Meter == Meter.SPE542 || ar.Meter == Meter.SPE543)
                 {
@@ -978,10 +978,10 @@ CREATE TABLE CommLog (
                     throw new Exception("column " + colName + " not found");
                 sqlData.Columns[srcColToDstColIdx[i]].ExtendedProperties[EXP_DBFIELD] =
                     srcCol.ExtendedProperties[EXP_DBFIELD];
-                if (manDataTag.DbType != null && manDataTag.DbType.StartsWith("binary(", StringComparison.OrdinalIgnoreCase))
+                if (dbField.DbType != null && dbField.DbType.StartsWith("binary(", StringComparison.OrdinalIgnoreCase))
                 {
                     // Reads N from "binary(N)". For "binary(8)" Substring(7, 9 - 8) gives "8".
-                    var binLen = Convert.ToInt32(manDataTag.DbType.Substring(7, manDataTag.DbType.Length - 8));
+                    var binLen = Convert.ToInt32(dbField.DbType.Substring(7, dbField.DbType.Length - 8));
                     sqlData.Columns[srcColToDstColIdx[i]].ExtendedProperties[EXP_BINLENGTH_KEY] = binLen;
                 }
             }
