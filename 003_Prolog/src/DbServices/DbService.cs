@@ -234,12 +234,12 @@ CREATE TABLE CommLog (
             {
                 using (var ef = new PrologContext())
                 {
-                    string sct = connType.ToString();
+                    string connTypeStr = connType.ToString();
                     // Case-insensitive match on connection type and address.
                     return ef.Buses
                         .AsNoTracking()
                         .Any(x =>
-                            x.connType.Equals(sct, StringComparison.OrdinalIgnoreCase) &&
+                            x.connType.Equals(connTypeStr, StringComparison.OrdinalIgnoreCase) &&
                             x.address.Equals(destAddr, StringComparison.OrdinalIgnoreCase));
 
                 }
@@ -389,8 +389,8 @@ CREATE TABLE CommLog (
             var tableName = makeTableName(m, ar);
             var colInfo = new List<ColumnInfo>();
             colInfo.AddRange(getArchiveKeyColumns());
-            DbField[] ctr = m.GetStorageColumns(ar);
-            foreach (DbField dbField in ctr)
+            DbField[] storageColumns = m.GetStorageColumns(ar);
+            foreach (DbField dbField in storageColumns)
             {
                 colInfo.Add(new ColumnInfo() { name = dbField.FieldName, dataType = dbField.DbType, nullable = true });
             }
@@ -536,7 +536,7 @@ CREATE TABLE CommLog (
                         .Select(x => x.id).ToList();
 
                     var sc = "DELETE FROM CommLog WHERE nodeId NOT IN (" + Conversions.ArrayToString(storedNodeIds, ",") + ");";
-                    new SQLiteCommand(sc.ToString(), commLogDbConnection).ExecuteNonQuery();
+                    new SQLiteCommand(sc, commLogDbConnection).ExecuteNonQuery();
                 }
             }
             catch(Exception ex)
@@ -587,12 +587,12 @@ CREATE TABLE CommLog (
                 foreach (var mt in supportedMeterTypes)
                     foreach (MtrDataType dt in metersDataTypes)
                     {
-                        var TableName = makeTableName(mt, dt);
+                        var tableName = makeTableName(mt, dt);
                         var existsCmd = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type = 'table' AND name = @name;", dbConnection);
-                        existsCmd.Parameters.AddWithValue("@name", TableName);
+                        existsCmd.Parameters.AddWithValue("@name", tableName);
                         object res = existsCmd.ExecuteScalar();
                         if (res != null && res != DBNull.Value)
-                            new SQLiteCommand("DROP TABLE " + TableName, dbConnection)
+                            new SQLiteCommand("DROP TABLE " + tableName, dbConnection)
                             .ExecuteNonQuery();
                     }
                 // CommandTimeout 0 means no time limit.
@@ -602,11 +602,11 @@ CREATE TABLE CommLog (
             }
         }
 
-        private void setParamsSize(SQLiteCommand SQLiteCommand, DataTable dataTable)
+        private void setParamsSize(SQLiteCommand command, DataTable dataTable)
         {
-            for (int i = 0; i < SQLiteCommand.Parameters.Count; i++)
+            for (int i = 0; i < command.Parameters.Count; i++)
             {
-                var p = SQLiteCommand.Parameters[i];
+                var p = command.Parameters[i];
                 if (p.DbType == DbType.AnsiStringFixedLength || p.DbType == DbType.AnsiString)
                     p.Size = 256;
                 else if (p.DbType == DbType.Binary)
@@ -736,7 +736,7 @@ CREATE TABLE CommLog (
             setCmd.ExecuteNonQuery();
         }
 
-        public void UpdateRecordByID(string TableName, object id, Dictionary<string, object> changes, SQLiteTransaction transaction)
+        public void UpdateRecordByID(string tableName, object id, Dictionary<string, object> changes, SQLiteTransaction transaction)
         {
             lock (dbsLock)
             {
@@ -757,7 +757,7 @@ CREATE TABLE CommLog (
 
                 // changes must not be empty, or this Remove throws.
                 sql.Remove(sql.Length - 1, 1);
-                cmd.CommandText = String.Format("UPDATE " + TableName + " SET {0} WHERE id=@IdParam", sql.ToString());
+                cmd.CommandText = String.Format("UPDATE " + tableName + " SET {0} WHERE id=@IdParam", sql.ToString());
                 cmd.Parameters.AddWithValue("@IdParam", id);
                 cmd.ExecuteNonQuery();
             }
@@ -860,12 +860,12 @@ CREATE TABLE CommLog (
         /// <summary>
         /// Maps a channel into one cluster: "G17" with 16 gives "G01", and "G32" gives "G16".
         /// </summary>
-        private string colNumMod(string colName, int MaxCh)
+        private string colNumMod(string colName, int maxCh)
         {
             string head;
             int chNo;
             splitX6ColumnName(colName, out head, out chNo);
-            return head + (((chNo - 1) % MaxCh) + 1).ToString("00");
+            return head + (((chNo - 1) % maxCh) + 1).ToString("00");
         }
 
         private static object meterValueToDbType(object value, Type destType, int binLength)
@@ -948,11 +948,11 @@ CREATE TABLE CommLog (
             for (int i = 1; i < ar.Table.Columns.Count; i++)
             {
                 var srcCol = ar.Table.Columns[i];
-                var manDataTag = (DbField)(dbFields[i] = new DbField((Tag)ar.Fields[i]));
+                var dbField = dbFields[i] = new DbField(ar.Fields[i]);
                 var colName = srcCol.ColumnName;
                 if (meter is Galsanor6)
                 {
-                    colName = manDataTag.FieldName;
+                    colName = dbField.FieldName;
                 }
                 if (ar.Meter == Meter.SPE542 || ar.Meter == Meter.SPE543)
                 {
@@ -972,23 +972,23 @@ CREATE TABLE CommLog (
                         colName = colNumMod(colName, 4);
                     }
                 }
-                var sn = colName.RusStringToStableAlphabet();
+                var stableName = colName.RusStringToStableAlphabet();
                 // Any source field without a storage column aborts the whole archive.
-                if (!dstCols.TryGetValue(sn, out srcColToDstColIdx[i]))
+                if (!dstCols.TryGetValue(stableName, out srcColToDstColIdx[i]))
                     throw new Exception("column " + colName + " not found");
                 sqlData.Columns[srcColToDstColIdx[i]].ExtendedProperties[EXP_DBFIELD] =
                     srcCol.ExtendedProperties[EXP_DBFIELD];
-                if (manDataTag.DbType != null && manDataTag.DbType.StartsWith("binary(", StringComparison.OrdinalIgnoreCase))
+                if (dbField.DbType != null && dbField.DbType.StartsWith("binary(", StringComparison.OrdinalIgnoreCase))
                 {
                     // Reads N from "binary(N)". For "binary(8)" Substring(7, 9 - 8) gives "8".
-                    var binLen = Convert.ToInt32(manDataTag.DbType.Substring(7, manDataTag.DbType.Length - 8));
+                    var binLen = Convert.ToInt32(dbField.DbType.Substring(7, dbField.DbType.Length - 8));
                     sqlData.Columns[srcColToDstColIdx[i]].ExtendedProperties[EXP_BINLENGTH_KEY] = binLen;
                 }
             }
             // expand channels for х6
             var maxOffset = destRowIdx.Max();
             var chIdx = sqlData.Columns.IndexOf("ci");
-            var ard = MtrDataType.FromMeterArchiveType(ar.ArchiveType).Code;
+            var arCode = MtrDataType.FromMeterArchiveType(ar.ArchiveType).Code;
             // Each source row becomes maxOffset+1 storage rows. destRowIdx[0] is never set, so it
             // stays 0, and meters that are not clustered get exactly one storage row per source
             // row.
@@ -996,17 +996,17 @@ CREATE TABLE CommLog (
             {
                 var row = ar.Table.Rows[i];
                 var archiveRows = new List<DataRow>(maxOffset + 1);
-                for (int orf = 0; orf <= maxOffset; orf++)
+                for (int rowOffset = 0; rowOffset <= maxOffset; rowOffset++)
                 {
                     var aRow = sqlData.NewRow();
                     aRow.BeginEdit();
                     // Positions 0..2 assume the table starts with nodeId, ar, tm in the order
                     // given by getArchiveKeyColumns.
                     aRow[0] = meterId;
-                    aRow[1] = ard;
+                    aRow[1] = arCode;
                     aRow[2] = (DateTime)row[0];
                     if (chIdx >= 0)
-                        aRow[chIdx] = orf;
+                        aRow[chIdx] = rowOffset;
                     archiveRows.Add(aRow);
                 }
                 for (int srcCol = 1; srcCol < ar.Table.Columns.Count; srcCol++)
@@ -1153,26 +1153,26 @@ CREATE TABLE CommLog (
         /// <summary>
         /// Searches for a snapshot in the DB records having same hash (HASH and MHASH fields)
         /// </summary>
-        /// <param name="mtrType"></param>
+        /// <param name="meter"></param>
         /// <param name="mtrId"></param>
         /// <param name="mtrDbHash"></param>
         /// <param name="nodeId">is -1 if node does not exist in the DB</param>
         /// <param name="foundDbTimestamp">null if node or snapshot is not found</param>
-        public void FindParamsByMHash(Meter mtrType, string mtrId, string mtrDbHash, 
+        public void FindParamsByMHash(Meter meter, string mtrId, string mtrDbHash, 
             out int nodeId, 
             out DateTime? foundDbTimestamp)
         {
            
             nodeId = -1;
             foundDbTimestamp = null;
-            string tmtr;
+            string mtrTypeName;
             using (var ef = new PrologContext())
             {
-                tmtr = mtrType.GetType().Name;
+                mtrTypeName = meter.GetType().Name;
                 // SingleOrDefault throws if more than one node has this meter type and id.
                 var n = ef.Nodes
                     .AsNoTracking()
-                    .SingleOrDefault(x => x.mtrType == tmtr && x.mtrId == mtrId);
+                    .SingleOrDefault(x => x.mtrType == mtrTypeName && x.mtrId == mtrId);
                 if (n != null)
                 {
                     nodeId = n.id;
@@ -1181,7 +1181,7 @@ CREATE TABLE CommLog (
             
             if (nodeId >= 0)
             {
-                var tableName = makeTableName(mtrType, MtrDataType.Params);
+                var tableName = makeTableName(meter, MtrDataType.Params);
                 var hashCmd =
                     new SQLiteCommand(
                         "SELECT DISTINCT tm FROM " + tableName + " WHERE nodeId=@nid AND [mHash]=@mhash LIMIT 1",
@@ -1212,13 +1212,13 @@ CREATE TABLE CommLog (
                 // Holds the latest timestamp in the archive. Max over objects returns null for an
                 // empty table, so column descriptions are updated only when at least one record
                 // exists.
-                var minColTm = iar.Table.AsEnumerable().Max(x => x[0]);
-                if (minColTm != null)
+                var lastRecordTm = iar.Table.AsEnumerable().Max(x => x[0]);
+                if (lastRecordTm != null)
                 {
                     var tags = iar.Fields.Where(x => x != null).ToArray();
                     var colDescriptions = tags.Select(x => x.Caption).ToArray();
-                    var timestamp = (DateTime)minColTm;
-                    UpdateColumnDescriptions(nodeId, MtrDataType.FromMeterArchiveType(iar.ArchiveType), tags.ToArray(), colDescriptions, timestamp);
+                    var timestamp = (DateTime)lastRecordTm;
+                    UpdateColumnDescriptions(nodeId, MtrDataType.FromMeterArchiveType(iar.ArchiveType), tags, colDescriptions, timestamp);
                 }
                 if (dt.Rows.Count == 0)
                     return;
@@ -1305,12 +1305,12 @@ CREATE TABLE CommLog (
             svcTable.Columns.Add("event", typeof (string));
             svcTable.Columns.Add("info", typeof(string));
             svcTable.BeginLoadData();
-            var art = MtrDataType.FromMeterArchiveType(svcArchive.ArchiveType).Code;
+            var arCode = MtrDataType.FromMeterArchiveType(svcArchive.ArchiveType).Code;
             // One array is reused for every record; DataRowCollection.Add copies its values into a
             // new row.
             var row = new object[6];
             row[0] = nodeId;
-            row[1] = art;
+            row[1] = arCode;
             foreach (ServiceRecord r in svcArchive.Records)
             {
                 row[2] = r.tm;
@@ -1332,7 +1332,7 @@ CREATE TABLE CommLog (
 
             var bcpCmd = new SQLiteCommand("INSERT INTO Events VALUES (@nid,@ar,@tm,@idx,@evt,@info);", dbConnection, tr);
             bcpCmd.Parameters.AddWithValue("@nid", nodeId);
-            bcpCmd.Parameters.AddWithValue("@ar", art);
+            bcpCmd.Parameters.AddWithValue("@ar", arCode);
             bcpCmd.Parameters.Add("@tm", DbType.DateTime);
             bcpCmd.Parameters.Add("@idx", DbType.Int16);
             bcpCmd.Parameters.Add("@evt", DbType.String);
@@ -1391,9 +1391,9 @@ CREATE TABLE CommLog (
                 dr.Row[idxCol] = i;
                 string eventMessage = Convert.ToString(dr.Row[eventCol]);
                 // Event text is cut to 256 characters.
-                if (eventMessage.Length > 256)
+                if (eventMessage.Length > Event.MAX_LENGTH)
                 {
-                    dr.Row[eventCol] = eventMessage.Substring(0, 256);
+                    dr.Row[eventCol] = eventMessage.Substring(0, Event.MAX_LENGTH);
                 }
             }
 
@@ -1437,10 +1437,10 @@ CREATE TABLE CommLog (
 
         #region select data
 
-        private HashSet<string> getFields(string TableName)
+        private HashSet<string> getFields(string tableName)
         {
             var cmd = new SQLiteCommand(
-                String.Format("SELECT name FROM sys.columns WHERE object_id=OBJECT_ID('{0}')", TableName), dbConnection);
+                String.Format("SELECT name FROM sys.columns WHERE object_id=OBJECT_ID('{0}')", tableName), dbConnection);
             var rd = cmd.ExecuteReader();
             var hs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             while (rd.Read())
@@ -1540,13 +1540,13 @@ CREATE TABLE CommLog (
             using (var ef = new PrologContext())
             {
 
-                var capd =
+                var storedColumns =
                     ef.Columns
                     .AsNoTracking()
                     .Where(x => x.nodeId == nodeId && x.ar == archiveType.Code).ToList();
                 foreach (DataColumn dc in data.Columns)
                 {
-                    Column sqlCol = capd.FirstOrDefault(x => x.fieldName == dc.ColumnName);
+                    Column sqlCol = storedColumns.FirstOrDefault(x => x.fieldName == dc.ColumnName);
                     if (sqlCol != null)
                     {
                         dc.ExtendedProperties[EXP_CAPTION] = sqlCol.caption;
@@ -1619,15 +1619,15 @@ CREATE TABLE CommLog (
             var calculatedFields = mtr4L.GetCalculatedFields();
             foreach (var calcField in calculatedFields)
             {
-                var InsertAfterIndex = table.Columns.IndexOf(calcField.insertAfter);
-                if (InsertAfterIndex < 0)
+                var insertAfterIndex = table.Columns.IndexOf(calcField.insertAfter);
+                if (insertAfterIndex < 0)
                     throw new Exception("cant insert calculated field");
                 var calculatedDbField = new CalculatedDbField(calcField);
                 var newCol = table.Columns.Add(calculatedDbField.FieldName, calcField.ElementType, calcField.expression);
                 newCol.ExtendedProperties.Add(EXP_DBFIELD, calculatedDbField);
                 newCol.ExtendedProperties.Add(EXP_EU, calculatedDbField.EU);
                 // Each calculated column is placed right after its anchor column.
-                newCol.SetOrdinal(InsertAfterIndex + 1);
+                newCol.SetOrdinal(insertAfterIndex + 1);
             }
         }
 
@@ -1635,17 +1635,17 @@ CREATE TABLE CommLog (
         /// Turns clustered SPE rows (one per tm and ci) back into one row per tm holding every
         /// channel and group.
         /// </summary>
-        private DataTable expandClusteredData(Meter m, MtrDataType ddt, DataTable data)
+        private DataTable expandClusteredData(Meter m, MtrDataType archiveType, DataTable data)
         {
             var newDt = new DataTable(data.TableName);
             var tmCol = newDt.Columns.Add("tm", typeof(DateTime));
             newDt.BeginLoadData();
             var intvFieldDefs = m.ArchiveFields
-                .Where(x => x.ArchiveType == ddt.MtrArchiveType &&
+                .Where(x => x.ArchiveType == archiveType.MtrArchiveType &&
                     x.ChannelDef.Kind == ChannelKind.Channel)
                 .ToArray();
             var x6IntvFieldDefs = m.ArchiveFields
-                .Where(x => x.ArchiveType == ddt.MtrArchiveType &&
+                .Where(x => x.ArchiveType == archiveType.MtrArchiveType &&
                     x.ChannelDef.Kind == ChannelKind.Group)
                 .ToArray();
             var maxGroupIdx = (m.MaxChannels / 16);
@@ -1877,14 +1877,14 @@ CREATE TABLE CommLog (
             c.Parameters.AddWithValue("@tm", bd.Timestamp);
             c.Parameters.AddWithValue("@hash", bd.CalcHash());
             c.Parameters.AddWithValue("@mHash", bd.MHash);
-            var allBdFields = ((IEnumerable<DataTag>) bd).ToArray();
+            var allBdFields = bd.ToArray();
             for (int i = 0; i < allBdFields.Length; i++)
             {
                 var pname = "@p" + i;
                 sb.AppendFormat(pname + ",");
-                var valeu = MtrParamsSnapshot.CombineValEU(allBdFields[i]);
+                var valEu = MtrParamsSnapshot.CombineValEU(allBdFields[i]);
                 // An empty combined value-with-unit is stored as NULL.
-                c.Parameters.AddWithValue(pname, !String.IsNullOrEmpty(valeu) ? valeu : (object)DBNull.Value);
+                c.Parameters.AddWithValue(pname, !String.IsNullOrEmpty(valEu) ? valEu : (object)DBNull.Value);
             }
 
             sb.Remove(sb.Length -1, 1);
@@ -1966,7 +1966,7 @@ CREATE TABLE CommLog (
         {
             lock (dbsLock)
             {
-                var cmd = new SQLiteCommand(String.Format("INSERT INTO Client (cName) VALUES (@cltName)"), dbConnection);
+                var cmd = new SQLiteCommand("INSERT INTO Client (cName) VALUES (@cltName)", dbConnection);
                 // Names are stored trimmed.
                 cmd.Parameters.AddWithValue("@cltName", clientName.Trim());
                 cmd.ExecuteScalar();
@@ -1976,34 +1976,34 @@ CREATE TABLE CommLog (
         public DataTable GetClientInfo(int clientId, out Dictionary<string, string> userProps)
         {
             userProps = null;
-            var truDT = 
+            var clientTable = 
             selectUniqueRow("SELECT * from Client WHERE id=@clid",
             new[] {  new SQLiteParameter("@clid", clientId) }
             );
-            truDT.TableName = "ClientInfo";
+            clientTable.TableName = "ClientInfo";
             // userProps stays null when no client matched.
-            if (truDT.Rows.Count == 1)
+            if (clientTable.Rows.Count == 1)
             {
-                userProps = GetCustomProps("client", (int)truDT.Rows[0]["id"]);
+                userProps = GetCustomProps("client", (int)clientTable.Rows[0]["id"]);
             }
 
-            return truDT;
+            return clientTable;
         }
         
         public DataTable GetClientInfoByName(string clientName, out Dictionary<string, string> userProps)
         {
             userProps = null;
-            var truDT =
+            var clientTable =
                     selectUniqueRow("SELECT * from Client WHERE name=@name",
                     new[] {  new SQLiteParameter("@name", clientName) }
                     );
-            truDT.TableName = "ClientInfo";
-            if (truDT.Rows.Count == 1)
+            clientTable.TableName = "ClientInfo";
+            if (clientTable.Rows.Count == 1)
             {
-                userProps = GetCustomProps("client", (int)truDT.Rows[0]["id"]);
+                userProps = GetCustomProps("client", (int)clientTable.Rows[0]["id"]);
             }
 
-            return truDT;
+            return clientTable;
         }
 
         
@@ -2055,7 +2055,7 @@ CREATE TABLE CommLog (
                 // Ordered by objId so each node is looked up once.
                 cmd = new SQLiteCommand("SELECT * FROM NodeProperty ORDER BY objId", dbConnection);
                 rd = cmd.ExecuteReader();
-                DataRow m = null;
+                DataRow nodeRow = null;
                 int lastId = -1;
                 while (rd.Read())
                 {
@@ -2065,14 +2065,14 @@ CREATE TABLE CommLog (
 
                     if (objId != lastId)
                     {
-                        m = dt.Rows.Find(objId);
+                        nodeRow = dt.Rows.Find(objId);
                     }
 
                     // Values for nodes not in the table are ignored.
-                    if (m != null)
+                    if (nodeRow != null)
                     {
                         lastId = objId;
-                        m[colName] = val;
+                        nodeRow[colName] = val;
                     }
                 }
 
@@ -2090,10 +2090,10 @@ CREATE TABLE CommLog (
         public DataTable SelectClientsA()
         {
             var cpd = new HashSet<string>();
-            var SQLiteCommand = new SQLiteCommand("SELECT * FROM Properties WHERE objType='client'", dbConnection);
+            var cmd = new SQLiteCommand("SELECT * FROM Properties WHERE objType='client'", dbConnection);
             lock (dbsLock)
             {
-                var rd = SQLiteCommand.ExecuteReader();
+                var rd = cmd.ExecuteReader();
                 while (rd.Read())
                 {
                     cpd.Add(rd["name"].ToString());
@@ -2590,25 +2590,25 @@ CREATE TABLE CommLog (
                 if (versions.Count != 1)
                     throw new Exception("некорректное количество записей версии БД");
                 
-                var cdbv = versions[0].ver;
-                logger.Info($"текущая версия файла БД: {cdbv}, требуемая: {app_DB_version}");
+                var currentDbVer = versions[0].ver;
+                logger.Info($"текущая версия файла БД: {currentDbVer}, требуемая: {app_DB_version}");
 
                 // A file from a newer program version is rejected rather than opened.
-                if (cdbv > app_DB_version)
+                if (currentDbVer > app_DB_version)
                     throw new Exception("Файл базы данных предназначен для более новой версии программы");
 
-                if (cdbv < app_DB_version)
+                if (currentDbVer < app_DB_version)
                 {
                     // Each key is the version that its step reaches, and steps run in ascending
                     // order. A file at version 0 runs step 1, then step 2.
-                    foreach (var updateStep in upgradeScripts.Where(x => x.Key > cdbv).OrderBy(x => x.Key).ToList())
+                    foreach (var updateStep in upgradeScripts.Where(x => x.Key > currentDbVer).OrderBy(x => x.Key).ToList())
                     {
                         var upgrading = updateStep.Value;
                         var trans = dbConnection.BeginTransaction();
                         var reachingVer = updateStep.Key;
                         try
                         {
-                            logger.Trace($"обновление структуры БД: v{cdbv} -> {reachingVer}");
+                            logger.Trace($"обновление структуры БД: v{currentDbVer} -> {reachingVer}");
                             upgrading(trans);
                             // The version is written inside the step's transaction, so a failed
                             // step leaves the file at the last completed version.
@@ -2620,7 +2620,7 @@ CREATE TABLE CommLog (
                         catch (Exception ex)
                         {
                             trans.Rollback();
-                            throw new Exception($"ошибка обновления структуры БД с версии {cdbv} до {reachingVer}", ex);
+                            throw new Exception($"ошибка обновления структуры БД с версии {currentDbVer} до {reachingVer}", ex);
                         }
                     }
                 }
