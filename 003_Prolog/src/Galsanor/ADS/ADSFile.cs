@@ -74,7 +74,7 @@ namespace Galsanor.ADS
                         }
                         else
                         {
-                            ms.Write(RFA, 0, (int)bFile[x + 2]);
+                            ms.Write(RFA, 0, bFile[x + 2]);
                             b = x + 3;
                         }
                         break;
