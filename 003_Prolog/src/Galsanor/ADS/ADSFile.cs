@@ -626,12 +626,12 @@ namespace Galsanor.ADS
         private static Dictionary<ImportantTag, DataTag[]> fillVipTags4(Galsanor4 mtr, DataTag[] parTags)
         {
             var vTags = mtr.GetWellKnownTags();
-            foreach (var xx in vTags.Values)
-                for (int i = 0; i < xx.Length; i++)
+            foreach (var tags in vTags.Values)
+                for (int i = 0; i < tags.Length; i++)
                 {
-                    var tag = xx[i];
-                    var qqTag = parTags.FirstOrDefault(x => x.Channel.No == tag.Channel.No && x.Ordinal == tag.Ordinal);
-                    if (qqTag != null) xx[i].Value = qqTag.Value;
+                    var tag = tags[i];
+                    var parTag = parTags.FirstOrDefault(x => x.Channel.No == tag.Channel.No && x.Ordinal == tag.Ordinal);
+                    if (parTag != null) tags[i].Value = parTag.Value;
                 }
             return vTags;
         }
