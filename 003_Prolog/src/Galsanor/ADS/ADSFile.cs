@@ -817,22 +817,22 @@ namespace Galsanor.ADS
                 dc.ExtendedProperties[Archive.FLD_EXTPROP_KEY] = arFld;
             }
 
-            const int ARCHIVE_LIMIT = 65530;
-            const int RANG_ARCHIVE_LIMIT = 65532;
-            const int DAY_ARCHIVE_LIMIT = 65528;
-            const int MONTH_ARCHIVE_LIMIT = 65534;
+            const int HOUR_ARCHIVE_NO = 65530;
+            const int DAY_ARCHIVE_NO = 65532;
+            const int G_DAY_ARCHIVE_NO = 65528;
+            const int MONTH_ARCHIVE_NO = 65534;
             int N; // число записей задается номером архива
 
             switch (arOrd)
             {
-                case ARCHIVE_LIMIT:
+                case HOUR_ARCHIVE_NO:
                     N = 840; // 30 суток * 28 элементов
                     break;
-                case RANG_ARCHIVE_LIMIT:
+                case DAY_ARCHIVE_NO:
                     N = 90 * 3; // 90 суток
                     break;
-                case DAY_ARCHIVE_LIMIT:
-                case MONTH_ARCHIVE_LIMIT:
+                case G_DAY_ARCHIVE_NO:
+                case MONTH_ARCHIVE_NO:
                     N = 24;
                     break;
                 default:
