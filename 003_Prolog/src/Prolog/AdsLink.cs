@@ -191,7 +191,7 @@ namespace Prolog
 			CheckSumVal -= (byte)p.Func;
 
 			int N = 0;
-			bool two_byte_length = false;
+			bool two_byte_checksum = false;
 
 			// Directory and file replies carry a 3-byte little-endian length that is included in
 			// the checksum. Buf[6] = 0 limits ToInt32 to those 3 bytes.
@@ -201,7 +201,7 @@ namespace Prolog
 				Buf[6] = 0;
 				N = BitConverter.ToInt32(Buf, 3);
 				BytesToRead = N;
-				two_byte_length = true;
+				two_byte_checksum = true;
 
 			} else {
 				// Other replies have a length fixed by opcode. Unknown opcodes fall back to
@@ -212,7 +212,7 @@ namespace Prolog
 						throw new Exception("data length need to be supplied");
 					N = ExpectedDataLength;
 				}
-				two_byte_length = false;
+				two_byte_checksum = false;
 			}
 
 			p.Data = new byte[N];
@@ -233,7 +233,7 @@ namespace Prolog
 			n = 0;
 			// The trailer is 3 bytes after a length-prefixed reply and 2 otherwise. Only the first
 			// one or two bytes are compared.
-			int CsL = two_byte_length ? 3 : 2;
+			int CsL = two_byte_checksum ? 3 : 2;
 
 			while (n < CsL) {
 				n += readPortC(CsBlk, n, CsL - n);
@@ -242,7 +242,7 @@ namespace Prolog
 			LastIOTime = DateTime.Now;
 			Stat.RxPktCount++;
 
-			if (CsBlk[0] != (CheckSumVal & 0xff) || (two_byte_length && (CsBlk[1] != ((CheckSumVal >> 8) & 0xff)))) {
+			if (CsBlk[0] != (CheckSumVal & 0xff) || (two_byte_checksum && (CsBlk[1] != ((CheckSumVal >> 8) & 0xff)))) {
 				Stat.CrcErrors++;
 				throw new Exception("Checksum");
 			}
