@@ -313,9 +313,9 @@ namespace Prolog {
                     if (acc is bool[])
                         accBools = (bool[])acc;
                     else
-                        accBools = new bool[8];
+                        accBools = new bool[X6_ARCH_NS_LEN];
                     string s = Convert.ToString(value).Trim();
-                    for (int i = 0; i < Math.Min(s.Length, 8); i++) {
+                    for (int i = 0; i < Math.Min(s.Length, X6_ARCH_NS_LEN); i++) {
                         if (s[i] == '1') accBools[i] = true;
                     }
                     return accBools;
@@ -352,7 +352,7 @@ namespace Prolog {
             } else if (varType == StdVar.NS && acc is bool[]) {
                 string result = "";
                 var bits = (bool[])acc;
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < X6_ARCH_NS_LEN; i++)
                     result += bits[i] ? "1" : "0";
                 return result;
             }
