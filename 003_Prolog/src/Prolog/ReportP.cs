@@ -368,7 +368,7 @@ namespace Prolog {
         /// <param name="calcAllowed"></param>
         /// <param name="summaryIsFromMeter"></param>
         private void prepareSummary(int? nodeId, DateTime start, DateTime end, bool calcAllowed, out bool summaryIsFromMeter) {
-            DataTable tString = null;
+            DataTable summaryTable = null;
             summaryIsFromMeter = false;
 
             if (dtData == null)
@@ -389,19 +389,19 @@ namespace Prolog {
             #region инициализация работы с итоговой строкой
 
             // The meter's summary is read from the master archive at the end timestamp. Otherwise
-            // tString is an empty copy of dtData's columns.
+            // summaryTable is an empty copy of dtData's columns.
             if (nodeId.HasValue && wholeUnit) {
-                tString = DbServices.DbService.Instance.SelectIntervalData(meter, nodeId.Value,
+                summaryTable = DbServices.DbService.Instance.SelectIntervalData(meter, nodeId.Value,
                                         MtrDataType.FromMeterArchiveType(masterArchiveType), end, end);
-                summaryIsFromMeter = tString.Rows.Count > 0;
+                summaryIsFromMeter = summaryTable.Rows.Count > 0;
             } else {
-                tString = dtData.Clone();
+                summaryTable = dtData.Clone();
             }
             #endregion
 
             // A summary is computed only when no meter row exists and the interval mode is Free.
             // Otherwise "Итог" may stay empty.
-            if (tString.Rows.Count == 0 && calcAllowed) {
+            if (summaryTable.Rows.Count == 0 && calcAllowed) {
                 #region расчёт суммы
                 StdVar[] tComponentType = new StdVar[dtData.Columns.Count];
                 int[] nonNullsCtr = new int[dtData.Columns.Count]; //счётчик ненулевых значений для каждой колонки таблицы, нужен для расчёта среднего значения
@@ -433,12 +433,12 @@ namespace Prolog {
                 }
 
                 //указываем, что итоги рассчитаны программно 
-                tString.Rows.Add(accum);
+                summaryTable.Rows.Add(accum);
                 summaryIsFromMeter = false;
                 #endregion
             }
 
-            updateReportDataSource("Итог", tString);
+            updateReportDataSource("Итог", summaryTable);
         }
 
         #endregion
