@@ -264,8 +264,7 @@ namespace Prolog {
 
             // The data source is named after the detail archive acronym, and templates bind to
             // that name.
-            string name = detailArchiveType.Acronym;
-            updateReportDataSource(name, dtData);
+            updateReportDataSource(detailArchiveType.Acronym, dtData);
         }
 
         #region ------------- вспомогательные функции ------------------
@@ -465,7 +464,6 @@ namespace Prolog {
                 }
 
                 DbServices.Node node = null;
-                DateTime stopwatch_start = DateTime.Now;
                 if (nodeId.HasValue) {
                     // Find returns null for an unknown id, and FullLoad then throws into the catch
                     // below.
