@@ -264,8 +264,7 @@ namespace Prolog {
 
             // The data source is named after the detail archive acronym, and templates bind to
             // that name.
-            string name = detailArchiveType.Acronym;
-            updateReportDataSource(name, dtData);
+            updateReportDataSource(detailArchiveType.Acronym, dtData);
         }
 
         #region ------------- вспомогательные функции ------------------
@@ -313,9 +312,9 @@ namespace Prolog {
                     if (acc is bool[])
                         accBools = (bool[])acc;
                     else
-                        accBools = new bool[8];
+                        accBools = new bool[X6_ARCH_NS_LEN];
                     string s = Convert.ToString(value).Trim();
-                    for (int i = 0; i < Math.Min(s.Length, 8); i++) {
+                    for (int i = 0; i < Math.Min(s.Length, X6_ARCH_NS_LEN); i++) {
                         if (s[i] == '1') accBools[i] = true;
                     }
                     return accBools;
@@ -352,7 +351,7 @@ namespace Prolog {
             } else if (varType == StdVar.NS && acc is bool[]) {
                 string result = "";
                 var bits = (bool[])acc;
-                for (int i = 0; i < 8; i++)
+                for (int i = 0; i < X6_ARCH_NS_LEN; i++)
                     result += bits[i] ? "1" : "0";
                 return result;
             }
@@ -368,7 +367,7 @@ namespace Prolog {
         /// <param name="calcAllowed"></param>
         /// <param name="summaryIsFromMeter"></param>
         private void prepareSummary(int? nodeId, DateTime start, DateTime end, bool calcAllowed, out bool summaryIsFromMeter) {
-            DataTable tString = null;
+            DataTable summaryTable = null;
             summaryIsFromMeter = false;
 
             if (dtData == null)
@@ -389,19 +388,19 @@ namespace Prolog {
             #region инициализация работы с итоговой строкой
 
             // The meter's summary is read from the master archive at the end timestamp. Otherwise
-            // tString is an empty copy of dtData's columns.
+            // summaryTable is an empty copy of dtData's columns.
             if (nodeId.HasValue && wholeUnit) {
-                tString = DbServices.DbService.Instance.SelectIntervalData(meter, nodeId.Value,
+                summaryTable = DbServices.DbService.Instance.SelectIntervalData(meter, nodeId.Value,
                                         MtrDataType.FromMeterArchiveType(masterArchiveType), end, end);
-                summaryIsFromMeter = tString.Rows.Count > 0;
+                summaryIsFromMeter = summaryTable.Rows.Count > 0;
             } else {
-                tString = dtData.Clone();
+                summaryTable = dtData.Clone();
             }
             #endregion
 
             // A summary is computed only when no meter row exists and the interval mode is Free.
             // Otherwise "Итог" may stay empty.
-            if (tString.Rows.Count == 0 && calcAllowed) {
+            if (summaryTable.Rows.Count == 0 && calcAllowed) {
                 #region расчёт суммы
                 StdVar[] tComponentType = new StdVar[dtData.Columns.Count];
                 int[] nonNullsCtr = new int[dtData.Columns.Count]; //счётчик ненулевых значений для каждой колонки таблицы, нужен для расчёта среднего значения
@@ -433,12 +432,12 @@ namespace Prolog {
                 }
 
                 //указываем, что итоги рассчитаны программно 
-                tString.Rows.Add(accum);
+                summaryTable.Rows.Add(accum);
                 summaryIsFromMeter = false;
                 #endregion
             }
 
-            updateReportDataSource("Итог", tString);
+            updateReportDataSource("Итог", summaryTable);
         }
 
         #endregion
@@ -465,7 +464,6 @@ namespace Prolog {
                 }
 
                 DbServices.Node node = null;
-                DateTime stopwatch_start = DateTime.Now;
                 if (nodeId.HasValue) {
                     // Find returns null for an unknown id, and FullLoad then throws into the catch
                     // below.

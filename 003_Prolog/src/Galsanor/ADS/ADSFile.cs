@@ -74,7 +74,7 @@ namespace Galsanor.ADS
                         }
                         else
                         {
-                            ms.Write(RFA, 0, (int)bFile[x + 2]);
+                            ms.Write(RFA, 0, bFile[x + 2]);
                             b = x + 3;
                         }
                         break;
@@ -626,12 +626,12 @@ namespace Galsanor.ADS
         private static Dictionary<ImportantTag, DataTag[]> fillVipTags4(Galsanor4 mtr, DataTag[] parTags)
         {
             var vTags = mtr.GetWellKnownTags();
-            foreach (var xx in vTags.Values)
-                for (int i = 0; i < xx.Length; i++)
+            foreach (var tags in vTags.Values)
+                for (int i = 0; i < tags.Length; i++)
                 {
-                    var tag = xx[i];
-                    var qqTag = parTags.FirstOrDefault(x => x.Channel.No == tag.Channel.No && x.Ordinal == tag.Ordinal);
-                    if (qqTag != null) xx[i].Value = qqTag.Value;
+                    var tag = tags[i];
+                    var parTag = parTags.FirstOrDefault(x => x.Channel.No == tag.Channel.No && x.Ordinal == tag.Ordinal);
+                    if (parTag != null) tags[i].Value = parTag.Value;
                 }
             return vTags;
         }
@@ -817,22 +817,22 @@ namespace Galsanor.ADS
                 dc.ExtendedProperties[Archive.FLD_EXTPROP_KEY] = arFld;
             }
 
-            const int ARCHIVE_LIMIT = 65530;
-            const int RANG_ARCHIVE_LIMIT = 65532;
-            const int DAY_ARCHIVE_LIMIT = 65528;
-            const int MONTH_ARCHIVE_LIMIT = 65534;
+            const int HOUR_ARCHIVE_NO = 65530;
+            const int DAY_ARCHIVE_NO = 65532;
+            const int G_DAY_ARCHIVE_NO = 65528;
+            const int MONTH_ARCHIVE_NO = 65534;
             int N; // число записей задается номером архива
 
             switch (arOrd)
             {
-                case ARCHIVE_LIMIT:
+                case HOUR_ARCHIVE_NO:
                     N = 840; // 30 суток * 28 элементов
                     break;
-                case RANG_ARCHIVE_LIMIT:
+                case DAY_ARCHIVE_NO:
                     N = 90 * 3; // 90 суток
                     break;
-                case DAY_ARCHIVE_LIMIT:
-                case MONTH_ARCHIVE_LIMIT:
+                case G_DAY_ARCHIVE_NO:
+                case MONTH_ARCHIVE_NO:
                     N = 24;
                     break;
                 default:
