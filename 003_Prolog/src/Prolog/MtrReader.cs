@@ -725,7 +725,7 @@ namespace Prolog
         void updateTagList(MtrReadPhase ph, IEnumerable<DataTag> tagList)
         {
             // Tags are requested in batches of 24.
-            int reqTagCount = Math.Min(24, 24);
+            int reqTagCount = 24;
             var nowTags = new List<DataTag>(reqTagCount);
 
             var tgArray = tagList.ToArray();

@@ -276,7 +276,7 @@ namespace Prolog.Monitor
             {
                 // Backoff doubles on each failed connect: 2, 4, 8 … 256 s, then 512 is capped to
                 // 300 s. A successful connect resets it to zero.
-                connDelay = connDelay == 0 ? 2 : connDelay *= 2;
+                connDelay = connDelay == 0 ? 2 : connDelay * 2;
                 if (connDelay > MAX_CONN_DELAY) connDelay = MAX_CONN_DELAY;
                 connectionDelayedTill = DateTime.Now.AddSeconds(connDelay);
             }
