@@ -11,7 +11,7 @@ using Galsanor.Meters;
 namespace Prolog
 {
     /// <summary>
-    /// The members of the connection page that the designer and NodeEditForm.2.cs call, as
+    /// The members of the connection page that the designer and NodeEditForm.Pages.cs call, as
     /// ConnEditor has them.
     /// </summary>
     public partial class NodeEditForm : XtraForm
