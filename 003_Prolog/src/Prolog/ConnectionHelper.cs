@@ -14,9 +14,9 @@ namespace Prolog
         /// ИП: TCP/UDP - IP:порт; последовательный порт - номер;
         /// Радиус: Актив1:Порт1;Актив2:Порт2;[;Пассив1:Порт1;Пассив2:Порт2] 
         /// </param>
-        public static Connection CreateConnection(ConnectionType сonnType, string address, int timeout, string modemName, BaudRate? baudRate, string radiusPassword)
+        public static Connection CreateConnection(ConnectionType connType, string address, int timeout, string modemName, BaudRate? baudRate, string radiusPassword)
         {
-            switch (сonnType) {
+            switch (connType) {
                 case ConnectionType.Serial:
                     // baudRate must be set for Serial, otherwise .Value throws
                     // InvalidOperationException. Here address is the port name.
@@ -26,20 +26,20 @@ namespace Prolog
                     string[] part = address.Split(':');
                     var ip = part[0];
                     ushort port = Convert.ToUInt16(part[1]);
-                    if (сonnType == ConnectionType.TCP) return new TCPConnection(timeout, ip, port);
+                    if (connType == ConnectionType.TCP) return new TCPConnection(timeout, ip, port);
                     else return new UDPConnection(timeout, ip, port);
                 case ConnectionType.Modem:
                     return new ModemConnection(timeout, modemName, address);
                 case ConnectionType.Radius:
-                    string eip;
-                    ushort eport;
+                    string serverHost;
+                    ushort serverPort;
                     string user;
-                    string realm;
-                    string mip;
-                    int mport;
-                    RadiusConnection.SplitAddr(address, out eip, out eport, out user, out realm, out mip, out mport);
+                    string addrPassword;
+                    string adapterId;
+                    int lineId;
+                    RadiusConnection.SplitAddr(address, out serverHost, out serverPort, out user, out addrPassword, out adapterId, out lineId);
                     // radiusPassword is used only by the relay connection.
-                    return new RadiusWcfConnection(timeout, eip, eport, user, radiusPassword, mip, mport);
+                    return new RadiusWcfConnection(timeout, serverHost, serverPort, user, radiusPassword, adapterId, lineId);
                 default:
                     // Any connection type not listed above throws.
                     throw new NotImplementedException();
