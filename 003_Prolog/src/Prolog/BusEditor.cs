@@ -73,11 +73,11 @@ namespace Prolog
 			} else if (Bus.ConnectionType == ConnectionType.Radius) {
 				string host;
 				ushort port;
-				string login, password, apn;
-				int timeout;
-				RadiusConnection.SplitAddr(Bus.address, out host, out port, out login, out password, out apn, out timeout);
+				string login, password, adapterId;
+				int lineId;
+				RadiusConnection.SplitAddr(Bus.address, out host, out port, out login, out password, out adapterId, out lineId);
 				// The password comes from Bus.password, not from the split address.
-				connEditFrame = new RadiusFrameControl(host, port, login, Bus.password, apn);
+				connEditFrame = new RadiusFrameControl(host, port, login, Bus.password, adapterId);
 			}
 
 			while (connGroupControl.Controls.Count > 0)

@@ -179,8 +179,8 @@ namespace Prolog
                         {
                             string addr, un, pw, adpId;
                             ushort port;
-                            int ver;
-                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(straddr, out addr, out port, out un, out pw, out adpId, out ver);
+                            int lineId;
+                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(straddr, out addr, out port, out un, out pw, out adpId, out lineId);
                             if (!String.IsNullOrEmpty(addr))
                                 radAddresses.Add(addr);
                         }
@@ -255,8 +255,8 @@ namespace Prolog
                         {
                             string addr, un, pw, adpId;
                             ushort port;
-                            int ver;
-                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(address, out addr, out port, out un, out pw, out adpId, out ver);
+                            int lineId;
+                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(address, out addr, out port, out un, out pw, out adpId, out lineId);
                             lookupEditRadAddr.EditValue = addr;
                             numericUpDownRadPort.Value = port;
                             textEditRadUsername.EditValue = un;
@@ -358,7 +358,7 @@ namespace Prolog
                 return null;
 
             string com, addr, un, pw, adpId;
-            int ip;
+            int ipPort;
             ushort port;
 
             switch (connType)
@@ -401,12 +401,12 @@ namespace Prolog
                     if (String.IsNullOrEmpty(addr))
                         return "необходимо указать адрес сервера";
 
-                    ip = Convert.ToUInt16(numericUpDownIPPort.Value);
+                    ipPort = Convert.ToUInt16(numericUpDownIPPort.Value);
                     // Port 0 is rejected as unset.
-                    if (ip <= 0 || ip > 65535)
+                    if (ipPort <= 0 || ipPort > 65535)
                         return "необходимо задать порт сервера";
 
-                    this.address = String.Format("{0}:{1}", addr, ip);
+                    this.address = String.Format("{0}:{1}", addr, ipPort);
                     break;
                 case ConnectionType.Radius:
                     addr = lookupEditRadAddr.Text;

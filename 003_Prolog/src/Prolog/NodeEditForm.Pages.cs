@@ -352,13 +352,13 @@ namespace Prolog
                 {
                     if (ipAddresses == null)
                     {
-                        var address = ef.Buses.Where(x=> x.connType == ConnectionType.TCP.ToString() || x.connType == ConnectionType.UDP.ToString()).Select(x => x.address).ToArray(); ;
+                        var addresses = ef.Buses.Where(x=> x.connType == ConnectionType.TCP.ToString() || x.connType == ConnectionType.UDP.ToString()).Select(x => x.address).ToArray(); ;
                         ipAddresses = new HashSet<string>();
-                        foreach (string i in address)
+                        foreach (string addr in addresses)
                         {
                             // Only the host part before the first ':' is kept, so several ports on
                             // one host give one entry.
-                            var items = i.Split(':');
+                            var items = addr.Split(':');
                             if (items.Length > 0 && !String.IsNullOrEmpty(items[0]))
                                 ipAddresses.Add(items[0]);
                         }
@@ -369,11 +369,11 @@ namespace Prolog
                 {
                     if (radAddresses == null)
                     {
-                        var address = ef.Buses.Where(x => x.connType == ConnectionType.Radius.ToString()).Select(x => x.address).ToArray(); ;
+                        var addresses = ef.Buses.Where(x => x.connType == ConnectionType.Radius.ToString()).Select(x => x.address).ToArray(); ;
                         radAddresses = new HashSet<string>();
-                        foreach (string i in address)
+                        foreach (string addr in addresses)
                         {
-                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(i, out var srv, out var py, out var usr, out var pwd, out var adp, out var timeout);
+                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(addr, out var srv, out var port, out var usr, out var pwd, out var adp, out var lineId);
                             if (!String.IsNullOrEmpty(srv))
                                 radAddresses.Add(srv);
                         }
@@ -453,9 +453,9 @@ namespace Prolog
                     { 
                         try
                         {
-                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(address, out var srv, out var py, out var usr, out var pwd, out var adp, out var timeout);
+                            Galsanor.Comms.Connections.RadiusConnection.SplitAddr(address, out var srv, out var port, out var usr, out var pwd, out var adp, out var lineId);
                             lookupEditRadAddr.EditValue = srv;
-                            numericUpDownRadPort.Value = py;
+                            numericUpDownRadPort.Value = port;
                             textEditRadUsername.EditValue = usr;
                             textEditRadAdapterId.EditValue = adp;
                         }
@@ -557,10 +557,10 @@ namespace Prolog
             switch (connType)
             {
                 case ConnectionType.Serial:
-                    string p = portLookupEdit.Text;
-                    if (String.IsNullOrEmpty(p) || comboBoxBaudRate.SelectedIndex < 0)
+                    string portName = portLookupEdit.Text;
+                    if (String.IsNullOrEmpty(portName) || comboBoxBaudRate.SelectedIndex < 0)
                         return "необходимо выбрать порт и скорость обмена";
-                    address = p;
+                    address = portName;
                     baudRate = (BaudRate)Convert.ToUInt32(comboBoxBaudRate.EditValue);
                     goto case ConnectionType.Offline;
 
@@ -596,12 +596,12 @@ namespace Prolog
                     }
                     // Convert.ToUInt16 throws for values outside 0..65535 instead of returning
                     // them.
-                    var udpPort = Convert.ToUInt16(numericUpDownIPPort.Value);
-                    if (udpPort <= 0 || udpPort > 65535)
+                    var ipPort = Convert.ToUInt16(numericUpDownIPPort.Value);
+                    if (ipPort <= 0 || ipPort > 65535)
                     {
                         return "необходимо задать порт сервера";
                     }
-                    address = $"{ip}:{udpPort}";
+                    address = $"{ip}:{ipPort}";
                     goto case ConnectionType.Offline;
 
                 case ConnectionType.Radius:
@@ -611,8 +611,8 @@ namespace Prolog
                     {
                         return "необходимо указать адрес сервера";
                     }
-                    var py = Convert.ToUInt16(numericUpDownRadPort.Value);
-                    if (py <= 0 || py > 65535)
+                    var port = Convert.ToUInt16(numericUpDownRadPort.Value);
+                    if (port <= 0 || port > 65535)
                     {
                         return "необходимо задать TCP порт сервера";
                     }
@@ -634,7 +634,7 @@ namespace Prolog
 
                     // getCurrentAddress builds the same combined address, with the last argument
                     // taken from the bus type.
-                    address = Galsanor.Comms.Connections.RadiusConnection.CombineAddr(server, py, username, radId, meter.BusType == Galsanor.Meters.BusProtocolType.RSbus ? 1 : 2);
+                    address = Galsanor.Comms.Connections.RadiusConnection.CombineAddr(server, port, username, radId, meter.BusType == Galsanor.Meters.BusProtocolType.RSbus ? 1 : 2);
 
                     password = pwd;
                     goto case ConnectionType.Offline;       
@@ -684,11 +684,11 @@ namespace Prolog
                         {
                             var  nodes =  getBusNodes(selectedBus.id).Where(x=> x.id != node.id).ToArray();
 
-                            var bussyNode = nodes.FirstOrDefault(x => x.mtrNT != null && x.mtrNT.Value == nt.Value);
-                            if (bussyNode != null)
+                            var conflictNode = nodes.FirstOrDefault(x => x.mtrNT != null && x.mtrNT.Value == nt.Value);
+                            if (conflictNode != null)
                             {
                                 // The address is padded to two digits, so 5 shows as "05".
-                                return $"Сетевой адрес прибора {nt.Value:00} не уникален: конфликт с узлом '{bussyNode.name}'. Укажите другой сетевой адрес прибора." ;
+                                return $"Сетевой адрес прибора {nt.Value:00} не уникален: конфликт с узлом '{conflictNode.name}'. Укажите другой сетевой адрес прибора." ;
                             }
 
                             if (localAddr != null)
@@ -696,10 +696,10 @@ namespace Prolog
                                 // The computer address is checked against the meter addresses of
                                 // the other nodes, so a computer address may not equal any meter
                                 // address on the line.
-                                bussyNode = nodes.FirstOrDefault(x => x.mtrNT != null && x.mtrNT.Value == localAddr.Value);
-                                if (bussyNode != null)
+                                conflictNode = nodes.FirstOrDefault(x => x.mtrNT != null && x.mtrNT.Value == localAddr.Value);
+                                if (conflictNode != null)
                                 {
-                                    return $"Сетевой адрес компьютера {localAddr.Value:00} не уникален: конфликт с узлом '{bussyNode.name}'. Укажите другой сетевой адрес компьютера.";
+                                    return $"Сетевой адрес компьютера {localAddr.Value:00} не уникален: конфликт с узлом '{conflictNode.name}'. Укажите другой сетевой адрес компьютера.";
                                 }
                             }
                         }
