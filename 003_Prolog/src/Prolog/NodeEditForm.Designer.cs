@@ -1903,7 +1903,7 @@ namespace Prolog {
             cbPollInterval.Properties.AutoComplete = false;
             cbPollInterval.Properties.Buttons.AddRange(new DevExpress.XtraEditors.Controls.EditorButton[] { new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Combo) });
             cbPollInterval.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            cbPollInterval.Properties.CustomItemDisplayText += new DevExpress.XtraEditors.CustomItemDisplayTextEventHandler(comboBoxEdit1_Properties_CustomItemDisplayText);
+            cbPollInterval.Properties.CustomItemDisplayText += new DevExpress.XtraEditors.CustomItemDisplayTextEventHandler(cbPollInterval_Properties_CustomItemDisplayText);
             cbPollInterval.Size = new System.Drawing.Size(129, 20);
             cbPollInterval.StyleController = layoutControl5;
             cbPollInterval.TabIndex = 37;

@@ -174,8 +174,8 @@ namespace Prolog
             var ed = (SearchLookUpEdit)sender;
             // Galsanor6 meters use SPbus and all others RSbus. Only lines of that protocol are
             // offered.
-            var meterType = node.Meter is Galsanor.Meters.Galsanor6 ? Galsanor.Meters.BusProtocolType.SPbus : Galsanor.Meters.BusProtocolType.RSbus;
-            var proto = meterType.ToString();
+            var busType = node.Meter is Galsanor.Meters.Galsanor6 ? Galsanor.Meters.BusProtocolType.SPbus : Galsanor.Meters.BusProtocolType.RSbus;
+            var proto = busType.ToString();
             var flt = string.Format("[proto] = '{0}'", proto);
             ed.Properties.View.ActiveFilterString = flt;
         }
@@ -245,11 +245,11 @@ namespace Prolog
             // form.
             if (Control.ModifierKeys.HasFlag(Keys.Control) &&
                 Control.ModifierKeys.HasFlag(Keys.Shift) &&
-                !hiddenPollItervalsShown)
+                !hiddenPollIntervalsShown)
             {
                 cbPollInterval.Properties.Items.Clear();
                 cbPollInterval.Properties.Items.AddRange(PollInterval.All.ToArray());
-                hiddenPollItervalsShown = true;
+                hiddenPollIntervalsShown = true;
             }
         }
 

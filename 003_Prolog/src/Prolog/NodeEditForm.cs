@@ -67,7 +67,7 @@ namespace Prolog
         /// <summary>
         /// Static, so it applies to all instances of the form.
         /// </summary>
-        private static bool hiddenPollItervalsShown;
+        private static bool hiddenPollIntervalsShown;
 
         public NodeEditForm(int nodeId)
         {
@@ -100,7 +100,7 @@ namespace Prolog
             // every instance of this form for the life of the process.
             cbPollInterval.Properties.Items.AddRange(
                 PollInterval.All
-                .Where(x => !x.hidden || hiddenPollItervalsShown)
+                .Where(x => !x.hidden || hiddenPollIntervalsShown)
                 .ToArray());
 
             readSetFrame.Meter = this.node.Meter;
@@ -120,8 +120,8 @@ namespace Prolog
                 int channelCount = Math.Min(6, node.Meter.MaxChannels);
                 const int DEFAULT_MARGIN = 20;
                 // The margin follows the screen scaling. At a factor of 1.5 it is 30 pixels.
-                int dx = (int)(DEFAULT_MARGIN * MainForm.dpiScalingFactor);
-                int yy = dx;
+                int margin = (int)(DEFAULT_MARGIN * MainForm.dpiScalingFactor);
+                int top = margin;
                 for (int i = 0; i < channelCount; i++)
                 {
                     PipePropsFrame ppf = new PipePropsFrame();
@@ -135,11 +135,11 @@ namespace Prolog
                     // margin of 20 and a content height of 195, a frame is 200 high, the first
                     // sits at 20 and the second at 240.
                     ppf.Left = (p.Width - ppf.ContentSize.Width) / 2;
-                    ppf.Top = yy;
+                    ppf.Top = top;
                     ppf.Width = ppf.ContentSize.Width + 5;
                     ppf.Height = ppf.ContentSize.Height + 5;
 
-                    yy += ppf.Height + dx;
+                    top += ppf.Height + margin;
                 }
             }
             else
@@ -201,9 +201,9 @@ namespace Prolog
         /// </summary>
         private void selectTreeNodeByTag(string tag)
         {
-            TreeListNode k = this.treeList.FindNode(x => Convert.ToString(x.Tag) == tag);
-            if (k == null) throw new Exception("tree node with tag '" + tag + "' not found");
-            this.treeList.FocusedNode = k;
+            TreeListNode treeNode = this.treeList.FindNode(x => Convert.ToString(x.Tag) == tag);
+            if (treeNode == null) throw new Exception("tree node with tag '" + tag + "' not found");
+            this.treeList.FocusedNode = treeNode;
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Prolog
             }
         }
 
-        private void comboBoxEdit1_Properties_CustomItemDisplayText(object sender, CustomItemDisplayTextEventArgs e)
+        private void cbPollInterval_Properties_CustomItemDisplayText(object sender, CustomItemDisplayTextEventArgs e)
         {
             if (e.Value is PollInterval)
             {
@@ -500,10 +500,10 @@ namespace Prolog
             if (templatesBindingsList != null)
             foreach (LocalTemplateBinding tb in templatesBindingsList)
             {
-                DbServices.NodeTemplateBinding p = ef.NodeTemplateBindings.SingleOrDefault(x => x.nodeId == node.id && x.templateName == tb.name);
+                DbServices.NodeTemplateBinding storedBinding = ef.NodeTemplateBindings.SingleOrDefault(x => x.nodeId == node.id && x.templateName == tb.name);
                 if (tb.bound)
                 {
-                    if (p == null)
+                    if (storedBinding == null)
                     {
                         DbServices.NodeTemplateBinding b = new DbServices.NodeTemplateBinding { nodeId = node.id, templateName = tb.template.id };
                         ef.NodeTemplateBindings.Add(b);
@@ -511,9 +511,9 @@ namespace Prolog
                 }
                 else
                 {
-                    if (p != null)
+                    if (storedBinding != null)
                     {
-                        ef.NodeTemplateBindings.Remove(p);
+                        ef.NodeTemplateBindings.Remove(storedBinding);
                     }
                 }
             }
