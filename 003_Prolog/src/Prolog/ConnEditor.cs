@@ -321,7 +321,7 @@ namespace Prolog
 
             // With no matching bus, the protocol's default timeout for this meter and connection
             // type is shown.
-            spinEditTimeout.Value = (decimal)(b == null ? Protocol.GetDefaultTimeout(meter.BusType, connType) : b.Timeout);
+            spinEditTimeout.Value = b == null ? Protocol.GetDefaultTimeout(meter.BusType, connType) : b.Timeout;
 
             // Поиск и отображение узлов, подключенных к данной магистрали
 

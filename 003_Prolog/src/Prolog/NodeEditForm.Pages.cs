@@ -176,8 +176,7 @@ namespace Prolog
             // offered.
             var busType = node.Meter is Galsanor.Meters.Galsanor6 ? Galsanor.Meters.BusProtocolType.SPbus : Galsanor.Meters.BusProtocolType.RSbus;
             var proto = busType.ToString();
-            var flt = string.Format("[proto] = '{0}'", proto);
-            ed.Properties.View.ActiveFilterString = flt;
+            ed.Properties.View.ActiveFilterString = string.Format("[proto] = '{0}'", proto);
         }
 
         private void treeList_BeforeCollapse(object sender, BeforeCollapseEventArgs e)
@@ -403,7 +402,7 @@ namespace Prolog
             suspendEvents = true;
 
             // A node without a bus is shown as offline.
-            connType = (ConnectionType)(b?.ConnectionType ?? ConnectionType.Offline);
+            connType = b?.ConnectionType ?? ConnectionType.Offline;
             if (connType != ConnectionType.Offline)
             {
                

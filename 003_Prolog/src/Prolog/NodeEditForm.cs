@@ -244,7 +244,6 @@ namespace Prolog
 
         private void NodeEditForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            CloseReason reason = e.CloseReason;
         }
 
         private void NodeEditForm_FormClosed(object sender, FormClosedEventArgs e)
@@ -375,7 +374,7 @@ namespace Prolog
         {
             if (e.NewValue is int)
             {
-                DbServices.Bus x = ef.Buses.Find((int)e.NewValue);
+                DbServices.Bus x = ef.Buses.Find(e.NewValue);
                 if (x != null && meter.BusType != x.proto)
                 {
                     e.Cancel = true;
@@ -389,8 +388,6 @@ namespace Prolog
         {
             GridHitInfo hit = gridViewCustomProps.CalcHitInfo(e.ControlMousePosition);
             if (hit.HitTest != GridHitTest.RowCell) return;
-
-            GridColumn col = hit.Column;
 
             // we're ignoring the column, since the tooltip is the same no matter which column we're over
             // but in some situations you may want it to differ
