@@ -351,7 +351,7 @@ namespace Prolog
                 {
                     if (ipAddresses == null)
                     {
-                        var addresses = ef.Buses.Where(x=> x.connType == ConnectionType.TCP.ToString() || x.connType == ConnectionType.UDP.ToString()).Select(x => x.address).ToArray(); ;
+                        var addresses = ef.Buses.Where(x=> x.connType == ConnectionType.TCP.ToString() || x.connType == ConnectionType.UDP.ToString()).Select(x => x.address).ToArray();
                         ipAddresses = new HashSet<string>();
                         foreach (string addr in addresses)
                         {
@@ -368,7 +368,7 @@ namespace Prolog
                 {
                     if (radAddresses == null)
                     {
-                        var addresses = ef.Buses.Where(x => x.connType == ConnectionType.Radius.ToString()).Select(x => x.address).ToArray(); ;
+                        var addresses = ef.Buses.Where(x => x.connType == ConnectionType.Radius.ToString()).Select(x => x.address).ToArray();
                         radAddresses = new HashSet<string>();
                         foreach (string addr in addresses)
                         {
@@ -423,7 +423,7 @@ namespace Prolog
             switch (connType)
             {
                 case ConnectionType.Offline:
-                    showTabPage(xtraTabPageOffline); ;
+                    showTabPage(xtraTabPageOffline);
                     break;
                 case ConnectionType.Serial:
                     showTabPage(xtraTabPageSerial);
@@ -784,7 +784,7 @@ namespace Prolog
             switch (connType)
             {
                 case ConnectionType.Offline:
-                    showTabPage(xtraTabPageOffline); ;
+                    showTabPage(xtraTabPageOffline);
                     break;
                 case ConnectionType.Serial:
                     showTabPage(xtraTabPageSerial);
