@@ -117,7 +117,7 @@ namespace Prolog
                 XtraScrollableControl p = this.xtraScrollableControlPipes;
                 // No more than 6 pipe frames are built, so node.pipes must hold at least
                 // channelCount entries.
-                int channelCount = Math.Min(6, node.Meter.MaxChannels);
+                int channelCount = Math.Min(DbServices.Node.MAX_PIPES, node.Meter.MaxChannels);
                 const int DEFAULT_MARGIN = 20;
                 // The margin follows the screen scaling. At a factor of 1.5 it is 30 pixels.
                 int margin = (int)(DEFAULT_MARGIN * MainForm.dpiScalingFactor);
