@@ -72,7 +72,7 @@ namespace Prolog
 			this.pageRadius,
 			this.pageCompletion});
 			this.wizard.Size = new System.Drawing.Size(554, 373);
-			this.wizard.SelectedPageChanged += new DevExpress.XtraWizard.WizardPageChangedEventHandler(this.wizardControl1_SelectedPageChanged);
+			this.wizard.SelectedPageChanged += new DevExpress.XtraWizard.WizardPageChangedEventHandler(this.wizard_SelectedPageChanged);
 			this.wizard.SelectedPageChanging += new DevExpress.XtraWizard.WizardPageChangingEventHandler(this.wizard_SelectedPageChanging);
 			// 
 			// wizardPageProtocol

@@ -69,7 +69,7 @@ namespace Prolog
 			}
 		}
 
-		private void wizardControl1_SelectedPageChanged(object sender, WizardPageChangedEventArgs e)
+		private void wizard_SelectedPageChanged(object sender, WizardPageChangedEventArgs e)
 		{
 			if(e.Page == this.wizardPageProtocol)
 			{
