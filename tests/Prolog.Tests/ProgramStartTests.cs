@@ -62,7 +62,7 @@ namespace Prolog.Tests
             var home = Path.Combine(Path.GetTempPath(), "prolog-start-" + Guid.NewGuid().ToString("N"));
             var data = Path.Combine(home, "Galsanor", "PrologNET");
             Directory.CreateDirectory(home);
-            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../003_Prolog/bin/Release/Prolog.exe");
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../Prolog/bin/Release/Prolog.exe");
             var psi = new ProcessStartInfo("mono", Path.GetFullPath(exe)) { UseShellExecute = false };
             psi.EnvironmentVariables["ProgramData"] = psi.EnvironmentVariables["HOME"] = home;
             var dpy = XOpenDisplay(IntPtr.Zero);
